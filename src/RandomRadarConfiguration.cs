@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "New Radar Configuration",
+menuName = "ScriptableObjects/Radar Configuration/New Random Radar Configuration")]
+public class RandomRadarConfiguration : RadarConfiguration
+{
+    /// <summary>
+    /// Skips FilterTargetList entirely, so null, inactive or out-of-range entries can be returned,
+    /// and the shield preference and range argument have no effect.
+    /// </summary>
+    public override Transform GetTarget(List<Transform> targetsList,
+                                        Vector2 radarPos = default(Vector2),
+                                        float range = -1)
+    {
+        if (targetsList.Count == 0)
+        {
+            return null;
+        }
+
+        if (targetsList.Count == 0)
+        {
+            return null;
+        }
+
+        // Random.Range with int arguments excludes the max, so every index from 0 to Count minus 1
+        // can be picked.
+        return targetsList[Random.Range(0, targetsList.Count)];
+    }
+
+    public override void SetUpConfiguration()
+    {
+    }
+
+    public override bool RunConfigurationTargetTest(Transform target, Vector2 radarPos)
+    {
+        return true;
+    }
+}

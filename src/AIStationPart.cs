@@ -1,7 +1,6 @@
 #pragma warning disable 0649
 
 using System.Collections.Generic;
-using AIMisc;
 using UnityEngine;
 
 /// <summary>

@@ -10,7 +10,7 @@ using UnityEngine;
 public class DestructibleObject : MonoBehaviour, IDamageable, IDetectable, IRepairable
 {
     [SerializeField]
-    private DetectionType ObjectDetectionType       = null;
+    private DetectionType ObjectDetectionType       = DetectionType.None;
 
     private Transform objectTransform               = null;
 

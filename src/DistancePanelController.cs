@@ -1,6 +1,5 @@
 using UnityEngine;
 using TMPro;
-using I2.Loc;
 
 public class DistancePanelController : MonoBehaviour
 {

@@ -111,6 +111,7 @@ public enum CurserTypes
     Shooting,
     ShootingDisabled,
     Hand,
+    Invisible,
 }
 public enum DetectionType
 {
@@ -125,7 +126,7 @@ public enum DifficultyTypes
 }
 public enum GameVersion
 {
-    UnityEngine,
+    Alpha,
     Demo,
     FullGame,
 

@@ -83,7 +83,7 @@ public class GAModeManager : MonoBehaviour, IMissionModeManager
 
     private void StartFleetMovement()
     {
-        this.traderFleetManager.Setup();
+        this.traderFleetManager.Setup(false);
         SceneSingleton<GameMissionManager>.Instance.SetMissionMainArrow(this.traderFleetManager.transform.GetChild(0), null);
 
         Invoke(nameof(CameraTargetFleet),2f);

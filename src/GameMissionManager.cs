@@ -1,6 +1,5 @@
 using DG.Tweening;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 public class GameMissionManager : SceneSingleton<GameMissionManager>
 {   

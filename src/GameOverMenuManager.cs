@@ -66,13 +66,13 @@ public class GameOverMenuManager : MonoBehaviour
     for (int i = 0; i < Scores.Count; i++)
     {
       socrePanelControllersList[i].gameObject.SetActive(true);
-      socrePanelControllersList[i].SetPanel(Scores[i], isAdded: true);
+      socrePanelControllersList[i].SetPanel(Scores[i], addPts: true);
     }
 
     // set total score and meta score
-    socreScorePanelController.SetPanel(scoreContainer, isAdded: true);
+    socreScorePanelController.SetPanel(scoreContainer, addPts: true);
     // The meta points come from the letter rating. Unlike the other panels, this one is set with
-    // isAdded false.
+    // addPts false.
     metaScorePanelController.SetPanel(new ScoreRatingContainer("GameOver_Scraps", Singleton<RatingDataStore>.Instance.GetLetterMetaPoints(inHeatRating)), false);
 
     // set rating letter

@@ -154,7 +154,7 @@ public class MainMenuManager : SceneSingleton<MainMenuManager>
 
             // The store link carries a source tag per platform. Without a GameBuildManager the
             // untagged link opens and no analytics event is sent.
-            if (GameBuildManager.Instance.GetPlatform() == Platform.STEAM)
+            if (GameBuildManager.Instance.GetPlatform() == Platform.Steam)
             {
                 GoToURL.Instance.GoToUrl("https://store.example/app/game?utm_source=SteamDemo");
             }

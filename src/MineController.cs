@@ -66,7 +66,7 @@ public class MineController : MonoBehaviour
             if (damageable == null)
                 return;
 
-            damageable.TakeDamage(currentMine.GetMineDamage(other.gameObject), false);
+            damageable.TakeDamage(currentMine.GetMineDamage(other.gameObject));
 
             // The owner is told before the mine is disabled, so it can drop the mine from its
             // list.
@@ -85,7 +85,7 @@ public class MineController : MonoBehaviour
         if (IsChipActive(ChipTypes.Exploding))
             ChipsDataStore.Instance.ActivateExplosion(mineTransform.position, currentMine.mineDamage, mineTargetDetectionType, chipsContainer.GetChipLevel(ChipTypes.Exploding));
 
-        ParticlesSystem.PlayExplosionParticle(mineTransform.position);
+        ParticlesSystem.PlayExplosionParticle(mineTransform.position, mineSize);
 
         DisableMine();
     }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using I2.Loc;
 
 [CreateAssetMenu(fileName = "New Mission", menuName = "ScriptableObjects/Missions/New Mission")]
 public class Mission : ScriptableObject

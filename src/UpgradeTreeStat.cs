@@ -35,12 +35,12 @@ public class UpgradeTreeStat : MonoBehaviour
         {
             foreach (Image bar in statBars)
             {
-                bar.Alphalizer(0.5f);
+                ImageSystem.Alphalizer(bar, 0.5f);
             }
 
             for (int i = 0; i < value; i++)
             {
-                statBars[i].Alphalizer(1f);
+                ImageSystem.Alphalizer(statBars[i], 1f);
             }
         }
     }

@@ -1,0 +1,31 @@
+// Stand-in for TextMesh Pro's TMP_Text, TextMeshProUGUI, TextMeshPro, TMP_FontAsset and TextAlignmentOptions (TextMesh Pro is not available here): data holders, nothing is drawn.
+namespace TMPro
+{
+    public enum TextAlignmentOptions
+    {
+        TopLeft = 257, Top = 258, TopRight = 260, TopJustified = 264, TopFlush = 272, TopGeoAligned = 288,
+        Left = 513, Center = 514, Right = 516, Justified = 520, Flush = 528, CenterGeoAligned = 544,
+        BottomLeft = 1025, Bottom = 1026, BottomRight = 1028, BottomJustified = 1032, BottomFlush = 1040, BottomGeoAligned = 1056,
+        BaselineLeft = 2049, Baseline = 2050, BaselineRight = 2052, BaselineJustified = 2056, BaselineFlush = 2064, BaselineGeoAligned = 2080,
+        MidlineLeft = 4097, Midline = 4098, MidlineRight = 4100, MidlineJustified = 4104, MidlineFlush = 4112, MidlineGeoAligned = 4128,
+        CaplineLeft = 8193, Capline = 8194, CaplineRight = 8196, CaplineJustified = 8200, CaplineFlush = 8208, CaplineGeoAligned = 8224,
+        Converted = 65535,
+    }
+
+    public class TMP_FontAsset : UnityEngine.Object
+    {
+        public TMP_FontAsset() { }
+    }
+
+    public abstract class TMP_Text : UnityEngine.UI.MaskableGraphic
+    {
+        [UnityEngine.SerializeField] private string m_text = "";
+        public virtual string text { get => m_text; set => m_text = value ?? ""; }
+        [field: UnityEngine.SerializeField] public TMP_FontAsset font { get; set; }
+        [field: UnityEngine.SerializeField] public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
+    }
+
+    public class TextMeshProUGUI : TMP_Text { }
+
+    public class TextMeshPro : TMP_Text { }
+}

@@ -208,7 +208,7 @@ public class AIBossUnit : AISwarmingUnit
 
         SceneSingleton<RatingSystemManager>.Instance.AddRating(RatingTypes.Boss, bossRating);
 
-        SceneSingleton<GameManager>.Instance.DectivateBoss();
+        DeActivateUnit();
 
         onBossDestroy?.Invoke();
 

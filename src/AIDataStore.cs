@@ -206,7 +206,7 @@ public class AIDataStore : Singleton<AIDataStore>
 
         SceneSingleton<AIPatrolSpawner>.Instance.SetUp(MAIConfig.IsAIPatrolSpawnerActive, MAIConfig.IsAIPatrolSpawnerPlayerTargeting);
 
-        SceneSingleton<AIBossSpawner>.Instance.SetUpAIFaction(MAIConfig.AISwarmFaction);
+        SceneSingleton<AIBossSpawner>.Instance.SetUpAIFaction(MAIConfig.AIBossWaveFaction);
         SceneSingleton<AIBossSpawner>.Instance.SetUp(MAIConfig.IsAIBossSpawnerPlayerTargeting);
 
         ResetAIPools();

@@ -10,7 +10,7 @@ public class AudioUISlider : MonoBehaviour
   [SerializeField]
   private Slider slider;
 
-  private void Start()
+  private void OnEnable()
   {
     Singleton<AudioSlidersController>.Instance.OnSlidersChange += OnSliderChange;
   }

@@ -69,7 +69,7 @@ public class GameAchievementsManager : Singleton<GameAchievementsManager>
         AchievementsDictionary.Add(achTemp.achievementType, achTemp);
         achTemp = new Achievement(AchievementTypes.fuelCount, 5, Complete_FUEL_5);
         AchievementsDictionary.Add(achTemp.achievementType, achTemp);
-        achTemp = new Achievement(AchievementTypes.chipsCount, 5, Complete_CHIPS_6);
+        achTemp = new Achievement(AchievementTypes.chipsCount, 6, Complete_CHIPS_6);
         AchievementsDictionary.Add(achTemp.achievementType, achTemp);
     }
 

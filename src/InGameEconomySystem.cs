@@ -82,10 +82,7 @@ public class InGameEconomySystem : SceneSingleton<InGameEconomySystem>
     {
         int cores = playerCoresManager.GetCoresCount();
 
-        // Also overwrites ScrapsToLevel, but counts cores only, without available rewards, and
-        // does not update the slider maximum.
-        ScrapsToLevel = Mathf.RoundToInt(ScrapsPerCore * (cores == 0 ? 1 : cores));
-
-        return ScrapsToLevel;
+        // Counts cores only, without available rewards.
+        return Mathf.RoundToInt(ScrapsPerCore * (cores == 0 ? 1 : cores));
     }
 }

@@ -8,7 +8,7 @@ public class MetaEconomyUISystem : MonoBehaviour
     [SerializeField] private List<TextMeshProUGUI> metaTextsList;
     #endregion
 
-    private void Awake()
+    private void OnEnable()
     {
         Singleton<MetaEconomySystem>.Instance.OnMetaChange += OnMetaChange;
         // Fills the texts at once, because no change event may come until later.

@@ -118,7 +118,7 @@ public class MinesTurretController : TurretController
         if (levelUpReward != null)
         {
             float LevelUpRewardsCount = Singleton<PlayerDataStore>.Instance.GetLevelUpRewardsCount(minesCore);
-            minesRechargeRate = UnityEngineSystem.GetPerSecAmount(minesCore.minesRechargeRate, levelUpReward.minesRechargeRatePercent * LevelUpRewardsCount);
+            minesRechargeRate = UnityEngineSystem.CalcPercent(minesCore.minesRechargeRate, levelUpReward.minesRechargeRatePercent * LevelUpRewardsCount);
             // Truncated to int, so a fractional cap rounds down.
             maxMinesCount = (int)(UnityEngineSystem.CalcPercent(minesCore.maxMinesCount, levelUpReward.maxMinesCountPercent * LevelUpRewardsCount));
         }

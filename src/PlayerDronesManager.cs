@@ -42,10 +42,6 @@ public class PlayerDronesManager : SceneSingleton<PlayerDronesManager>
 
         RefreshUI();
         droneTurretController.ActivateDrones();
-
-        // AddDrone already reports one per drone, so this adds the list count a second time for
-        // the same drones.
-        GameAchievementsManager.Instance?.Add_AchievementTypes(AchievementTypes.HQDronesCount, drones.Count);
     }
 
 

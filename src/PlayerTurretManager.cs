@@ -81,22 +81,18 @@ public class PlayerTurretManager : SceneSingleton<PlayerTurretManager> {
         LevelUpReward levelUpReward = Singleton<PlayerDataStore>.Instance.GetLevelUpReward(turretCore);
         if (levelUpReward is TurretLevelUpReward) {
             TurretLevelUpReward turretLevelUpReward = (TurretLevelUpReward)levelUpReward;
-            // Only a TurretLevelUpReward gets here, so this check is always true after the type
-            // test above.
-            if (turretLevelUpReward != null) {
-                float rewrardCount = Singleton<PlayerDataStore>.Instance.GetLevelUpRewardsCount(turretCore);
-                UpdateTurretDamage(Singleton<PlayerDataStore>.Instance.GetMainCoreDamagePercent()
-                    + turretLevelUpReward.DamagePercent * rewrardCount);
-                UpdateTurretRateOfFire(Singleton<PlayerDataStore>.Instance.GetMainCoreRateOfFirePercent()
-                    + turretLevelUpReward.RateOfFirePercent * rewrardCount);
-                UpdateTurretRange(Singleton<PlayerDataStore>.Instance.GetMainCoreRangePercent()
-                    + turretLevelUpReward.RangePercent * rewrardCount);
-            }
-            else {
-                UpdateTurretDamage(Singleton<PlayerDataStore>.Instance.GetMainCoreDamagePercent());
-                UpdateTurretRateOfFire(Singleton<PlayerDataStore>.Instance.GetMainCoreRateOfFirePercent());
-                UpdateTurretRange(Singleton<PlayerDataStore>.Instance.GetMainCoreRangePercent());
-            }
+            float rewrardCount = Singleton<PlayerDataStore>.Instance.GetLevelUpRewardsCount(turretCore);
+            UpdateTurretDamage(Singleton<PlayerDataStore>.Instance.GetMainCoreDamagePercent()
+                + turretLevelUpReward.DamagePercent * rewrardCount);
+            UpdateTurretRateOfFire(Singleton<PlayerDataStore>.Instance.GetMainCoreRateOfFirePercent()
+                + turretLevelUpReward.RateOfFirePercent * rewrardCount);
+            UpdateTurretRange(Singleton<PlayerDataStore>.Instance.GetMainCoreRangePercent()
+                + turretLevelUpReward.RangePercent * rewrardCount);
+        }
+        else {
+            UpdateTurretDamage(Singleton<PlayerDataStore>.Instance.GetMainCoreDamagePercent());
+            UpdateTurretRateOfFire(Singleton<PlayerDataStore>.Instance.GetMainCoreRateOfFirePercent());
+            UpdateTurretRange(Singleton<PlayerDataStore>.Instance.GetMainCoreRangePercent());
         }
     }
 

@@ -123,7 +123,7 @@ public class RewardSystemUIManager : MonoBehaviour
         isPanelShown = true;
         // Releases the opened pack's layout slot, and the rebuild then closes the gap for the
         // remaining icons.
-        MasterPool.ReturnToPoolTransform(currentRewardPackUI.layoutPos.gameObject, PrefabTypes.UI_RewardPack, false);
+        MasterPool.ReturnToPoolTransform(currentRewardPackUI.layoutPos.gameObject, PrefabTypes.UI_RewardPackLayoutPos, false);
         LayoutRebuilder.ForceRebuildLayoutImmediate((RectTransform)rewardPacksUIPanelParent);
 
         foreach (RewardPackUIController rewardPackUI in avilableRewardPacks)

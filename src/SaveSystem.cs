@@ -66,11 +66,12 @@ public class SaveSystem : Singleton<SaveSystem>
 
     public static void ResetGame()
     {
-        // Settings, volume levels and key bindings are read before DeleteAll so they survive a
+        // Settings, the language, volume levels and key bindings are read before DeleteAll so they survive a
         // progress reset.
         int currentResulation = GetResulationSetting();
         int currentScreenMode = GetScreenModeSetting();
         bool currentSkipBossState = GetSkipBossSetting();
+        int currentLanguage = GetLanguageSetting();
 
         float currentMasterSliderValue = AudioSlidersController.GetMasterSlider();
         float currentMusicSliderValue = AudioSlidersController.GetMusicSlider();
@@ -89,9 +90,7 @@ public class SaveSystem : Singleton<SaveSystem>
 
         SaveResulationSetting(currentResulation);
         SaveScreenModeSetting(currentScreenMode);
-        // The language value is read after DeleteAll, so the default of 1 gives index 0 unless
-        // something has written "currentLanguage" since.
-        SaveLanguageSetting(FBPP.GetInt("currentLanguage", 1) - 1);
+        SaveLanguageSetting(currentLanguage);
         SaveSkipBossSetting(currentSkipBossState);
 
         AudioSlidersController.SetMasterSlider(currentMasterSliderValue);

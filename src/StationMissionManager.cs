@@ -85,9 +85,7 @@ public class StationMissionManager : MonoBehaviour
             {
                 SpawnSpawner(spawnerRims);
 
-                // Integer division: 7 spawners give a 51° step, leaving a 51° gap at the end
-                // instead of even spacing.
-                currentAngle += (360 / spawnerRims.spawnerCount);
+                currentAngle += (360f / spawnerRims.spawnerCount);
             }
 
             spawnerRims.rimObject.GetComponent<AutoRotator>().SetIsRotating(true);
@@ -109,8 +107,8 @@ public class StationMissionManager : MonoBehaviour
     {
         GameObject viper = MasterPool.GetPos(PrefabTypes.AI_Station_Spawner, spawnerRims.rimObject.transform);
 
-        // Sets a world position, not a local one, before the parent rotation below is applied.
-        viper.transform.GetChild(0).transform.position = new Vector2(0, spawnerRims.spawnersYPos);
+        // Set before the parent rotation below is applied.
+        viper.transform.GetChild(0).transform.localPosition = new Vector2(0, spawnerRims.spawnersYPos);
         viper.transform.GetChild(0).transform.localScale = Vector3.one * 0.75f;
 
         viper.transform.eulerAngles = new Vector3(0, 0, currentAngle);

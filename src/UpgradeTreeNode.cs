@@ -333,6 +333,7 @@ public class UpgradeTreeNode : MonoBehaviour
     {
         Singleton<AudioManager>.Instance.PlaySFX(AudioClipTypes.UI_ClickTree);
 
+        Reward unlockedReward = nodeCurrentReward;
         nodeCurrentReward.UnlockReward();
         // The price depends only on the override cost, rarity and list index, not on unlock state,
         // so marking the reward unlocked first does not change the charge.
@@ -340,7 +341,7 @@ public class UpgradeTreeNode : MonoBehaviour
 
         if (Singleton<AnalyticsManager>.Instance != null)
         {
-            Singleton<AnalyticsManager>.Instance.CallLabNodeUnlockedEvent(nodeCurrentReward.name);
+            Singleton<AnalyticsManager>.Instance.CallLabNodeUnlockedEvent(unlockedReward.name);
         }
         upgradeTreeManager.TreeNodeUnlocked();
     }

@@ -163,7 +163,7 @@ public class SteamLeaderboardManager : Singleton<SteamLeaderboardManager>
 
         // The user request is sent without waiting for the top list. Each reply goes to its own
         // callback.
-        steamAPICall_t = SteamUserStats.DownloadLeaderboardEntries(currnetLeaderboard, ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser, 1, 1);
+        steamAPICall_t = SteamUserStats.DownloadLeaderboardEntries(currnetLeaderboard, ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser, 0, 0);
         CallResult<LeaderboardScoresDownloaded_t>.Create().Set(steamAPICall_t, new CallResult<LeaderboardScoresDownloaded_t>.APIDispatchDelegate(OnLeaderboardUserDownloadResult));
     }
 

@@ -6,10 +6,12 @@ using System.Linq;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Typed input, a stand-in for keyboard, mouse and the buttons set in the editor:
-/// wait S | key K | hold K S | mouse X Y | click B | press Type.Method [arg] | show
+/// wait S | key K | hold K S | down K | up K | mouse X Y | click B | button Name |
+/// press [ObjectName/]Type.Method [arg] | show
 /// </summary>
 public class Commands
 {
@@ -34,6 +36,9 @@ public class Commands
             case "wait": Wait(Number(words[1])); break;
             case "key": Key(ParseKey(words[1]), FrameTime); break;
             case "hold": Key(ParseKey(words[1]), Number(words[2])); break;
+            case "down": Host.SetKey(ParseKey(words[1]), true); Wait(FrameTime); break;
+            case "up": Host.SetKey(ParseKey(words[1]), false); Wait(FrameTime); break;
+            case "button": Button(words[1]); break;
             case "mouse": Host.MousePosition = new Vector3(Number(words[1]), Number(words[2]), 0); Wait(FrameTime); break;
             case "click": Click(int.Parse(words[1])); break;
             case "press": Press(words[1], words.Length > 2 ? string.Join(" ", words.Skip(2)) : null); break;
@@ -68,24 +73,57 @@ public class Commands
     }
 
     /// <summary>
-    /// Calls a public method of the active component of that type, as a button or slider event does.
+    /// Clicks the active, interactable button on the object of that name.
+    /// </summary>
+    private void Button(string name)
+    {
+        Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(x => x.gameObject.name == name && x.isActiveAndEnabled && x.interactable);
+        if (button == null)
+        {
+            output.WriteLine("No button to click: " + name);
+            return;
+        }
+        try
+        {
+            button.onClick.Invoke();
+        }
+        catch (Exception exception)
+        {
+            Debug.LogException(exception);
+        }
+        Wait(FrameTime);
+    }
+
+    /// <summary>
+    /// Calls a public method of the active component of that type, as a button or slider event does;
+    /// "ObjectName/Type.Method" picks the component on the object of that name. An exception is
+    /// logged and the frames go on, as in the player.
     /// </summary>
     public void Press(string target, string argument)
     {
-        int dot = target.LastIndexOf('.');
-        Type type = typeof(GameManager).Assembly.GetType(target.Substring(0, dot)) ?? typeof(Host).Assembly.GetType(target.Substring(0, dot));
-        Component component = type == null ? null : UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(x => type.IsInstanceOfType(x) && x.isActiveAndEnabled);
+        int slash = target.IndexOf('/'), dot = target.LastIndexOf('.');
+        string objectName = slash < 0 ? null : target.Substring(0, slash);
+        string typeName = target.Substring(slash + 1, dot - slash - 1);
+        Type type = typeof(GameManager).Assembly.GetType(typeName) ?? typeof(Host).Assembly.GetType(typeName);
+        Component component = type == null ? null : UnityEngine.Object.FindObjectsOfType<Component>()
+            .FirstOrDefault(x => type.IsInstanceOfType(x) && (objectName == null || x.gameObject.name == objectName)
+                && (!(x is Behaviour behaviour) || behaviour.isActiveAndEnabled));
         MethodInfo method = component?.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-            .FirstOrDefault(x => x.Name == target.Substring(dot + 1) && x.GetParameters().Length <= (argument == null ? 0 : 1)
-                && x.GetParameters().Length >= (argument == null ? 0 : 1));
+            .FirstOrDefault(x => x.Name == target.Substring(dot + 1) && x.GetParameters().Length == (argument == null ? 0 : 1));
         if (method == null)
         {
             output.WriteLine("Nothing to press: " + target);
             return;
         }
 
-        object[] values = method.GetParameters().Select(x => Convert(argument, x.ParameterType)).ToArray();
-        method.Invoke(component, values);
+        try
+        {
+            method.Invoke(component, method.GetParameters().Select(x => Convert(argument, x.ParameterType)).ToArray());
+        }
+        catch (TargetInvocationException exception)
+        {
+            Debug.LogException(exception.InnerException);
+        }
         Wait(FrameTime);
     }
 

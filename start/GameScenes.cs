@@ -3,17 +3,32 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// The three scenes that ScenesManager names, registered in build order, and the boot of the player.
+/// The three scenes that ScenesManager names, registered in build order, and the boot of the player:
+/// the game data is made, the first scene is loaded and typed input is taken.
 /// </summary>
 public static class GameScenes
 {
+    public static GameData Data { get; private set; }
+
     public static Commands Boot(string dataPath, int seed, TextWriter output)
     {
         Host.Reset();
         Host.PersistentDataPath = dataPath;
         Directory.CreateDirectory(dataPath);
         Host.Seed(seed);
+        Host.ProductName = "Space Fleet";
+        Host.Version = "0.9";
+
+        if (Data == null)
+        {
+            Data = GameData.Create();
+            Host.RegisterScene("IntroScene", () => IntroScene.Build(Data));
+            Host.RegisterScene("MainMenuScene", () => MainMenuScene.Build(Data));
+            Host.RegisterScene("GameScene", () => GameScene.Build(Data));
+        }
+
         SceneManager.LoadScene(0);
+        Host.Step(Commands.FrameTime);
         return new Commands(output);
     }
 }

@@ -21,6 +21,33 @@ public abstract class GameTest : IDisposable
         Host.Seed(1);
     }
 
+    protected readonly StringWriter Screen = new StringWriter();
+    protected Commands Input;
+
+    /// <summary>
+    /// Starts the game as the start does, from the intro, and runs typed input lines.
+    /// </summary>
+    protected void Boot(params string[] lines)
+    {
+        Input = GameScenes.Boot(DataPath, 1, Screen);
+        Play(lines);
+    }
+
+    protected void Play(params string[] lines)
+    {
+        foreach (string line in lines)
+        {
+            Input.Run(line);
+        }
+    }
+
+    protected string ShowScreen()
+    {
+        Screen.GetStringBuilder().Clear();
+        Input.Show();
+        return Screen.ToString();
+    }
+
     protected static void Run(float seconds)
     {
         Host.RunFor(seconds);

@@ -84,9 +84,11 @@ namespace UnityEngine
             set { this = Euler(value); }
         }
 
+        // Angles within float noise of a thousandth of a degree read back as that value, as the
+        // engine's do for the right angles that the game compares exactly.
         static float Wrap(float deg)
         {
-            float r = deg % 360f;
+            float r = (float)Math.Round(deg, 3) % 360f;
             if (r < 0f) r += 360f;
             return r >= 360f ? 0f : r;
         }

@@ -180,15 +180,17 @@ namespace UnityEngine
             cameras.RemoveAll(o => o.m_Destroyed);
         }
 
-        // Host.Reset: every object is gone, no messages.
+        // Host.Reset: every scene object is gone, no messages. Prefab assets stay, as assets do.
         internal static void Clear()
         {
             foreach (var go in objects)
             {
+                if (go.IsPrefabPart) continue;
                 foreach (var c in go.m_Components) { c.m_Destroyed = true; c.m_Live = false; }
                 go.m_Destroyed = true;
             }
-            objects.Clear(); behaviours.Clear(); colliders.Clear(); cameras.Clear(); pendingDestroy.Clear();
+            objects.RemoveAll(o => o.m_Destroyed); behaviours.RemoveAll(o => o.m_Destroyed); colliders.RemoveAll(o => o.m_Destroyed);
+            cameras.RemoveAll(o => o.m_Destroyed); pendingDestroy.Clear();
             suspend = 0;
         }
     }

@@ -1,0 +1,30 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class StartTests : GameTest
+{
+    [Fact]
+    public void TheIntroReachesTheMainMenuWhichOpensTheMissionPicker()
+    {
+        Boot("wait 1");
+        Assert.Equal("IntroScene", SceneManager.GetActiveScene().name);
+
+        Play("wait 8");
+        Assert.Equal("MainMenuScene", SceneManager.GetActiveScene().name);
+
+        Play("press PlayUIManager.ShowPlayMenu", "wait 2");
+        Assert.Contains("MissionNameText: Survival", ShowScreen());
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void TheExampleStartsAMissionWhereEnemiesComeAndTheTurretHitsThem()
+    {
+        Boot(System.IO.File.ReadAllLines("example.txt"));
+        Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
+        Assert.True(Object.FindObjectsOfType<AIUnitController>().Length > 0);
+        Assert.True(SceneSingleton<RatingSystemManager>.Instance.GetRating(RatingTypes.Destruction) > 0);
+        Assert.Empty(Host.Exceptions);
+    }
+}

@@ -369,15 +369,15 @@ public class GameData
         ModePrefabs["Endless"] = Prefabs.EndlessMode();
 
         Missions.Add(MakeMission("Mission_Survival", 0, ModePrefabs["Survival"], survival, 5f, "isTimeEndCondition", true));
-        Missions.Add(MakeMission("Mission_StationDestroy", 100, ModePrefabs["StationDestroy"], station, 6f, "isOffsetPlayer", true, "playerYOffset", -25f,
+        Missions.Add(MakeMission("Mission_StationDestroy", 50, ModePrefabs["StationDestroy"], station, 6f, "isOffsetPlayer", true, "playerYOffset", -25f,
             "isTimeEndCondition", true));
         OtherMissions.Add(MakeMission("Mission_StationProtect", 150, ModePrefabs["StationProtect"], station, 4f, "isOffsetPlayer", true, "playerYOffset", -10f,
             "isTimeEndCondition", true, "isPlayerWinWhenTimerIsOver", true));
-        OtherMissions.Add(MakeMission("Mission_Bounty", 150, ModePrefabs["Bounty"], convoy, 5f, "isTimeEndCondition", true));
+        Missions.Add(MakeMission("Mission_Bounty", 150, ModePrefabs["Bounty"], convoy, 5f, "isTimeEndCondition", true));
         OtherMissions.Add(MakeMission("Mission_Guardian", 150, ModePrefabs["Guardian"], convoy, 6f, "hasDistanceCounter", true, "isTimeEndCondition", true));
         OtherMissions.Add(MakeMission("Mission_Endless", 200, ModePrefabs["Endless"], endless, 15f, "isEndless", true, "isTimerCountingDown", false,
             "hasBossBars", false, "CanBeCompleted", false));
-        DemoMissions.Add(Missions[0]);
+        DemoMissions.AddRange(Missions.Take(2));
     }
 
     private Mission MakeMission(string name, int cost, GameObject modePrefab, MissionAIConfiguration ai, float minutes, params object[] fields)

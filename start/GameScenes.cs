@@ -9,9 +9,14 @@ using UnityEngine.SceneManagement;
 public static class GameScenes
 {
     public static GameData Data { get; private set; }
+    public static bool FullGame { get; private set; }
 
-    public static Commands Boot(string dataPath, int seed, TextWriter output)
+    /// <summary>
+    /// The player boots the Steam demo build; only a test may ask for the full game.
+    /// </summary>
+    public static Commands Boot(string dataPath, int seed, TextWriter output, bool fullGame = false)
     {
+        FullGame = fullGame;
         Host.Reset();
         Host.PersistentDataPath = dataPath;
         Directory.CreateDirectory(dataPath);

@@ -105,7 +105,8 @@ public static class IntroScene
             // Last: its Awake needs AnalyticsManager, DemoBuildManager, the save and both stores; configured as the Steam demo.
             GameObject build = Single<GameBuildManager>("GameBuildManager", "steamObjects",
                 List(steamManager, steamAchievements, steamLeaderboard, steamStats));
-            build.GetComponent<GameBuildManager>().GetSteamDemoReady();
+            if (GameScenes.FullGame) build.GetComponent<GameBuildManager>().GetSteamFullGameReady();
+            else build.GetComponent<GameBuildManager>().GetSteamDemoReady();
 
             GameObject intro = Obj("IntroSceneManager");
             SpriteRenderer studio = Obj("StudioLogo", intro.transform).AddComponent<SpriteRenderer>();

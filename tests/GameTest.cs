@@ -33,6 +33,15 @@ public abstract class GameTest : IDisposable
         Play(lines);
     }
 
+    /// <summary>
+    /// The full game instead of the demo build that the start plays.
+    /// </summary>
+    protected void BootFullGame(params string[] lines)
+    {
+        Input = GameScenes.Boot(DataPath, 1, Screen, true);
+        Play(lines);
+    }
+
     protected void Play(params string[] lines)
     {
         foreach (string line in lines)

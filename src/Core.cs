@@ -26,11 +26,12 @@ public abstract class Core : ScriptableObject
     public abstract void BuildCore(CoreController coreController);
 
     /// <summary>
-    /// Every destroyed core drops coreScraps scraps at its position; overrides call this first.
+    /// Every destroyed core drops coreScraps scraps at its position (none in the menu's lab sandbox,
+    /// which has no ScrapsManager); overrides call this first.
     /// </summary>
     public virtual void DestroyCore(CoreController coreController)
     {
-        SceneSingleton<ScrapsManager>.Instance.SpawnScraps(coreController.transform.position, coreScraps, Singleton<PlayerDataStore>.Instance.GetScrapSpriteList(), false);
+        SceneSingleton<ScrapsManager>.Instance?.SpawnScraps(coreController.transform.position, coreScraps, Singleton<PlayerDataStore>.Instance.GetScrapSpriteList(), false);
     }
 
     public abstract void DisableCoreArt(CoreController coreController);

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 /// Lab building grid: holds one preview piece that follows the mouse and snaps to the nearest free
 /// hologram slot, places it on left click, and in delete mode removes the piece under the cursor.
 /// </summary>
-public class MenuBuildingManager : MonoBehaviour
+public class MenuBuildingManager : MonoBehaviour, IBuilder
 {
     [SerializeField]
     private LabCanvas labCanvas;
@@ -80,7 +80,7 @@ public class MenuBuildingManager : MonoBehaviour
 
         if (Input.GetMouseButtonDown(0)){
             if (deleteMode){
-                CoreController coreController = GetCoreControllerUnderMouse(GetRaycast2D());
+                CoreController coreController = GetCoreControllerUnderMouse();
                 if (coreController != null)
                     coreController.DestroyCore();
             }
@@ -148,6 +148,7 @@ public class MenuBuildingManager : MonoBehaviour
 
 
         currentCores.Add(corePlacement);
+        val.BuildCore(this);
 
 
         UpdatePossibleBuildingSpaces();
@@ -270,6 +271,21 @@ public class MenuBuildingManager : MonoBehaviour
         return empty;
     }
 
+    public List<CoreController> GetSurroundingCoreControllers(CoreController core)
+    {
+        Vector3 pos = GetCorePos(core);
+        List<CoreController> cores = new List<CoreController>();
+
+        foreach (Vector3 surround in Surroundings)
+        {
+            CoreController coreController = GetCoreAt(pos + surround);
+            if (coreController != null)
+                cores.Add(coreController);
+        }
+
+        return cores;
+    }
+
     private Vector3 GetCorePos(CoreController core)
     {
         foreach(CorePlacement corePlacement in currentCores)
@@ -374,8 +390,11 @@ public class MenuBuildingManager : MonoBehaviour
 
     }
 
-    private CoreController GetCoreControllerUnderMouse(RaycastHit2D hit){
-        if (hit.collider != null)
+    /// <summary>
+    /// Every hit under the cursor is checked, as the build area under the slots may come first.
+    /// </summary>
+    private CoreController GetCoreControllerUnderMouse(){
+        foreach (RaycastHit2D hit in Physics2D.RaycastAll(new Vector2(cam.ScreenToWorldPoint(Input.mousePosition).x, cam.ScreenToWorldPoint(Input.mousePosition).y), Vector2.zero,0,allowedLayerMask))
             if (hit.collider.gameObject.layer == 6)
                 return hit.transform.GetComponent<CoreController>();
 

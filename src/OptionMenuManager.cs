@@ -162,6 +162,7 @@ public class OptionMenuManager : MonoBehaviour
         ApplySettings();
 
         SaveSettingsValues();
+        SaveSystem.SaveGame();
 
         RefreshApplyButton();
 
@@ -178,7 +179,6 @@ public class OptionMenuManager : MonoBehaviour
 
         }
         Singleton<LocalizationSystem>.Instance.ChangeLanguage(languagesList[languageIndex].Language);
-        SaveSystem.SaveGame();
         screenModeText.text = Singleton<LocalizationSystem>.Instance.GetIDString(screenModesList[screenModesIndex].Text);
         languageText.text = Singleton<LocalizationSystem>.Instance.GetIDString(languagesList[languageIndex].Text);
     }

@@ -41,7 +41,7 @@ public class PlayerDataStore : Singleton<PlayerDataStore>
     /// checks against it.
     /// </summary>
     private static int levelUpsAllowed = 3;
-    private List<LevelUpReward> levelUpRewardsList;
+    private List<LevelUpReward> levelUpRewardsList = new List<LevelUpReward>();
 
 
     private static float damageModifier = 1f;
@@ -128,8 +128,7 @@ public class PlayerDataStore : Singleton<PlayerDataStore>
 
 
     /// <summary>
-    /// Clears every bonus and the reward list; this must run before AddLevelUpReward, which needs
-    /// the list to exist.
+    /// Clears every bonus and the reward list.
     /// </summary>
     public void ResetPlayerDataStore()
     {

@@ -262,7 +262,7 @@ public class GameData
         Reward fuelUp = AddReward(Asset<FuelTankLevelUpReward>("Reward_LevelUp_Fuel", "coresList", List<Core>(Cores["Fuel"]), "CoreHealthPercent", 0.2f,
             "TankCapacityPercent", 0.5f), RarityTypes.Common);
         Reward minesUp = AddReward(Asset<MineFieldLevelUpReward>("Reward_LevelUp_Mines", "coresList", List<Core>(Cores["Mines"]), "CoreHealthPercent", 0.2f,
-            "maxMinesCountPercent", 0.5f, "minesRechargeRatePercent", 0.25f), RarityTypes.Epic);
+            "maxMinesCountPercent", 0.5f, "minesRechargeRatePercent", -0.25f), RarityTypes.Epic);
         Reward dronesUp = AddReward(Asset<DroneLevelUpReward>("Reward_LevelUp_Drones", "coresList", List<Core>(Cores["Drones"]), "CoreHealthPercent", 0.2f,
             "dronesList", List(Drones["Attack"]), "addDronesCount", 1, "enginePowerPercent", 0.2f, "efficiencyPercent", 0.2f, "rangePercent", 0.1f), RarityTypes.Epic);
         Reward wallUp = AddReward(Asset<LevelUpReward>("Reward_LevelUp_Wall", "coresList", List<Core>(Cores["Wall"]), "CoreHealthPercent", 0.5f), RarityTypes.Common);

@@ -351,7 +351,11 @@ public static class MainMenuScene
             "effectsButtonsObj", List(Obj("EffectsButtons", canvas.transform)), "deleteButton", ButtonObj("DeleteButton", canvas.transform),
             "resetButton", ButtonObj("DeleteAllButton", canvas.transform), "playStopButton", playStop,
             "playStopImage", playStop.GetComponent<Image>(), "playSprite", new Sprite { name = "Play" }, "stopSprite", new Sprite { name = "Stop" });
-        Set(builder, "labCanvas", canvas.GetComponent<LabCanvas>());
+        LabCanvas lab = canvas.GetComponent<LabCanvas>();
+        Set(builder, "labCanvas", lab);
+        ((Button)Get(lab, "deleteButton")).onClick.AddListener(lab.ToggleDeleteMode);
+        ((Button)Get(lab, "resetButton")).onClick.AddListener(lab.DeleteAll);
+        playStop.GetComponent<Button>().onClick.AddListener(lab.TogglePlayStop);
         return root;
     }
 

@@ -1,0 +1,342 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Analytics;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class MainMenuTests : GameTest
+{
+    [Fact]
+    public void TheIntroFadesItsLogosIntoTheMainMenuWhereTheNewsCyclesAndEscGoesBack()
+    {
+        PlayerPrefs.SetInt("GoToLab", 1);
+        Boot("wait 0.5");
+        Assert.Equal("IntroScene", SceneManager.GetActiveScene().name);
+        Assert.True(GameObject.Find("StudioLogo").GetComponent<SpriteRenderer>().color.a > 0);
+        Assert.Equal(0, PlayerPrefs.GetInt("GoToLab", 1));
+
+        Play("wait 4.5");
+        Assert.Equal("MainMenuScene", SceneManager.GetActiveScene().name);
+        string menu = ShowScreen();
+        Assert.Contains("NewsletterText: News: the lab is open", menu);
+        Assert.Contains("\nMetaPointsText: 55\n", menu);
+        Assert.Contains("DemoText: DEMO", menu);
+        Play("wait 3");
+        Assert.Contains("NewsletterText: News: modifiers", ShowScreen());
+        Play("wait 6");
+        Assert.Contains("NewsletterText: News: the lab is open", ShowScreen());
+
+        Play("press PlayUIManager.ShowPlayMenu", "wait 2");
+        Assert.True(Camera.main.transform.position.x > 29);
+        Assert.Contains("PlayBackButtonText: Back", ShowScreen());
+        Play("key Escape", "wait 3");
+        Assert.True(Math.Abs(Camera.main.transform.position.x) < 0.2f);
+        Assert.DoesNotContain("PlayBackButtonText", ShowScreen());
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void TheMissionPickerBrowsesMissionsAndKeepsTheIndexAcrossARestart()
+    {
+        BootMenu("press PlayUIManager.ShowPlayMenu", "press PlayUIManager.NextMission");
+        Assert.Contains("MissionNameText: Station Strike", ShowScreen());
+        Assert.Equal(1, PlayerPrefs.GetInt("CurrentMissionPlayCanvas"));
+        Play("press PlayUIManager.NextMission", "press PlayUIManager.NextMission");
+        Assert.Contains("MissionNameText: Survival", ShowScreen());
+        Assert.Equal(0, PlayerPrefs.GetInt("CurrentMissionPlayCanvas"));
+        Play("press PlayUIManager.PreviousMission");
+        Assert.Contains("MissionNameText: Bounty Hunt", ShowScreen());
+        Assert.Equal(2, PlayerPrefs.GetInt("CurrentMissionPlayCanvas"));
+
+        BootMenu("press PlayUIManager.ShowPlayMenu");
+        Assert.Contains("MissionDescText: Hunt down the fleeing trader convoy.", ShowScreen());
+        Assert.Equal("Mission_Bounty", Singleton<MissionDataStore>.Instance.GetCurrentMission().name);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void TheDifficultySliderSetsTheDifficultyAndTheObjective()
+    {
+        BootMenu("press PlayUIManager.ShowPlayMenu");
+        Assert.Contains("MissionDifficultyText: (Normal)", ShowScreen());
+
+        Play("press DifficultySlider/UnityEngine.UI.Slider.set_value 2");
+        Assert.Contains("MissionDifficultyText: (Hard)", ShowScreen());
+        Assert.Equal(2, PlayerPrefs.GetInt("Difficulty Type"));
+        MissionObjective objective = Singleton<MissionDataStore>.Instance.GetCurrentMissionObjective();
+        Assert.Equal(DifficultyTypes.Hard, objective.missionDiffeculty);
+        Assert.Equal("Mission_SurvivalHard", MissionImage().sprite.name);
+
+        Play("press PlayUIManager.NextMission", "press DifficultySlider/UnityEngine.UI.Slider.set_value 0");
+        Assert.Contains("MissionDifficultyText: (Easy)", ShowScreen());
+        Assert.Equal(0, PlayerPrefs.GetInt("Difficulty Type"));
+        Assert.Equal("Mission_StationDestroyEasy", MissionImage().sprite.name);
+        Assert.Equal(DifficultyTypes.Easy, Singleton<MissionDataStore>.Instance.GetCurrentMissionDifficulty().difficultyType);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void ResearchingAMissionSpendsMetaPointsAndShowsPlay()
+    {
+        BootMenu("press PlayUIManager.ShowPlayMenu", "press PlayUIManager.NextMission");
+        Assert.True(Find<Button>("ResearchButton").interactable);
+        Assert.DoesNotContain("PlayButtonText", ShowScreen());
+
+        Play("press PlayUIManager.ResearchMission");
+        Assert.Equal(5, SaveSystem.GetMetaPoints());
+        Assert.True(SaveSystem.IsSystemUnlocked("Mission_StationDestroy"));
+        string screen = ShowScreen();
+        Assert.Contains("PlayButtonText: Play", screen);
+        Assert.DoesNotContain("ResearchButtonText", screen);
+        Assert.Contains("PlayMetaPointsText: 5\n", screen);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void MissionResearchIsRefusedWithoutThePointsAndOutsideTheDemo()
+    {
+        BootMenu("press MetaEconomySystem.ModifyMetaPoints -10", "press PlayUIManager.ShowPlayMenu", "press PlayUIManager.NextMission");
+        Assert.Contains("ResearchButtonText: Research", ShowScreen());
+        Assert.False(Find<Button>("ResearchButton").interactable);
+
+        Play("press PlayUIManager.NextMission");
+        string bounty = ShowScreen();
+        Assert.Contains("MissionNameText: Bounty Hunt", bounty);
+        Assert.Contains("PlayDemoButtonText", bounty);
+        Assert.DoesNotContain("ResearchButtonText", bounty);
+        Assert.DoesNotContain("PlayButtonText", bounty);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void PlayStartsTheChosenMissionInTheGameScene()
+    {
+        BootMenu("press PlayUIManager.ShowPlayMenu", "press DifficultySlider/UnityEngine.UI.Slider.set_value 0", "press PlayUIManager.PlayButton", "wait 2");
+        Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
+        GameMissionManager mission = UnityEngine.Object.FindObjectOfType<GameMissionManager>();
+        Assert.Equal("Mission_Survival", mission.currentMission.name);
+        Assert.Equal(DifficultyTypes.Easy, mission.currentMissionDifficulty.difficultyType);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void RewardTogglesAreResearchedThenAnUntoggledRewardIsLeftOutOfPacks()
+    {
+        BootFullMenu("press MetaEconomySystem.ModifyMetaPoints 195", "press ToggleResearchUIManager.ShowMenu", "wait 2");
+        Assert.False(Find<Transform>("ToggleButtonsPanel").gameObject.activeSelf);
+        Assert.Contains("ToggleResearchText", ShowScreen());
+
+        Play("press ToggleResearchUIManager.ResearchSystem");
+        Assert.Equal(50, SaveSystem.GetMetaPoints());
+        Assert.True(SaveSystem.IsSystemUnlocked("ToggleResearches"));
+        Assert.True(Find<Transform>("ToggleButtonsPanel").gameObject.activeSelf);
+
+        // Reward_Nothing is a plain BasicReward: CanSelectReward is the pack rule itself (unlocked and toggled).
+        Reward nothing = GameScenes.Data.RewardsByName["Reward_Nothing"], damage = GameScenes.Data.RewardsByName["Reward_TurretsDamage"];
+        Play("press Toggle_Reward_Nothing/ToggleRewardController.ToggleReward");
+        Assert.Contains("ToggledRewardsCountText: 16/5", ShowScreen());
+        Assert.True(nothing.CanSelectReward());
+        Play("press ToggleResearchUIManager.ApplyButton", "wait 2");
+        Assert.Equal(0, FBPP.GetInt("Reward_NothingToggled", 1));
+        Assert.False(nothing.CanSelectReward());
+        Assert.True(damage.IsRewardToggled());
+        Assert.True(Camera.main.transform.position.x > 29);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void TogglesNeedTheResearchPointsAndFiveRewardsToApplyAndAreHiddenInTheDemo()
+    {
+        BootFullMenu("press ToggleResearchUIManager.ShowMenu");
+        Assert.False(Find<Button>("ToggleResearchButton").interactable);
+        Play("press ToggleRewardController.ToggleReward");
+        Assert.Contains("ToggledRewardsCountText: 17/5", ShowScreen());
+
+        Play("press MetaEconomySystem.ModifyMetaPoints 145");
+        Assert.True(Find<Button>("ToggleResearchButton").interactable);
+        Play("press ToggleResearchUIManager.ResearchSystem", "press ToggleResearchUIManager.ToggleNoneButton");
+        foreach (string name in new[] { "Reward_TurretsDamage", "Reward_ShipSpeed", "Reward_HQHealth", "Reward_MoveCores" })
+        {
+            Play("press Toggle_" + name + "/ToggleRewardController.ToggleReward");
+        }
+        Assert.Contains("ToggledRewardsCountText: 4/5", ShowScreen());
+        Assert.False(Find<Button>("ToggleApplyButton").interactable);
+        Play("press Toggle_Reward_Nothing/ToggleRewardController.ToggleReward");
+        Assert.True(Find<Button>("ToggleApplyButton").interactable);
+
+        BootMenu("press ToggleResearchUIManager.ShowMenu");
+        Assert.True(Find<Transform>("ToggleDemoButton").gameObject.activeSelf);
+        Assert.False(Find<Transform>("ToggleButtonsPanel").gameObject.activeSelf);
+        Assert.False(Find<Transform>("ToggleResearchPanel").gameObject.activeSelf);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void ResetModifiersTogglesEveryRewardBackOn()
+    {
+        BootFullMenu("press MetaEconomySystem.ModifyMetaPoints 145", "press ToggleResearchUIManager.ShowMenu",
+            "press ToggleResearchUIManager.ResearchSystem", "press Toggle_Reward_Nothing/ToggleRewardController.ToggleReward",
+            "press Toggle_Reward_ShipSpeed/ToggleRewardController.ToggleReward", "press ToggleResearchUIManager.ApplyButton", "wait 2");
+        Assert.False(GameScenes.Data.RewardsByName["Reward_Nothing"].CanSelectReward());
+        Assert.False(GameScenes.Data.RewardsByName["Reward_ShipSpeed"].IsRewardToggled());
+
+        Play("press PlayUIManager.ResetModifiers");
+        Assert.True(GameScenes.Data.RewardsByName["Reward_Nothing"].CanSelectReward());
+        Assert.True(GameScenes.Data.RewardsByName["Reward_ShipSpeed"].IsRewardToggled());
+        Assert.Contains("ToggledRewardsCountText: 17/5", ShowScreen());
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void TheLabOpensANodeAndShowsItsRewards()
+    {
+        BootMenu("press UpgradeTreeManager.ShowTree", "wait 3", "mouse 420 540", "click 0", "wait 2");
+        Assert.True(Find<Transform>("NodeA").Find("NodeACanvas/OpenContent").gameObject.activeInHierarchy);
+        Assert.False(Find<Transform>("NodeBCanvas").gameObject.activeSelf);
+        string node = ShowScreen();
+        Assert.Contains("NodeATitle: Duplicate part", node);
+        Assert.Contains("NodeAPrice: 30", node);
+        Assert.Contains("NodeAUnlockText: Unlock\n", node);
+        Assert.True(Camera.main.orthographicSize < 6);
+
+        Play("key Escape", "wait 2");
+        Assert.False(Find<Transform>("NodeA").Find("NodeACanvas/OpenContent").gameObject.activeInHierarchy);
+        Assert.True(Find<Transform>("NodeBCanvas").gameObject.activeSelf);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void ResearchingANodeRewardPaysItsPriceAndNamesItInAnalytics()
+    {
+        BootMenu("press UpgradeTreeManager.ShowTree", "wait 3", "mouse 420 540", "click 0", "wait 2");
+        int sentBefore = AnalyticsEvent.Sent.Count;
+        Play("press NodeA/UpgradeTreeNode.ButtonPressed");
+        Assert.True(SaveSystem.IsRewardUnlocked("Reward_DuplicateCores"));
+        Assert.Equal(25, SaveSystem.GetMetaPoints());
+        Assert.Contains("LabMetaPointsText: 25", ShowScreen());
+        var sent = AnalyticsEvent.Sent.Skip(sentBefore).Single(x => x.Name == "Lab Node Unlocked");
+        Assert.Equal("Reward_DuplicateCores", sent.Data["Reward Name"]);
+
+        // The node moves on to its next reward (55 points, more than is left).
+        string node = ShowScreen();
+        Assert.Contains("NodeATitle: HQ Cannon", node);
+        Assert.Contains("NodeAPrice: 55", node);
+        Assert.False(NodeButton("NodeA").interactable);
+
+        BootMenu();
+        Assert.Equal(25, Singleton<MetaEconomySystem>.Instance.GetCurrentMetaPoints());
+        Assert.True(GameScenes.Data.RewardsByName["Reward_DuplicateCores"].IsRewardUnlocked());
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void LabRewardsUnlockInTreeOrderAndOnlyWithThePoints()
+    {
+        BootMenu("press UpgradeTreeManager.ShowTree", "wait 3", "mouse 420 540", "click 0", "wait 2");
+        ClickAt(Find<Transform>("NodeA").Find("NodeACanvas/OpenContent/RewardSlot1").position);
+        string node = ShowScreen();
+        Assert.Contains("NodeAPrice: 55", node);
+        Assert.Contains("NodeAUnlockText: Unlock the previous one first", node);
+        Assert.False(NodeButton("NodeA").interactable);
+
+        Play("key Escape", "wait 2", "mouse 780 540", "click 0", "wait 2");
+        Assert.Contains("NodeBUnlockText: Unlock the previous one first", ShowScreen());
+        Assert.False(NodeButton("NodeB").interactable);
+
+        Play("key Escape", "wait 2", "mouse 1500 540", "click 0", "wait 2");
+        Assert.Contains("NodeDUnlockText: Full game only", ShowScreen());
+        Assert.False(NodeButton("NodeD").interactable);
+
+        Play("key Escape", "wait 2", "press MetaEconomySystem.ModifyMetaPoints -30", "mouse 420 540", "click 0", "wait 2");
+        Assert.Contains("NodeAUnlockText: Unlock\n", ShowScreen());
+        Assert.False(NodeButton("NodeA").interactable);
+        Play("press MetaEconomySystem.ModifyMetaPoints 5");
+        Assert.True(NodeButton("NodeA").interactable);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void TheChangelogShowsItsTextAndTheMenuShowsTheVersion()
+    {
+        BootMenu();
+        Assert.Contains("VersionText: Space Fleet v0.9", ShowScreen());
+
+        Play("press ChangeLogUIController.ShowChangeLog", "wait 3");
+        Assert.True(Camera.main.transform.position.y > 29);
+        string screen = ShowScreen();
+        Assert.Contains("ChangeLogText: v0.9 | - Lab upgrade tree | - Reward toggles | - Leaderboards", screen);
+        Assert.Contains("ChangeLogBackButtonText: Back", screen);
+        Assert.Equal(1f, Find<Scrollbar>("Scrollbar").value);
+
+        Play("key Escape", "wait 3");
+        Assert.True(Math.Abs(Camera.main.transform.position.y) < 0.2f);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void TheLinksOpenTheirAddressesAndAreCounted()
+    {
+        BootMenu();
+        Assert.Contains("WishlistButtonText", ShowScreen());
+        int sentBefore = AnalyticsEvent.Sent.Count;
+        TextWriter console = Console.Out;
+        var opened = new StringWriter();
+        Console.SetOut(opened);
+        try
+        {
+            Play("press MainMenuManager.OpenWishListButton", "press MainMenuManager.OpenDiscordButton", "press MainMenuManager.OpenNewsletter");
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.Equal(new[] { "OpenURL: https://store.example/app/game?utm_source=SteamDemo", "OpenURL: https://chat.example/invite/community",
+            "OpenURL: https://newsletter.example/profile/studio" }, opened.ToString().Split('\n').Where(x => x.StartsWith("OpenURL")).Select(x => x.TrimEnd('\r')));
+        Assert.Equal(new[] { "WishList Button Pressed", "Discord Button Pressed", "Newsletter Button Pressed" },
+            AnalyticsEvent.Sent.Skip(sentBefore).Select(x => x.Name));
+        Assert.Equal("Steam", AnalyticsEvent.Sent[sentBefore].Data["Platform"]);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void QuitSavesAndEndsTheGame()
+    {
+        BootMenu("press OptionMenuManager.ActivateSkipBoss", "press MainMenuManager.ExitApplication");
+        Assert.True(Host.QuitRequested);
+
+        BootMenu();
+        Assert.True(SaveSystem.GetSkipBossSetting());
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // ---- helpers ----
+    private void BootMenu(params string[] lines)
+    {
+        Boot("wait 5");
+        Assert.Equal("MainMenuScene", SceneManager.GetActiveScene().name);
+        Play(lines);
+    }
+
+    private void BootFullMenu(params string[] lines)
+    {
+        BootFullGame("wait 5");
+        Assert.Equal("MainMenuScene", SceneManager.GetActiveScene().name);
+        Play(lines);
+    }
+
+    private void ClickAt(Vector3 world)
+    {
+        Vector3 screen = Camera.main.WorldToScreenPoint(world);
+        Play(FormattableString.Invariant($"mouse {screen.x} {screen.y}"), "click 0");
+    }
+
+    private static Button NodeButton(string node) => Find<Transform>(node).Find(node + "Canvas/OpenContent/UnlockButton").GetComponent<Button>();
+
+    private static Image MissionImage() => (Image)SceneKit.Get(UnityEngine.Object.FindObjectOfType<PlayUIManager>(), "missionObjectiveImage");
+
+    private static T Find<T>(string name) where T : Component =>
+        UnityEngine.Object.FindObjectsOfType<T>(true).First(x => x.gameObject.name == name);
+}

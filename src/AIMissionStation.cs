@@ -98,7 +98,7 @@ public class AIMissionStation : MonoBehaviour
 
         // The offset is applied to the child part while the rotation goes on the pooled root, so
         // the part ends up stationRange units out at currentAngle.
-        stationPart.transform.position = Vector2.up * stationRange;
+        stationPart.transform.localPosition = Vector2.up * stationRange;
         partGO.transform.eulerAngles = new Vector3(0f, 0f, this.currentAngle);
         partGO.transform.localScale = Vector3.one;
 

@@ -93,8 +93,9 @@ public class GameMissionManager : SceneSingleton<GameMissionManager>
     public void CalculateScoreRatings(bool isPlayerWon)
     {
 
-        // A lost run adds neither rating.
-        if(!isPlayerWon) return;
+        // A lost run adds neither rating, but an endless run, which only ends lost, still rates the
+        // time survived through its bonus.
+        if(!isPlayerWon && !currentMission.isEndless) return;
 
         if(isPlayerWon   && currentMission.CanBeCompleted ){
             SceneSingleton<RatingSystemManager>.Instance.AddRating(RatingTypes.MissionCompleted,iMissionModeManager.GetMissionCompletedRating());

@@ -189,15 +189,15 @@ public class MapNodesManager : SceneSingleton<MapNodesManager>
 
     private PrefabTypes GetMapEvent(Vector3 pos)
     {
-        if (easyEvents.Contains(pos))
-        {
-            return easyEventsType[Random.Range(0, easyEventsType.Count)];
-        }
-
-        // Easy cells win even when emptyFirstLayerMapNodes is set, because they are checked first.
+        // Checked before the easy cells, which include the first layer.
         if (emptyFirstLayerMapNodes && emptyEventsPoss.Contains(pos))
         {
             return PrefabTypes.MapEvents_Empty;
+        }
+
+        if (easyEvents.Contains(pos))
+        {
+            return easyEventsType[Random.Range(0, easyEventsType.Count)];
         }
         else
         {

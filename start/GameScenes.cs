@@ -20,7 +20,6 @@ public static class GameScenes
         Host.Reset();
         Host.PersistentDataPath = dataPath;
         Directory.CreateDirectory(dataPath);
-        Host.Seed(seed);
         Host.ProductName = "Space Fleet";
         Host.Version = "0.9";
 
@@ -32,6 +31,8 @@ public static class GameScenes
             Host.RegisterScene("GameScene", () => GameScene.Build(Data));
         }
 
+        // Seeded after the data is made, so every boot with a seed plays the same.
+        Host.Seed(seed);
         SceneManager.LoadScene(0);
         Host.Step(Commands.FrameTime);
         return new Commands(output);

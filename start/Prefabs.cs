@@ -264,7 +264,7 @@ public static class Prefabs
         go.AddComponent<SortingGroup>();
         Add<AIBossUnit>(go, "maxHealth", 300f, "aIThreatLevel", threat, "aIFaction", AIFaction.Red, "scrapsCount", 10, "explosionSize", 3f,
             "formationSize", 3f, "radarConfiguration", data.ClosestRadar, "isDisableIfFar", false, "rewardPacksList", packs.ToList(),
-            "bossRating", GameData.BossRating, "bossActionRadiuos", 20f, "mapIconArrow", Child(go, "MapIconArrow"), "mapIconSpriteRenderer", Art(Child(go, "MapIcon")));
+            "bossRating", GameData.BossRating, "bossActionRadiuos", 20f, "UseActionDistance", true, "mapIconArrow", Child(go, "MapIconArrow"), "mapIconSpriteRenderer", Art(Child(go, "MapIcon")));
         Add<AIBossUnitMovement>(go, "enginePower", 2f, "maxEnginePower", 5f, "speedAfterTimerModifier", 1.5f);
         go.AddComponent<AIBossBoostSystem>();
         go.AddComponent<TweenScaleDisable>().enabled = false;
@@ -460,17 +460,23 @@ public static class Prefabs
 
         GameObject manager = Child(go, "StationMissionManager");
         manager.layer = protect ? GameData.PlayerLayer : GameData.EnemyLayer;
-        GameObject station = Child(manager, "MissionStation");
-        Art(station);
-        station.AddComponent<AutoRotator>();
-        Add<AIMissionStation>(station, "aIStationPartsList", parts, "rct", data.ClosestRadar, "radarRange", 10f);
-        GameObject rim = Child(manager, "SpawnerRim");
+        // Two stations, the second away from the origin with its own rim of spawners.
+        GameObject[] stations = { Child(manager, "MissionStation"), Child(manager, "MissionStation2", 30f, 15f) };
+        foreach (GameObject station in stations)
+        {
+            Art(station);
+            station.AddComponent<AutoRotator>();
+            Add<AIMissionStation>(station, "aIStationPartsList", parts, "rct", data.ClosestRadar, "radarRange", 10f);
+        }
+        GameObject rim = Child(manager, "SpawnerRim"), rim2 = Child(manager, "SpawnerRim2", 30f, 15f);
         Add<AutoRotator>(rim, "IsRotating", false);
+        Add<AutoRotator>(rim2, "IsRotating", false);
         Add<StationMissionManager>(manager, "stationLayer", (LayerMask)(1 << manager.layer),
             "stationsPartSpritesList", Enumerable.Range(0, 7).Select(i => new Sprite { name = "StationPart" + i }).ToList(),
-            "aIStationsList", List(station.GetComponent<AIMissionStation>()),
+            "aIStationsList", stations.Select(x => x.GetComponent<AIMissionStation>()).ToList(),
             "stationPartsHealthsList", List(new StationPartsHealth { aIThreatLevel = AIThreatLevel.Low, partHealth = 60 }, new StationPartsHealth { aIThreatLevel = AIThreatLevel.Mid, partHealth = 100 }),
-            "ActivateSpawners", !protect, "SpawnerRimsList", List(new SpawnerRims { rimObject = rim, spawnerCount = 2, spawnersYPos = 6f }));
+            "ActivateSpawners", !protect, "SpawnerRimsList", List(new SpawnerRims { rimObject = rim, spawnerCount = 2, spawnersYPos = 6f },
+                new SpawnerRims { rimObject = rim2, spawnerCount = 7, spawnersYPos = 6f }));
         Fill(go);
         return go;
     }
@@ -484,7 +490,7 @@ public static class Prefabs
         GameObject goal = Child(go, "FleetGoal");
         Art(goal);
         List<BossesFleet> fleets = escort ? List(Fleet(0.4f, PrefabTypes.AI_MiniBoss), Fleet(0.8f, PrefabTypes.AI_MidBoss))
-            : List(Fleet(0.6f, PrefabTypes.AI_MiniBoss), Fleet(0.3f, PrefabTypes.AI_MidBoss));
+            : List(Fleet(0.3f, PrefabTypes.AI_MiniBoss), Fleet(0.6f, PrefabTypes.AI_MidBoss));
         if (escort)
         {
             Add<GAModeManager>(go, "BossesFleetsList", fleets, "fleetGoalXOffset", 150f, "fleetGoal", goal.transform, "fleetGoalMapIcon", Art(Child(goal, "MapIcon")));

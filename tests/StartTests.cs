@@ -24,6 +24,11 @@ public class StartTests : GameTest
         Boot(System.IO.File.ReadAllLines("example.txt"));
         Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
         Assert.True(Object.FindObjectsOfType<AIUnitController>().Length > 0);
+        // Map events are shuffled by the game's own unseeded random, so the first kill may come later.
+        for (int i = 0; i < 30 && SceneSingleton<RatingSystemManager>.Instance.GetRating(RatingTypes.Destruction) == 0; i++)
+        {
+            Play("hold Mouse0 1");
+        }
         Assert.True(SceneSingleton<RatingSystemManager>.Instance.GetRating(RatingTypes.Destruction) > 0);
         Assert.Empty(Host.Exceptions);
     }

@@ -9,37 +9,9 @@ using Xunit;
 /// Build mode in a mission from the start: opening packs, recycling, the rewards and placing, switching,
 /// duplicating, moving and walling cores. Packs are had through InGameEconomySystem.AddScraps.
 /// </summary>
-public class BuildModeTests : GameTest
+public class BuildModeTests : MissionTest
 {
-    // From the intro to a started Survival mission (the demo's first).
-    private static readonly string[] Start = { "wait 8", "press PlayUIManager.ShowPlayMenu", "wait 2", "press PlayUIManager.PlayButton", "wait 1.5", "key Space", "wait 0.5" };
-    // One level-up, so one queued pack, then the build key.
-    private static readonly string[] OpenPack = { "press InGameEconomySystem.AddScraps 100", "key E", "wait 1" };
-
-    private static Vector3 Player => SceneSingleton<PlayerManager>.Instance.transform.position;
     private static PlayerBuildingManager Building => SceneSingleton<PlayerBuildingManager>.Instance;
-    private static PlayerCoresManager Cores => SceneSingleton<PlayerCoresManager>.Instance;
-
-    /// <summary>The pointer on ship cell (x, y) in build mode (camera on the ship, height 8).</summary>
-    private static string Cell(int x, int y) => string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", 960 + 67.5 * (x - 0.5), 540 + 67.5 * (y - 0.5));
-
-    /// <summary>Picks a reward of the open pack as its card does: the cards hide, then the reward is activated.</summary>
-    private void Take(string reward)
-    {
-        Object.FindObjectOfType<RewardSystemUIManager>().HideUI();
-        GameScenes.Data.RewardsByName[reward].ActivateReward();
-        Play("wait 0.2");
-    }
-
-    private static T Field<T>(object target, string name)
-    {
-        for (System.Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            if (field != null) return (T)field.GetValue(target);
-        }
-        throw new System.MissingFieldException(name);
-    }
 
     /// <summary>The core built on ship cell (x, y) other than the HQ, and its name.</summary>
     private static CoreController CoreAt(int x, int y) => Object.FindObjectsOfType<CoreController>()

@@ -57,6 +57,14 @@ public abstract class GameTest : IDisposable
         return Screen.ToString();
     }
 
+    /// <summary>
+    /// A serialized or private field of the game's, read as the inspector shows it.
+    /// </summary>
+    protected static T Field<T>(object target, string name)
+    {
+        return (T)SceneKit.Get(target, name);
+    }
+
     protected static void Run(float seconds)
     {
         Host.RunFor(seconds);

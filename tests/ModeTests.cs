@@ -17,8 +17,6 @@ public class ModeTests : GameTest
 
     private static T[] All<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>();
     private static Transform Player => SceneSingleton<PlayerManager>.Instance.GetPlayerTransform();
-    private static T Field<T>(object target, string name) =>
-        (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
     private static int Rating(RatingTypes type) => SceneSingleton<RatingSystemManager>.Instance.GetRating(type);
     private static AudioClip Music => Singleton<BackgroundAudioManager>.Instance.GetComponent<AudioSource>().clip;
 

@@ -21,25 +21,11 @@ namespace UnityEngine
         // ---- scenes, prefabs, assets ----
         public static void RegisterScene(string name, Action builder) => SceneManager.Register(name, builder);
 
-        // Loads a registered scene at once (SceneManager.LoadScene waits for the next Step).
-        public static void LoadSceneNow(string name)
-        {
-            int index = SceneManager.s_Scenes.FindIndex(s => s.name == name);
-            if (index < 0) Debug.LogError($"Scene '{name}' is not registered.");
-            else SceneManager.LoadNow(index);
-        }
-
         // Runs build with Awake/OnEnable deferred until it returns, as a scene load does (fields can be set first).
         public static void Build(Action build) => World.Build(build);
 
         // A prefab asset: never part of the scene (no messages, not found, not destroyed by loads); clones are live.
         public static GameObject CreatePrefab(string name) => new GameObject(name, true);
-        public static void MarkAsPrefab(GameObject go)
-        {
-            go = go.transform.root.gameObject;
-            go.m_IsPrefab = true;
-            World.RefreshTree(go);
-        }
 
         public static void RegisterResources(string path, params Object[] assets)
         {

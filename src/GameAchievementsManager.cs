@@ -12,8 +12,7 @@ public class GameAchievementsManager : Singleton<GameAchievementsManager>
     SteamStatsManager steamStatsManager;
 
     /// <summary>
-    /// Progress per achievement type. It stays null until ResetStats runs, so ResetStats must come
-    /// before any Add_AchievementTypes call.
+    /// Progress per achievement type, made by ResetStats: in Start, then at each mission's load.
     /// </summary>
     Dictionary<AchievementTypes, int> AchievementTypesDictionary;
     /// <summary>
@@ -45,6 +44,7 @@ public class GameAchievementsManager : Singleton<GameAchievementsManager>
         steamStatsManager = Singleton<SteamStatsManager>.Instance;
 
         BuildAchievements();
+        ResetStats();
     }
 
     public void ActivateAchievement(string ID)

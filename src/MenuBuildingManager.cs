@@ -391,11 +391,12 @@ public class MenuBuildingManager : MonoBehaviour, IBuilder
     }
 
     /// <summary>
-    /// Every hit under the cursor is checked, as the build area under the slots may come first.
+    /// Every hit under the cursor is checked, as the build area under the slots may come first; shields
+    /// on the core layer are skipped, as PlayerBuildingManager does, so the core beneath is found.
     /// </summary>
     private CoreController GetCoreControllerUnderMouse(){
         foreach (RaycastHit2D hit in Physics2D.RaycastAll(new Vector2(cam.ScreenToWorldPoint(Input.mousePosition).x, cam.ScreenToWorldPoint(Input.mousePosition).y), Vector2.zero,0,allowedLayerMask))
-            if (hit.collider.gameObject.layer == 6)
+            if (hit.collider.gameObject.layer == 6 && !Singleton<DetectionDataStore>.Instance.IsShieldLayer(hit.collider.gameObject))
                 return hit.transform.GetComponent<CoreController>();
 
         return null;

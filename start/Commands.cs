@@ -3,15 +3,13 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// Typed input, a stand-in for keyboard, mouse and the buttons set in the editor:
-/// wait S | key K | hold K S | down K | up K | mouse X Y | click B | button Name |
-/// press [ObjectName/]Type.Method [arg] | show
+/// wait S | key K | hold K S | down K | up K | mouse X Y | click B | button Name | slider Name V | show
 /// </summary>
 public class Commands
 {
@@ -41,7 +39,7 @@ public class Commands
             case "button": Button(words[1]); break;
             case "mouse": Host.MousePosition = new Vector3(Number(words[1]), Number(words[2]), 0); Wait(FrameTime); break;
             case "click": Click(int.Parse(words[1])); break;
-            case "press": Press(words[1], words.Length > 2 ? string.Join(" ", words.Skip(2)) : null); break;
+            case "slider": Slider(words[1], Number(words[2])); break;
             case "show": Show(); break;
             default: output.WriteLine("Unknown command: " + words[0]); break;
         }
@@ -73,56 +71,52 @@ public class Commands
     }
 
     /// <summary>
-    /// Clicks the active, interactable button on the object of that name.
+    /// Clicks the button on the object of that name, only when Unity's Selectable would take the click: active,
+    /// interactable and under no CanvasGroup that is not interactable.
     /// </summary>
     private void Button(string name)
     {
-        Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(x => x.gameObject.name == name && x.isActiveAndEnabled && x.interactable);
-        if (button == null)
+        Button button = Clickable<Button>(name);
+        if (button != null)
         {
-            output.WriteLine("No button to click: " + name);
-            return;
+            Catch(button.onClick.Invoke);
         }
+    }
+
+    /// <summary>
+    /// Moves the slider of that name to the value, as a drag does; its onValueChanged fires.
+    /// </summary>
+    private void Slider(string name, float value)
+    {
+        Slider slider = Clickable<Slider>(name);
+        if (slider != null)
+        {
+            Catch(() => slider.value = value);
+        }
+    }
+
+    private T Clickable<T>(string name) where T : Selectable
+    {
+        T[] named = UnityEngine.Object.FindObjectsOfType<T>().Where(x => x.gameObject.name == name && x.isActiveAndEnabled).ToArray();
+        T selectable = named.FirstOrDefault(x => x.interactable
+            && x.GetComponentsInParent<CanvasGroup>().All(group => !group.enabled || group.interactable));
+        if (selectable == null)
+        {
+            output.WriteLine((named.Length == 0 ? "No such " : "Can't click ") + typeof(T).Name.ToLowerInvariant() + ": " + name);
+        }
+        return selectable;
+    }
+
+    // An exception is logged and the frames go on, as in the player.
+    private void Catch(Action action)
+    {
         try
         {
-            button.onClick.Invoke();
+            action();
         }
         catch (Exception exception)
         {
             Debug.LogException(exception);
-        }
-        Wait(FrameTime);
-    }
-
-    /// <summary>
-    /// Calls a public method of the active component of that type, as a button or slider event does;
-    /// "ObjectName/Type.Method" picks the component on the object of that name. An exception is
-    /// logged and the frames go on, as in the player.
-    /// </summary>
-    public void Press(string target, string argument)
-    {
-        int slash = target.IndexOf('/'), dot = target.LastIndexOf('.');
-        string objectName = slash < 0 ? null : target.Substring(0, slash);
-        string typeName = target.Substring(slash + 1, dot - slash - 1);
-        Type type = typeof(GameManager).Assembly.GetType(typeName) ?? typeof(Host).Assembly.GetType(typeName);
-        Component component = type == null ? null : UnityEngine.Object.FindObjectsOfType<Component>()
-            .FirstOrDefault(x => type.IsInstanceOfType(x) && (objectName == null || x.gameObject.name == objectName)
-                && (!(x is Behaviour behaviour) || behaviour.isActiveAndEnabled));
-        MethodInfo method = component?.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-            .FirstOrDefault(x => x.Name == target.Substring(dot + 1) && x.GetParameters().Length == (argument == null ? 0 : 1));
-        if (method == null)
-        {
-            output.WriteLine("Nothing to press: " + target);
-            return;
-        }
-
-        try
-        {
-            method.Invoke(component, method.GetParameters().Select(x => Convert(argument, x.ParameterType)).ToArray());
-        }
-        catch (TargetInvocationException exception)
-        {
-            Debug.LogException(exception.InnerException);
         }
         Wait(FrameTime);
     }
@@ -140,13 +134,6 @@ public class Commands
             }
         }
         output.WriteLine("--");
-    }
-
-    private static object Convert(string value, Type type)
-    {
-        if (type.IsEnum) return Enum.Parse(type, value);
-        if (type == typeof(string)) return value;
-        return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
     }
 
     private static KeyCode ParseKey(string name)

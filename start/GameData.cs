@@ -19,18 +19,14 @@ public class GameData
     public const int NodeDistance = 40;
 
     // Shared with the scene builders:
-    public List<Mission> Missions = new List<Mission>();          // MissionDataStore.missionsList, >= 2 of different modes
+    public List<Mission> Missions = new List<Mission>();          // MissionDataStore.missionsList, one a mode
     public List<Mission> DemoMissions = new List<Mission>();      // a proper subset, DemoBuildManager
     public List<Reward> Rewards = new List<Reward>();             // every Reward asset (Resources "Scriptable Objects")
     public List<Reward> DemoRewards = new List<Reward>();         // a proper subset, DemoBuildManager
-    public List<Core> BuildableCores = new List<Core>();          // cores a player can place (lab sandbox buttons too)
     public List<TipObject> Tips = new List<TipObject>();          // LoadingPanelContorller.tipsList
     public RadarConfiguration ClosestRadar;                       // pickables (RewardSystemManager, ScrapsManager)
     public List<PoolPrefab> PoolPrefabs = new List<PoolPrefab>(); // MasterPool registry
 
-    // Missions of the other modes (BH, GA, SProtect, Endless): not in the menu list; a test sets one with
-    // MissionDataStore.SetTestingMission(mission, difficulty) before GameScene loads.
-    public List<Mission> OtherMissions = new List<Mission>();
     public Dictionary<string, GameObject> ModePrefabs = new Dictionary<string, GameObject>();
     public List<Difficulty> Difficulties;
     public List<MissionAIConfiguration> AIConfigurations = new List<MissionAIConfiguration>();
@@ -85,7 +81,7 @@ public class GameData
     }
 
     private IEnumerable<ScriptableObject> Assets() => Rewards.Cast<ScriptableObject>().Concat(Cores.Values).Concat(Drones.Values).Concat(RewardPacks)
-        .Concat(new ScriptableObject[] { CursedPack, HQCore }).Concat(Missions).Concat(OtherMissions).Concat(AIConfigurations).Concat(GuardUnits)
+        .Concat(new ScriptableObject[] { CursedPack, HQCore }).Concat(Missions).Concat(AIConfigurations).Concat(GuardUnits)
         .Concat(StationParts).Concat(MissionStationParts).Concat(BossParts).Concat(AICores.Select(x => x.aICore)).Concat(Radars).Concat(Tips);
 
     private void CreateSettings()
@@ -210,7 +206,6 @@ public class GameData
             "minPacksCount", 1, "maxPacksCount", 2);
         AddCore<ChipCore>("Chip_Piercing", "CoreHealth", 30f, "isChipable", false,
             "coreChip", Asset<Chip>("Chip_Piercing", "chipType", ChipTypes.Piercing, "chipObject", Prefabs.ChipObject("ChipObject_Piercing"), "chipSprite", new Sprite { name = "Chip" }));
-        BuildableCores.AddRange(new[] { "Gatling", "Cannon", "Shield", "Fuel", "Mines", "Drones", "Wall", "Pack", "Chip_Piercing" }.Select(k => Cores[k]));
     }
 
     private static GameObject FuelTank()
@@ -371,11 +366,11 @@ public class GameData
         Missions.Add(MakeMission("Mission_Survival", 0, ModePrefabs["Survival"], survival, 5f, "isTimeEndCondition", true));
         Missions.Add(MakeMission("Mission_StationDestroy", 50, ModePrefabs["StationDestroy"], station, 6f, "isOffsetPlayer", true, "playerYOffset", -25f,
             "isTimeEndCondition", true));
-        OtherMissions.Add(MakeMission("Mission_StationProtect", 150, ModePrefabs["StationProtect"], station, 4f, "isOffsetPlayer", true, "playerYOffset", -10f,
+        Missions.Add(MakeMission("Mission_StationProtect", 150, ModePrefabs["StationProtect"], station, 4f, "isOffsetPlayer", true, "playerYOffset", -10f,
             "isTimeEndCondition", true, "isPlayerWinWhenTimerIsOver", true));
         Missions.Add(MakeMission("Mission_Bounty", 150, ModePrefabs["Bounty"], convoy, 5f, "isTimeEndCondition", true));
-        OtherMissions.Add(MakeMission("Mission_Guardian", 150, ModePrefabs["Guardian"], convoy, 6f, "hasDistanceCounter", true, "isTimeEndCondition", true));
-        OtherMissions.Add(MakeMission("Mission_Endless", 200, ModePrefabs["Endless"], endless, 15f, "isEndless", true, "isTimerCountingDown", false,
+        Missions.Add(MakeMission("Mission_Guardian", 150, ModePrefabs["Guardian"], convoy, 6f, "hasDistanceCounter", true, "isTimeEndCondition", true));
+        Missions.Add(MakeMission("Mission_Endless", 200, ModePrefabs["Endless"], endless, 15f, "isEndless", true, "isTimerCountingDown", false,
             "hasBossBars", false, "CanBeCompleted", false));
         DemoMissions.AddRange(Missions.Take(2));
     }

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.Rendering;
 using UnityEngine.UI;
@@ -10,7 +11,8 @@ using static SceneKit;
 /// <summary>
 /// The GameScene as the editor lays it out: the match managers and AI spawners, the player ship, the main
 /// camera, the HUD and the menus (loading, rewards, pause, game over). The persistent stores, the pool and its
-/// prefabs come from IntroScene; GameMissionManager instantiates the mission's mode prefab under itself.
+/// prefabs come from IntroScene; GameMissionManager instantiates the mission's mode prefab under itself. The buttons
+/// and sliders call the methods that the editor wires to them; the reward cards are wired by the game itself.
 /// Creation order is the Awake order: GameHeatManager and InGameEconomySystem come before the UI that
 /// subscribes to them.
 /// </summary>
@@ -30,12 +32,12 @@ public static class GameScene
         Transform m = managers.transform;
         Add<GameHeatManager>(Obj("GameHeatManager", m));
         Add<InGameEconomySystem>(Obj("InGameEconomySystem", m));
-        Add<GameManager>(Obj("GameManager", m));
+        GameManager gameManager = Add<GameManager>(Obj("GameManager", m));
         GameMissionManager missionManager = Add<GameMissionManager>(Obj("GameMissionManager", m));
         Add<InputManager>(Obj("InputManager", m));
         GameTimeManager timeManager = Add<GameTimeManager>(Obj("GameTimeManager", m));
         Add<RatingSystemManager>(Obj("RatingSystemManager", m));
-        Add<RewardSystemManager>(Obj("RewardSystemManager", m), "radarConfiguration", data.ClosestRadar);
+        RewardSystemManager rewardManager = Add<RewardSystemManager>(Obj("RewardSystemManager", m), "radarConfiguration", data.ClosestRadar);
         Add<ScrapsManager>(Obj("ScrapsManager", m), "radarConfiguration", data.ClosestRadar);
         Add<PlayerRewardsManager>(Obj("PlayerRewardsManager", m));
         Add<PlayerTurretManager>(Obj("PlayerTurretManager", m));
@@ -198,20 +200,25 @@ public static class GameScene
         GameObject recycle = Ui("RecycleButton", rewardUI.transform).gameObject;
         recycle.AddComponent<Image>();
         Label("RecycleLabel", recycle.transform, "InGame_Recycle");
+        Button recycleButton = recycle.AddComponent<Button>();
+        recycleButton.onClick.AddListener(rewardManager.RecyclePack);
         Set(rewardUIManager, "rewardPacksUIPanelParent", Ui("RewardPacksPanel", rewardUI.transform), "CurrentRewardLayoutPos", Ui("CurrentRewardPack", rewardUI.transform),
             "ProcessText", MakeText("OpenPackText", rewardUI.transform), "rewardsCount", MakeText("PacksCount", rewardUI.transform),
-            "rewardUIPanelControllersList", cards, "recycleButton", recycle.AddComponent<Button>());
+            "rewardUIPanelControllersList", cards, "recycleButton", recycleButton);
 
         // ---- pause menu ----
         GameObject pauseMenu = Ui("PauseMenu", canvas.transform).gameObject;
         GameObject pauseButton = Ui("PauseButton", pauseMenu.transform).gameObject;
         pauseButton.AddComponent<Image>();
-        pauseButton.AddComponent<Button>();
+        pauseButton.AddComponent<Button>().onClick.AddListener(gameManager.PauseGame);
         GameObject pausePanel = Ui("PausePanel", pauseMenu.transform).gameObject;
         Image pauseBlack = MakeImage("PauseBlackPanel", pausePanel.transform);
         Transform insidePause = Ui("InsidePausePanel", pausePanel.transform);
         Label("PauseTitle", insidePause, "InGame_Paused");
-        foreach (string id in new[] { "InGame_Resume", "InGame_Restart", "InGame_Lab", "InGame_MainMenu" }) MakeButton(id.Substring(7) + "Button", insidePause, id);
+        MakeButton("ResumeButton", insidePause, "InGame_Resume", gameManager.unPauseGame);
+        MakeButton("RestartButton", insidePause, "InGame_Restart", () => gameManager.RestartGame(true));
+        MakeButton("LabButton", insidePause, "InGame_Lab", gameManager.GoToLab);
+        MakeButton("MainMenuButton", insidePause, "InGame_MainMenu", gameManager.GoToMainMenu);
         Slider[] sliders = new Slider[3];
         string[] sliderNames = { "Master", "Music", "SFX" };
         for (int i = 0; i < 3; i++)
@@ -222,8 +229,11 @@ public static class GameScene
             Add<AudioUISlider>(slider, "sliderPercent", MakeText(sliderNames[i] + "Percent", slider.transform), "slider", sliders[i]);
         }
         pausePanel.SetActive(false);
-        Add<PauseMenuManager>(pauseMenu, "PauseButton", pauseButton, "PausePanel", pausePanel, "insidePausePanel", insidePause.gameObject,
+        PauseMenuManager pauseManager = Add<PauseMenuManager>(pauseMenu, "PauseButton", pauseButton, "PausePanel", pausePanel, "insidePausePanel", insidePause.gameObject,
             "PauseBlackPanel", pauseBlack, "MasterAudioSlider", sliders[0], "MusicAudioSlider", sliders[1], "SFXAudioSlider", sliders[2]);
+        sliders[0].onValueChanged.AddListener(_ => pauseManager.MasterAudioSliderChanged());
+        sliders[1].onValueChanged.AddListener(_ => pauseManager.MusicAudioSliderChanged());
+        sliders[2].onValueChanged.AddListener(_ => pauseManager.SFXAudioSliderChanged());
 
         // ---- game over ----
         GameObject gameOverMenu = Ui("GameOverMenu", canvas.transform).gameObject;
@@ -241,7 +251,9 @@ public static class GameScene
         Label("NewRankLabel", newRank.transform, "GameOver_NewRank");
         TextMeshProUGUI rankText = MakeText("RankText", newRank.transform);
         newRank.SetActive(false);
-        foreach (string id in new[] { "InGame_Restart", "InGame_Lab", "InGame_MainMenu" }) MakeButton("GameOver" + id.Substring(7) + "Button", insideGameOver, id);
+        MakeButton("GameOverRestartButton", insideGameOver, "InGame_Restart", () => gameManager.RestartGame(false));
+        MakeButton("GameOverLabButton", insideGameOver, "InGame_Lab", gameManager.GoToLab);
+        MakeButton("GameOverMainMenuButton", insideGameOver, "InGame_MainMenu", gameManager.GoToMainMenu);
         gameOverPanel.SetActive(false);
         Add<GameOverMenuManager>(gameOverMenu, "GameOverPanel", gameOverPanel, "insideGameOverPanel", insideGameOver.gameObject,
             "GameOverBlackPanel", gameOverBlack, "socrePanelControllersList", scorePanels, "socreScorePanelController", totalPanel,
@@ -328,12 +340,12 @@ public static class GameScene
         return text;
     }
 
-    /// <summary>A button of the menu; its click is the typed `press` of the method the editor wired to it.</summary>
-    private static Button MakeButton(string name, Transform parent, string labelId)
+    /// <summary>A button of the menu, its click wired to the method as the editor does.</summary>
+    private static void MakeButton(string name, Transform parent, string labelId, UnityAction click)
     {
         GameObject button = Ui(name, parent).gameObject;
         button.AddComponent<Image>();
         Label(name.Replace("Button", "Label"), button.transform, labelId);
-        return button.AddComponent<Button>();
+        button.AddComponent<Button>().onClick.AddListener(click);
     }
 }

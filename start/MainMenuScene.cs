@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.Video;
@@ -11,7 +12,8 @@ using static SceneKit;
 /// <summary>
 /// The main menu scene as the editor lays it out: one world with a screen per camera position (menu, mission
 /// picker, reward toggles, lab tree, options, controls, changelog), the camera with its mover first so that
-/// MainMenuManager.Awake finds it, and the lab sandbox. The persistent singletons come from IntroScene.
+/// MainMenuManager.Awake finds it, and the lab sandbox. Every button's onClick and slider's onValueChanged calls
+/// the method that the editor wires to it. The persistent singletons come from IntroScene.
 /// </summary>
 public static class MainMenuScene
 {
@@ -40,15 +42,18 @@ public static class MainMenuScene
             roots.Add(events);
             events.AddComponent<EventSystem>();
 
-            roots.Add(BuildMainMenu());
-            roots.Add(BuildAnimator());
-            roots.Add(BuildPlayMenu());
-            roots.Add(BuildToggles(data));
-            roots.Add(BuildTree(data));
-            roots.Add(BuildOptions());
-            roots.Add(BuildControls());
-            roots.Add(BuildChangeLog());
-            roots.Add(BuildLabSandbox(data, camera));
+            // Made in Awake order: MainMenuManager raises the meta points before the other screens listen.
+            GameObject menu = BuildMainMenu(), animator = BuildAnimator(), play = BuildPlayMenu(), toggles = BuildToggles(data),
+                tree = BuildTree(data), options = BuildOptions(), controls = BuildControls(), changeLog = BuildChangeLog();
+            // The buttons that open another screen.
+            On(ButtonObj("PlayMenuButton", menu.transform), play.GetComponent<PlayUIManager>().ShowPlayMenu);
+            On(ButtonObj("OptionsButton", menu.transform), options.GetComponent<OptionMenuManager>().ShowOptionMenu);
+            On(ButtonObj("LabTreeButton", menu.transform), tree.GetComponent<UpgradeTreeManager>().ShowTree);
+            On(ButtonObj("ChangeLogButton", menu.transform), changeLog.GetComponent<ChangeLogUIController>().ShowChangeLog);
+            On((GameObject)Get(changeLog.GetComponent<ChangeLogUIController>(), "backButton"), menu.GetComponent<MainMenuManager>().ShowMainMenu);
+            On(ButtonObj("RewardTogglesButton", play.transform), toggles.GetComponent<ToggleResearchUIManager>().ShowMenu);
+            On(ButtonObj("ControlsButton", options.transform), controls.GetComponent<ControlUIManager>().ShowControlsMenu);
+            roots.AddRange(new[] { menu, animator, play, toggles, tree, options, controls, changeLog, BuildLabSandbox(data, camera) });
 
             foreach (GameObject root in roots)
             {
@@ -62,22 +67,27 @@ public static class MainMenuScene
     static GameObject BuildMainMenu()
     {
         GameObject root = ScreenRoot("MainMenuCanvas", MenuPos);
-        GameObject demo = Label("DemoText", root.transform, "MainMenu_Demo");
-        GameObject beta = Label("BetaText", root.transform, "MainMenu_Beta");
-        GameObject wishlist = ButtonObj("WishlistButton", root.transform, "MainMenu_Wishlist");
-        TextMeshProUGUI news = TextObj("NewsletterText", root.transform, fontOnly: true);
-        Add<MainMenuManager>(root, "mainMenuCamPos", MenuPos, "demoTextObject", demo, "betaTextObject", beta,
+        Transform t = root.transform;
+        GameObject demo = Label("DemoText", t, "MainMenu_Demo");
+        GameObject beta = Label("BetaText", t, "MainMenu_Beta");
+        GameObject wishlist = ButtonObj("WishlistButton", t, "MainMenu_Wishlist");
+        TextMeshProUGUI news = TextObj("NewsletterText", t, fontOnly: true);
+        MainMenuManager menu = Add<MainMenuManager>(root, "mainMenuCamPos", MenuPos, "demoTextObject", demo, "betaTextObject", beta,
             "steamObjectsList", List(wishlist), "NewsLetterIDsList", List("MainMenu_News1", "MainMenu_News2", "MainMenu_News3"),
             "newsletterText", news);
+        On(wishlist, menu.OpenWishListButton);
+        On(ButtonObj("DiscordButton", t), menu.OpenDiscordButton);
+        On(ButtonObj("NewsletterButton", t), menu.OpenNewsletter);
+        On(ButtonObj("QuitButton", t), menu.ExitApplication);
         Add<MetaEconomyUISystem>(root, "metaTextsList", List(TextObj("MetaPointsText", root.transform)));
         Add<VersionUIController>(Obj("Version", root.transform), "versionText", TextObj("VersionText", root.transform));
 
-        // Language buttons (J14), first in the list is the one `press LanguageChangerButton.ChangeLangauge` reaches.
+        // Language buttons (J14).
         Transform languages = Obj("LanguageButtons", root.transform).transform;
         foreach (Languages language in new[] { Languages.Russian, Languages.English, Languages.ChineseSimplified, Languages.ChineseTraditional })
         {
             GameObject button = ButtonObj("Language_" + language, languages);
-            Add<LanguageChangerButton>(button, "buttonLanguage", language, "buttonTick", Obj("Tick", button.transform));
+            On(button, Add<LanguageChangerButton>(button, "buttonLanguage", language, "buttonTick", Obj("Tick", button.transform)).ChangeLangauge);
         }
         return root;
     }
@@ -112,12 +122,19 @@ public static class MainMenuScene
 
         GameObject research = Hidden(ButtonObj("ResearchButton", t, "Play_Research"));
         GameObject scraps = Obj("ScrapsAmount", t);
-        Add<PlayUIManager>(root, "CamPos", PlayPos, "backButton", BackButton("PlayBackButton", t),
+        GameObject back = BackButton("PlayBackButton", t), play = ButtonObj("PlayButton", t, "Play_Play");
+        PlayUIManager menu = Add<PlayUIManager>(root, "CamPos", PlayPos, "backButton", back,
             "demoButton", Hidden(ButtonObj("PlayDemoButton", t, "Play_DemoOnly")),
             "missionDiffecultyText", TextObj("MissionDifficultyText", t, fontOnly: true), "missionDiffecultySlider", interval,
             "missionText", TextObj("MissionNameText", t, fontOnly: true), "missionDescText", TextObj("MissionDescText", t, fontOnly: true),
-            "playButton", ButtonObj("PlayButton", t, "Play_Play"), "researchButton", research,
+            "playButton", play, "researchButton", research,
             "costText", TextObj("MissionCostText", research.transform), "scrapsAmountUI", scraps);
+        On(back, menu.BackButton);
+        On(play, menu.PlayButton);
+        On(research, menu.ResearchMission);
+        On(ButtonObj("NextMissionButton", t), menu.NextMission);
+        On(ButtonObj("PreviousMissionButton", t), menu.PreviousMission);
+        On(ButtonObj("ResetModifiersButton", t), menu.ResetModifiers);
         Add<MetaEconomyUISystem>(root, "metaTextsList", List(TextObj("PlayMetaPointsText", scraps.transform)));
 
         GameObject board = Obj("Leaderboard", t);
@@ -148,8 +165,9 @@ public static class MainMenuScene
         Label("ToggleResearchText", researchPanel.transform, "Toggle_Research");
         GameObject researchButton = ButtonObj("ToggleResearchButton", researchPanel.transform);
         GameObject scraps = Obj("ToggleScrapsAmount", t);
-        Add<ToggleResearchUIManager>(root, "CamPos", TogglePos, "backButton", BackButton("ToggleBackButton", t),
-            "applyButton", ButtonObj("ToggleApplyButton", buttons.transform, "Toggle_Apply"),
+        GameObject back = BackButton("ToggleBackButton", t), apply = ButtonObj("ToggleApplyButton", buttons.transform, "Toggle_Apply");
+        ToggleResearchUIManager menu = Add<ToggleResearchUIManager>(root, "CamPos", TogglePos, "backButton", back,
+            "applyButton", apply,
             "rewardsCountText", TextObj("ToggledRewardsCountText", t),
             "playRewardsActivated", Label("ModifiersActiveText", t, "Toggle_ModifiersActive"),
             "playRewardsDeActivated", Label("AllRewardsOnText", t, "Toggle_AllRewardsOn"),
@@ -157,14 +175,19 @@ public static class MainMenuScene
             "buttonsPanel", buttons, "ResearchPanel", researchPanel, "ResearchButton", researchButton,
             "scrapsAmountUI", scraps, "demoButton", Hidden(ButtonObj("ToggleDemoButton", t, "Toggle_DemoOnly")));
         Add<MetaEconomyUISystem>(root, "metaTextsList", List(TextObj("ToggleMetaPointsText", scraps.transform)));
+        On(back, menu.BackButton);
+        On(apply, menu.ApplyButton);
+        On(researchButton, menu.ResearchSystem);
+        On(ButtonObj("ToggleAllButton", buttons.transform), menu.ToggleAllButton);
+        On(ButtonObj("ToggleNoneButton", buttons.transform), menu.ToggleNoneButton);
 
         // One toggle per reward: Apply needs RewardDataStore.MinToggableRewards (5) toggled controllers.
         Transform grid = Obj("RewardToggles", t).transform;
         foreach (Reward reward in data.Rewards)
         {
             GameObject toggle = ButtonObj("Toggle_" + reward.name, grid);
-            Add<ToggleRewardController>(toggle, "rewardsList", List(reward), "rewardLock", Obj("Lock", toggle.transform),
-                "canvasGroup", toggle.AddComponent<CanvasGroup>(), "rewardButton", toggle);
+            On(toggle, Add<ToggleRewardController>(toggle, "rewardsList", List(reward), "rewardLock", Obj("Lock", toggle.transform),
+                "canvasGroup", toggle.AddComponent<CanvasGroup>(), "rewardButton", toggle).ToggleReward);
         }
         return root;
     }
@@ -174,10 +197,11 @@ public static class MainMenuScene
     {
         GameObject root = ScreenRoot("UpgradeTree", TreePos);
         GameObject meta = Obj("LabMetaPoints", root.transform);
-        Add<UpgradeTreeManager>(root, "backButton", BackButton("TreeBackButton", root.transform, active: true),
+        GameObject back = BackButton("TreeBackButton", root.transform, active: true);
+        On(back, Add<UpgradeTreeManager>(root, "backButton", back,
             "RarityObject", Obj("RarityLegend", root.transform), "MetaPointsObject", meta, "TreeCamPos", TreePos,
             "nodeActiveLayerMask", (LayerMask)~(1 << NodeLayer), "nodeDeactiveLayerMask", (LayerMask)(-1),
-            "zoomInOffset", new Vector3(3, 0, 0), "zoomInSize", 5f);
+            "zoomInOffset", new Vector3(3, 0, 0), "zoomInSize", 5f).DeActivateTree);
         Add<MetaEconomyUISystem>(meta, "metaTextsList", List(TextObj("LabMetaPointsText", meta.transform)));
 
         // The nodes in a row 6 apart round the tree's centre, chained in tree order: each needs the previous one's main reward.
@@ -219,7 +243,7 @@ public static class MainMenuScene
                 "statBars", Enumerable.Range(0, 5).Select(b => Obj("Bar" + b, row.transform).AddComponent<Image>()).ToList()));
         }
         GameObject desc = Obj("DescPanel", active.transform);
-        GameObject unlock = ButtonObj("UnlockButton", active.transform);
+        GameObject unlock = ButtonObj(name + "UnlockButton", active.transform), back = ButtonObj(name + "BackButton", active.transform);
         GameObject price = Obj("PricePanel", active.transform);
 
         UpgradeTreeNode component = Add<UpgradeTreeNode>(node, "nodeBaseValue", baseValue, "previousUpgradeTreeNode", previous,
@@ -231,7 +255,9 @@ public static class MainMenuScene
             "unlockButton", unlock, "unlockButtonText", TextObj(name + "UnlockText", unlock.transform),
             "unlockButtonPricePanel", price, "unlockPriceText", TextObj(name + "Price", price.transform),
             "unlockActiveButtonPricePanel", activePrice, "unlockActivePriceText", TextObj(name + "ClosedPrice", activePrice.transform),
-            "backButton", ButtonObj(name + "BackButton", active.transform));
+            "backButton", back);
+        On(unlock, component.ButtonPressed);
+        On(back, component.DeactivateNode);
         return component;
     }
 
@@ -251,6 +277,9 @@ public static class MainMenuScene
         GameObject root = ScreenRoot("OptionsCanvas", OptionPos);
         Transform t = root.transform;
         Slider master = VolumeSlider("MasterVolume", t), music = VolumeSlider("MusicVolume", t), sfx = VolumeSlider("SFXVolume", t);
+        GameObject apply = ButtonObj("OptionsApplyButton", t), back = BackButton("OptionsBackButton", t), reset = ButtonObj("ResetProgressButton", t),
+            confirm = ButtonObj("ConfirmResetButton", t), skipOff = ButtonObj("SkipBossOffButton", t, "Options_SkipBossOff"),
+            skipOn = ButtonObj("SkipBossOnButton", t, "Options_SkipBossOn");
         OptionMenuManager options = Add<OptionMenuManager>(root, "OptionCamPos", OptionPos, "canvasGroup", root.AddComponent<CanvasGroup>(),
             "resolutions", List(Res(1280, 720), Res(1600, 900), Res(1920, 1080), Res(2560, 1440)),
             "screenModesList", List(Mode("Options_Fullscreen", FullScreenMode.ExclusiveFullScreen),
@@ -260,10 +289,20 @@ public static class MainMenuScene
             "resolutionText", TextObj("ResolutionText", t), "screenModeText", TextObj("ScreenModeText", t, fontOnly: true),
             "languageText", TextObj("LanguageText", t, fontOnly: true),
             "MasterAudioSlider", master, "MusicAudioSlider", music, "SFXAudioSlider", sfx,
-            "applyButton", ButtonObj("OptionsApplyButton", t), "backButton", BackButton("OptionsBackButton", t),
-            "ResetButton", ButtonObj("ResetProgressButton", t), "ApplyResetButton", ButtonObj("ConfirmResetButton", t),
-            "activateSkipBossButton", ButtonObj("SkipBossOffButton", t, "Options_SkipBossOff"),
-            "deactivateSkipBossButton", ButtonObj("SkipBossOnButton", t, "Options_SkipBossOn"));
+            "applyButton", apply, "backButton", back, "ResetButton", reset, "ApplyResetButton", confirm,
+            "activateSkipBossButton", skipOff, "deactivateSkipBossButton", skipOn);
+        On(apply, options.ApplySettingsButton);
+        On(back, options.BackButton);
+        On(reset, options.ResettButton);
+        On(confirm, options.ApplyResettButton);
+        On(skipOff, options.ActivateSkipBoss);
+        On(skipOn, options.DeActivateSkipBoss);
+        On(ButtonObj("ResolutionLeftButton", t), options.LeftResolution);
+        On(ButtonObj("ResolutionRightButton", t), options.RightResolution);
+        On(ButtonObj("ScreenModeLeftButton", t), options.LefScreenMode);
+        On(ButtonObj("ScreenModeRightButton", t), options.RighScreenMode);
+        On(ButtonObj("LanguageLeftButton", t), options.LeftLanguage);
+        On(ButtonObj("LanguageRightButton", t), options.RightLanguage);
         master.onValueChanged.AddListener(_ => options.MasterAudioSliderChanged());
         music.onValueChanged.AddListener(_ => options.MusicAudioSliderChanged());
         sfx.onValueChanged.AddListener(_ => options.SFXAudioSliderChanged());
@@ -282,7 +321,7 @@ public static class MainMenuScene
     static ScreenMode Mode(string id, FullScreenMode mode) => new ScreenMode { Text = id, screenMode = mode };
     static LanguageOption Lang(string id, Languages language) => new LanguageOption { Text = id, Language = language };
 
-    // ---- J17: controls, rows made from the prefab when the menu first opens ----
+    // ---- J17: controls, rows made from the prefab when the menu first opens (ControlRowWiring names and wires each) ----
     static GameObject BuildControls()
     {
         if (controlsRowPrefab == null)
@@ -292,13 +331,17 @@ public static class MainMenuScene
             GameObject key = ButtonObj("ControlKeyButton", controlsRowPrefab.transform);
             Add<ControlUIContainer>(controlsRowPrefab, "containerTitle", title, "containerKeyCode", TextObj("ControlKey", key.transform),
                 "containerKeyCodeButton", key);
+            controlsRowPrefab.AddComponent<ControlRowWiring>();
             FillAll(controlsRowPrefab);
         }
 
         GameObject root = ScreenRoot("ControlsCanvas", ControlsPos);
-        Add<ControlUIManager>(root, "OptionCamPos", ControlsPos, "backButton", BackButton("ControlsBackButton", root.transform),
-            "ApplyButton", ButtonObj("ControlsApplyButton", root.transform), "ControlsContainerParent", Obj("ControlRows", root.transform),
-            "controlsContainerObject", controlsRowPrefab);
+        GameObject back = BackButton("ControlsBackButton", root.transform), apply = ButtonObj("ControlsApplyButton", root.transform);
+        ControlUIManager controls = Add<ControlUIManager>(root, "OptionCamPos", ControlsPos, "backButton", back,
+            "ApplyButton", apply, "ControlsContainerParent", Obj("ControlRows", root.transform), "controlsContainerObject", controlsRowPrefab);
+        On(back, controls.BackButton);
+        On(apply, controls.ApplyControlsValues);
+        On(ButtonObj("ControlsResetButton", root.transform), controls.ResetButton);
         return root;
     }
 
@@ -337,25 +380,30 @@ public static class MainMenuScene
         GameObject canvas = Obj("LabCanvas", root.transform);
         MenuBuildingManager builder = Add<MenuBuildingManager>(root, "cam", camera, "allowedLayerMask", (LayerMask)((1 << SandboxLayer) | (1 << CoreLayer)),
             "coresHolder", holder.transform, "snappingDistance", 1f, "hologramTransforms", holograms);
-        var turrets = new List<GameObject>();
-        foreach (Core core in data.BuildableCores)
+        GameObject categories = Obj("CategoryPanel", canvas.transform), picks = Obj("PicksPanel", canvas.transform);
+        // The pieces that the menu scene can hold: Fuel, Drones and Pack need a mission's managers.
+        List<GameObject> Picks(params string[] cores) => cores.Select(name =>
         {
-            GameObject pick = ButtonObj("Pick_" + core.name, canvas.transform);
+            GameObject pick = ButtonObj("Pick_Core_" + name, picks.transform);
             Add<PickButton>(pick, "button", pick, "lockImage", Obj("Lock", pick.transform));
-            pick.GetComponent<Button>().onClick.AddListener(() => builder.SpawnShipPiece(core));
-            turrets.Add(pick);
-        }
-        GameObject playStop = ButtonObj("PlayStopButton", canvas.transform);
-        Add<LabCanvas>(canvas, "menuBuildingManager", builder, "categoryPanelCG", Obj("CategoryPanel", canvas.transform).AddComponent<CanvasGroup>(),
-            "picksPanelCG", Obj("PicksPanel", canvas.transform).AddComponent<CanvasGroup>(), "turretsButtonsObj", turrets,
-            "effectsButtonsObj", List(Obj("EffectsButtons", canvas.transform)), "deleteButton", ButtonObj("DeleteButton", canvas.transform),
-            "resetButton", ButtonObj("DeleteAllButton", canvas.transform), "playStopButton", playStop,
+            On(pick, () => builder.SpawnShipPiece(data.Cores[name]));
+            return pick;
+        }).ToList();
+        List<GameObject> turrets = Picks("Gatling", "Cannon"), effects = Picks("Shield", "Wall", "Chip_Piercing", "Mines");
+        effects.ForEach(x => x.SetActive(false));
+        GameObject playStop = ButtonObj("PlayStopButton", canvas.transform), delete = ButtonObj("DeleteButton", canvas.transform),
+            deleteAll = ButtonObj("DeleteAllButton", canvas.transform), turretsButton = ButtonObj("TurretsButton", categories.transform),
+            effectsButton = ButtonObj("EffectsButton", categories.transform);
+        LabCanvas lab = Add<LabCanvas>(canvas, "menuBuildingManager", builder, "categoryPanelCG", categories.AddComponent<CanvasGroup>(),
+            "picksPanelCG", picks.AddComponent<CanvasGroup>(), "turretsButtonsObj", turrets, "effectsButtonsObj", effects,
+            "deleteButton", delete, "resetButton", deleteAll, "playStopButton", playStop,
             "playStopImage", playStop.GetComponent<Image>(), "playSprite", new Sprite { name = "Play" }, "stopSprite", new Sprite { name = "Stop" });
-        LabCanvas lab = canvas.GetComponent<LabCanvas>();
         Set(builder, "labCanvas", lab);
-        ((Button)Get(lab, "deleteButton")).onClick.AddListener(lab.ToggleDeleteMode);
-        ((Button)Get(lab, "resetButton")).onClick.AddListener(lab.DeleteAll);
-        playStop.GetComponent<Button>().onClick.AddListener(lab.TogglePlayStop);
+        On(delete, lab.ToggleDeleteMode);
+        On(deleteAll, lab.DeleteAll);
+        On(playStop, lab.TogglePlayStop);
+        On(turretsButton, lab.ShowTurrets);
+        On(effectsButton, lab.ShowEffects);
         return root;
     }
 
@@ -402,6 +450,8 @@ public static class MainMenuScene
         else go.SetActive(false);
         return go;
     }
+
+    static void On(GameObject button, UnityAction click) => button.GetComponent<Button>().onClick.AddListener(click);
 
     static GameObject Hidden(GameObject go)
     {

@@ -29,7 +29,8 @@ public class BuildModeTests : MissionTest
         Play("hold D 1");
         Assert.True(Player.x > 0.5f);
 
-        Play("wait 1", "press InGameEconomySystem.AddScraps 1");
+        Play("wait 1");
+        Scraps(1);
         Assert.Contains("PacksCount: 1", ShowScreen());
         Play("key E", "wait 1");
         string cards = ShowScreen();
@@ -45,13 +46,13 @@ public class BuildModeTests : MissionTest
         Assert.Null(GameObject.Find("PausePanel"));
 
         // A pack queued while one is open gets its icon from the UI_RewardPack pool (SLIPS 2) and opens next.
-        Play("press InGameEconomySystem.AddScraps 1");
+        Scraps(1);
         Assert.Contains("PacksCount: 1", ShowScreen());
-        Play("press RewardSystemManager.RecyclePack", "wait 1");
+        Play("button RecycleButton", "wait 1");
         Assert.True(game.IsBuildingMode());
         Assert.Contains("RewardCard1Title: ", ShowScreen());
         Assert.Contains("PacksCount: 0", ShowScreen());
-        Play("press RewardSystemManager.RecyclePack", "wait 1");
+        Play("button RecycleButton", "wait 1");
         Assert.False(game.IsBuildingMode());
         Assert.Equal(1f, Time.timeScale);
         Assert.NotNull(GameObject.Find("PauseButton"));
@@ -64,18 +65,19 @@ public class BuildModeTests : MissionTest
         Boot(Start);
         InGameEconomySystem economy = SceneSingleton<InGameEconomySystem>.Instance;
         Slider xp = Object.FindObjectOfType<InGameEconomyUISystem>().GetComponentInChildren<Slider>();
-        Play("press InGameEconomySystem.AddScraps 1", "press InGameEconomySystem.AddScraps 1", "key E", "wait 1");
+        Scraps(1, 1);
+        Play("key E", "wait 1");
         Assert.Equal(2, economy.GetCurretLevel());
         Assert.Equal(2f, xp.maxValue); // round(1.25 x 2 queued packs)
 
-        Play("press RewardSystemManager.RecyclePack", "wait 1.5");
+        Play("button RecycleButton", "wait 1.5");
         Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith("Object_Scrap("));
         // The pack cost read by the recycle (1.25 x 0 cores) leaves the threshold alone (SLIPS 5):
         // one scrap does not level up, the bar's two do.
         Assert.Equal(2f, xp.maxValue);
-        Play("press InGameEconomySystem.AddScraps 1");
+        Scraps(1);
         Assert.Equal(2, economy.GetCurretLevel());
-        Play("press InGameEconomySystem.AddScraps 1");
+        Scraps(1);
         Assert.Equal(3, economy.GetCurretLevel());
         Assert.Empty(Host.Exceptions);
     }
@@ -84,7 +86,7 @@ public class BuildModeTests : MissionTest
     public void AHeldCoreIsBuiltOnlyOnAFreeCellNextToTheShip()
     {
         Boot(Start);
-        Play(OpenPack);
+        OpenPack();
         Take("Reward_Block_Gatling");
         Assert.True(Building.IsHoldingCore());
         Play(Cell(0, 0), "click 0", Cell(5, 0), "click 0");
@@ -106,7 +108,7 @@ public class BuildModeTests : MissionTest
         Boot(Start);
         Core gatling = GameScenes.Data.Cores["Gatling"];
         // A row (2,0)-(3,0)-(4,0): when (2,0) is shot down, the two it held to the HQ go with it.
-        Play(OpenPack);
+        OpenPack();
         Take("Reward_Block_Gatling");
         Building.SpawnShipPiece(gatling); // queued, as a block reward of several cores does
         Building.SpawnShipPiece(gatling);
@@ -119,7 +121,7 @@ public class BuildModeTests : MissionTest
 
         // 60 cores fill the 8 x 8 square around the HQ (each cell next to one built before it); then
         // no block or duplicate reward can be picked.
-        Play(OpenPack);
+        OpenPack();
         Take("Reward_Block_Gatling");
         for (int i = 1; i < 60; i++) Building.SpawnShipPiece(gatling);
         var order = new System.Collections.Generic.List<(int x, int y)> { (0, 0), (1, 0), (0, 1), (1, 1) };
@@ -142,7 +144,8 @@ public class BuildModeTests : MissionTest
     public void CountRewardsDuplicateSwitchMoveAndWallCoresButNeverTheHQ()
     {
         Boot(Start);
-        Play("press InGameEconomySystem.AddScraps 100", "press InGameEconomySystem.AddScraps 100", "press InGameEconomySystem.AddScraps 100", "key E", "wait 1");
+        Scraps(100, 100, 100);
+        Play("key E", "wait 1");
         Take("Reward_Block_Gatling");
         Play(Cell(2, 0), "click 0", "wait 1");
         Take("Reward_Block_Fuel");
@@ -151,8 +154,8 @@ public class BuildModeTests : MissionTest
         Play(Cell(-1, 0), "click 0", "wait 1");
         Assert.False(SceneSingleton<GameManager>.Instance.IsBuildingMode());
 
-        Play("press InGameEconomySystem.AddScraps 100", "press InGameEconomySystem.AddScraps 100", "press InGameEconomySystem.AddScraps 100",
-            "press InGameEconomySystem.AddScraps 100", "key E", "wait 1");
+        Scraps(100, 100, 100, 100);
+        Play("key E", "wait 1");
         // Duplicate: the HQ is no pick; a copy of the Gatling is built at (2, 1).
         Take("Reward_DuplicateCores");
         Play(Cell(0, 0), "click 0");
@@ -200,7 +203,8 @@ public class BuildModeTests : MissionTest
         void Activate(string reward) { rewards[reward].ActivateReward(); Play("wait 0.5"); }
 
         // Block rewards (the first from its card) hand a core to place; a count reward walls two cores.
-        Play("press InGameEconomySystem.AddScraps 100", "press InGameEconomySystem.AddScraps 100", "press InGameEconomySystem.AddScraps 100", "key E", "wait 1");
+        Scraps(100, 100, 100);
+        Play("key E", "wait 1");
         Object.FindObjectsOfType<RewardUIPanelController>().First(card => card.name == "RewardCard1").SetPanelReward(rewards["Reward_Block_Gatling"]);
         Play("button RewardCard1", Cell(2, 0), "click 0", "wait 1");
         Take("Reward_Block_Mines");

@@ -65,6 +65,9 @@ public abstract class GameTest : IDisposable
         return (T)SceneKit.Get(target, name);
     }
 
+    /// <summary>Meta points, which a run's end gives: the game's own call, as no button makes it.</summary>
+    protected static void MetaPoints(int points) => Singleton<MetaEconomySystem>.Instance.ModifyMetaPoints(points);
+
     protected static void Run(float seconds)
     {
         Host.RunFor(seconds);

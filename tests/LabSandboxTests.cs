@@ -12,7 +12,7 @@ public class LabSandboxTests : GameTest
     public void TheLabSandboxBuildsDropsDeletesPlaysAndClearsPieces()
     {
         // Two gatlings and a cannon on the grid round the origin (60 px a cell), then the held piece is dropped.
-        Boot("wait 8", "press LabCanvas.ShowTurrets", "button Pick_Core_Gatling", "mouse 900 540", "click 0", "mouse 960 540", "click 0",
+        Boot("wait 8", "button TurretsButton", "button Pick_Core_Gatling", "mouse 900 540", "click 0", "mouse 960 540", "click 0",
             "button Pick_Core_Cannon", "mouse 1020 540", "click 0", "click 1");
         Assert.Equal("MainMenuScene", SceneManager.GetActiveScene().name);
         Assert.Equal(new[] { "Core_Cannon 1,0", "Core_Gatling -1,0", "Core_Gatling 0,0" }, Pieces());
@@ -39,9 +39,41 @@ public class LabSandboxTests : GameTest
     }
 
     [Fact]
+    public void EveryEffectPiecePlacesComesBackAfterPlayAndStopAndIsDeleted()
+    {
+        // Shield, Wall, Chip and Mines in a row; then play (the pick and category buttons locked), pieces at work, and stop.
+        string[] cores = { "Shield", "Wall", "Chip_Piercing", "Mines" };
+        string[] placed = cores.Select((core, i) => "Core_" + core + " " + (i - 1) + ",0").OrderBy(x => x, StringComparer.Ordinal).ToArray();
+        Boot("wait 8", "button EffectsButton");
+        void PlaceAll()
+        {
+            for (int i = 0; i < cores.Length; i++) Play("button Pick_Core_" + cores[i], "mouse " + (900 + 60 * i) + " 540", "click 0");
+            Play("click 1");
+            Assert.Equal(placed, Pieces());
+        }
+        PlaceAll();
+        Screen.GetStringBuilder().Clear();
+        Play("button PlayStopButton", "button Pick_Core_Shield", "button TurretsButton", "wait 3");
+        Assert.Equal("Can't click button: Pick_Core_Shield\nCan't click button: TurretsButton\n", Screen.ToString().Replace("\r", ""));
+        Play("button PlayStopButton");
+        Assert.Equal(placed, Pieces());
+
+        // Delete mode takes them one by one, Delete all all at once.
+        Play("button DeleteButton");
+        for (int i = 0; i < cores.Length; i++) Play("mouse " + (900 + 60 * i) + " 540", "click 0");
+        Play("button DeleteButton");
+        Assert.Empty(Pieces());
+        PlaceAll();
+        Play("button DeleteAllButton");
+        Assert.Empty(Pieces());
+        Assert.Empty(Object.FindObjectsOfType<CoreController>(true));
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
     public void F1HidesAndShowsTheMissionUI()
     {
-        Boot("wait 8", "press PlayUIManager.ShowPlayMenu", "wait 2", "press PlayUIManager.PlayButton", "wait 2", "key F1");
+        Boot("wait 8", "button PlayMenuButton", "wait 2", "button PlayButton", "wait 2", "key F1");
         Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
         CanvasGroup canvas = GameObject.Find("GameCanvas").GetComponent<CanvasGroup>();
         Assert.Equal(0f, canvas.alpha);

@@ -29,7 +29,7 @@ public class MainMenuTests : GameTest
         Play("wait 6");
         Assert.Contains("NewsletterText: News: the lab is open", ShowScreen());
 
-        Play("press PlayUIManager.ShowPlayMenu", "wait 2");
+        Play("button PlayMenuButton", "wait 2");
         Assert.True(Camera.main.transform.position.x > 29);
         Assert.Contains("PlayBackButtonText: Back", ShowScreen());
         Play("key Escape", "wait 3");
@@ -41,36 +41,36 @@ public class MainMenuTests : GameTest
     [Fact]
     public void TheMissionPickerBrowsesMissionsAndKeepsTheIndexAcrossARestart()
     {
-        BootMenu("press PlayUIManager.ShowPlayMenu", "press PlayUIManager.NextMission");
+        BootMenu("button PlayMenuButton", "button NextMissionButton");
         Assert.Contains("MissionNameText: Station Strike", ShowScreen());
         Assert.Equal(1, PlayerPrefs.GetInt("CurrentMissionPlayCanvas"));
-        Play("press PlayUIManager.NextMission", "press PlayUIManager.NextMission");
+        Play("button PreviousMissionButton");
         Assert.Contains("MissionNameText: Survival", ShowScreen());
         Assert.Equal(0, PlayerPrefs.GetInt("CurrentMissionPlayCanvas"));
-        Play("press PlayUIManager.PreviousMission");
-        Assert.Contains("MissionNameText: Bounty Hunt", ShowScreen());
-        Assert.Equal(2, PlayerPrefs.GetInt("CurrentMissionPlayCanvas"));
+        Play("button PreviousMissionButton");
+        Assert.Contains("MissionNameText: Endless", ShowScreen());
+        Assert.Equal(5, PlayerPrefs.GetInt("CurrentMissionPlayCanvas"));
 
-        BootMenu("press PlayUIManager.ShowPlayMenu");
-        Assert.Contains("MissionDescText: Hunt down the fleeing trader convoy.", ShowScreen());
-        Assert.Equal("Mission_Bounty", Singleton<MissionDataStore>.Instance.GetCurrentMission().name);
+        BootMenu("button PlayMenuButton");
+        Assert.Contains("MissionDescText: Survive as long as you can.", ShowScreen());
+        Assert.Equal("Mission_Endless", Singleton<MissionDataStore>.Instance.GetCurrentMission().name);
         Assert.Empty(Host.Exceptions);
     }
 
     [Fact]
     public void TheDifficultySliderSetsTheDifficultyAndTheObjective()
     {
-        BootMenu("press PlayUIManager.ShowPlayMenu");
+        BootMenu("button PlayMenuButton");
         Assert.Contains("MissionDifficultyText: (Normal)", ShowScreen());
 
-        Play("press DifficultySlider/UnityEngine.UI.Slider.set_value 2");
+        Play("slider DifficultySlider 2");
         Assert.Contains("MissionDifficultyText: (Hard)", ShowScreen());
         Assert.Equal(2, PlayerPrefs.GetInt("Difficulty Type"));
         MissionObjective objective = Singleton<MissionDataStore>.Instance.GetCurrentMissionObjective();
         Assert.Equal(DifficultyTypes.Hard, objective.missionDiffeculty);
         Assert.Equal("Mission_SurvivalHard", MissionImage().sprite.name);
 
-        Play("press PlayUIManager.NextMission", "press DifficultySlider/UnityEngine.UI.Slider.set_value 0");
+        Play("button NextMissionButton", "slider DifficultySlider 0");
         Assert.Contains("MissionDifficultyText: (Easy)", ShowScreen());
         Assert.Equal(0, PlayerPrefs.GetInt("Difficulty Type"));
         Assert.Equal("Mission_StationDestroyEasy", MissionImage().sprite.name);
@@ -81,11 +81,11 @@ public class MainMenuTests : GameTest
     [Fact]
     public void ResearchingAMissionSpendsMetaPointsAndShowsPlay()
     {
-        BootMenu("press PlayUIManager.ShowPlayMenu", "press PlayUIManager.NextMission");
+        BootMenu("button PlayMenuButton", "button NextMissionButton");
         Assert.True(Find<Button>("ResearchButton").interactable);
         Assert.DoesNotContain("PlayButtonText", ShowScreen());
 
-        Play("press PlayUIManager.ResearchMission");
+        Play("button ResearchButton");
         Assert.Equal(5, SaveSystem.GetMetaPoints());
         Assert.True(SaveSystem.IsSystemUnlocked("Mission_StationDestroy"));
         string screen = ShowScreen();
@@ -96,25 +96,38 @@ public class MainMenuTests : GameTest
     }
 
     [Fact]
-    public void MissionResearchIsRefusedWithoutThePointsAndOutsideTheDemo()
+    public void TheDemoRefusesAResearchWithoutThePointsAndAnyStartOfAMissionOutsideItsList()
     {
-        BootMenu("press MetaEconomySystem.ModifyMetaPoints -10", "press PlayUIManager.ShowPlayMenu", "press PlayUIManager.NextMission");
+        BootMenu();
+        MetaPoints(-10);
+        Play("button PlayMenuButton", "button NextMissionButton");
         Assert.Contains("ResearchButtonText: Research", ShowScreen());
         Assert.False(Find<Button>("ResearchButton").interactable);
+        Screen.GetStringBuilder().Clear();
+        Play("button ResearchButton", "button PlayButton");
+        Assert.Equal("Can't click button: ResearchButton\nNo such button: PlayButton\n", Screen.ToString().Replace("\r", ""));
+        Assert.Equal(45, SaveSystem.GetMetaPoints());
+        Assert.False(SaveSystem.IsSystemUnlocked("Mission_StationDestroy"));
 
-        Play("press PlayUIManager.NextMission");
-        string bounty = ShowScreen();
-        Assert.Contains("MissionNameText: Bounty Hunt", bounty);
-        Assert.Contains("PlayDemoButtonText", bounty);
-        Assert.DoesNotContain("ResearchButtonText", bounty);
-        Assert.DoesNotContain("PlayButtonText", bounty);
+        // Past the demo's two missions only the demo button shows, whatever the points.
+        MetaPoints(1000);
+        Play("button NextMissionButton");
+        string outside = ShowScreen();
+        Assert.Contains("MissionNameText: Station Defense", outside);
+        Assert.Contains("PlayDemoButtonText", outside);
+        Assert.DoesNotContain("ResearchButtonText", outside);
+        Assert.DoesNotContain("PlayButtonText", outside);
+        Play("button ResearchButton", "button PlayButton", "button PlayDemoButton", "key Return", "key Space", "click 0", "wait 3");
+        Assert.Equal("MainMenuScene", SceneManager.GetActiveScene().name);
+        Assert.False(SaveSystem.IsSystemUnlocked("Mission_StationProtect"));
+        Assert.Equal(1045, SaveSystem.GetMetaPoints());
         Assert.Empty(Host.Exceptions);
     }
 
     [Fact]
     public void PlayStartsTheChosenMissionInTheGameScene()
     {
-        BootMenu("press PlayUIManager.ShowPlayMenu", "press DifficultySlider/UnityEngine.UI.Slider.set_value 0", "press PlayUIManager.PlayButton", "wait 2");
+        BootMenu("button PlayMenuButton", "slider DifficultySlider 0", "button PlayButton", "wait 2");
         Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
         GameMissionManager mission = UnityEngine.Object.FindObjectOfType<GameMissionManager>();
         Assert.Equal("Mission_Survival", mission.currentMission.name);
@@ -125,21 +138,23 @@ public class MainMenuTests : GameTest
     [Fact]
     public void RewardTogglesAreResearchedThenAnUntoggledRewardIsLeftOutOfPacks()
     {
-        BootFullMenu("press MetaEconomySystem.ModifyMetaPoints 195", "press ToggleResearchUIManager.ShowMenu", "wait 2");
+        BootFullMenu();
+        MetaPoints(195);
+        Play("button RewardTogglesButton", "wait 2");
         Assert.False(Find<Transform>("ToggleButtonsPanel").gameObject.activeSelf);
         Assert.Contains("ToggleResearchText", ShowScreen());
 
-        Play("press ToggleResearchUIManager.ResearchSystem");
+        Play("button ToggleResearchButton");
         Assert.Equal(50, SaveSystem.GetMetaPoints());
         Assert.True(SaveSystem.IsSystemUnlocked("ToggleResearches"));
         Assert.True(Find<Transform>("ToggleButtonsPanel").gameObject.activeSelf);
 
         // Reward_Nothing is a plain BasicReward: CanSelectReward is the pack rule itself (unlocked and toggled).
         Reward nothing = GameScenes.Data.RewardsByName["Reward_Nothing"], damage = GameScenes.Data.RewardsByName["Reward_TurretsDamage"];
-        Play("press Toggle_Reward_Nothing/ToggleRewardController.ToggleReward");
+        Play("button Toggle_Reward_Nothing");
         Assert.Contains("ToggledRewardsCountText: 16/5", ShowScreen());
         Assert.True(nothing.CanSelectReward());
-        Play("press ToggleResearchUIManager.ApplyButton", "wait 2");
+        Play("button ToggleApplyButton", "wait 2");
         Assert.Equal(0, FBPP.GetInt("Reward_NothingToggled", 1));
         Assert.False(nothing.CanSelectReward());
         Assert.True(damage.IsRewardToggled());
@@ -150,24 +165,24 @@ public class MainMenuTests : GameTest
     [Fact]
     public void TogglesNeedTheResearchPointsAndFiveRewardsToApplyAndAreHiddenInTheDemo()
     {
-        BootFullMenu("press ToggleResearchUIManager.ShowMenu");
+        BootFullMenu("button RewardTogglesButton");
         Assert.False(Find<Button>("ToggleResearchButton").interactable);
-        Play("press ToggleRewardController.ToggleReward");
+        Play("button Toggle_" + GameScenes.Data.Rewards[0].name);
         Assert.Contains("ToggledRewardsCountText: 17/5", ShowScreen());
 
-        Play("press MetaEconomySystem.ModifyMetaPoints 145");
+        MetaPoints(145);
         Assert.True(Find<Button>("ToggleResearchButton").interactable);
-        Play("press ToggleResearchUIManager.ResearchSystem", "press ToggleResearchUIManager.ToggleNoneButton");
+        Play("button ToggleResearchButton", "button ToggleNoneButton");
         foreach (string name in new[] { "Reward_TurretsDamage", "Reward_ShipSpeed", "Reward_HQHealth", "Reward_MoveCores" })
         {
-            Play("press Toggle_" + name + "/ToggleRewardController.ToggleReward");
+            Play("button Toggle_" + name);
         }
         Assert.Contains("ToggledRewardsCountText: 4/5", ShowScreen());
         Assert.False(Find<Button>("ToggleApplyButton").interactable);
-        Play("press Toggle_Reward_Nothing/ToggleRewardController.ToggleReward");
+        Play("button Toggle_Reward_Nothing");
         Assert.True(Find<Button>("ToggleApplyButton").interactable);
 
-        BootMenu("press ToggleResearchUIManager.ShowMenu");
+        BootMenu("button RewardTogglesButton");
         Assert.True(Find<Transform>("ToggleDemoButton").gameObject.activeSelf);
         Assert.False(Find<Transform>("ToggleButtonsPanel").gameObject.activeSelf);
         Assert.False(Find<Transform>("ToggleResearchPanel").gameObject.activeSelf);
@@ -177,13 +192,15 @@ public class MainMenuTests : GameTest
     [Fact]
     public void ResetModifiersTogglesEveryRewardBackOn()
     {
-        BootFullMenu("press MetaEconomySystem.ModifyMetaPoints 145", "press ToggleResearchUIManager.ShowMenu",
-            "press ToggleResearchUIManager.ResearchSystem", "press Toggle_Reward_Nothing/ToggleRewardController.ToggleReward",
-            "press Toggle_Reward_ShipSpeed/ToggleRewardController.ToggleReward", "press ToggleResearchUIManager.ApplyButton", "wait 2");
+        BootFullMenu();
+        MetaPoints(145);
+        Play("button RewardTogglesButton",
+            "button ToggleResearchButton", "button Toggle_Reward_Nothing",
+            "button Toggle_Reward_ShipSpeed", "button ToggleApplyButton", "wait 2");
         Assert.False(GameScenes.Data.RewardsByName["Reward_Nothing"].CanSelectReward());
         Assert.False(GameScenes.Data.RewardsByName["Reward_ShipSpeed"].IsRewardToggled());
 
-        Play("press PlayUIManager.ResetModifiers");
+        Play("button ResetModifiersButton");
         Assert.True(GameScenes.Data.RewardsByName["Reward_Nothing"].CanSelectReward());
         Assert.True(GameScenes.Data.RewardsByName["Reward_ShipSpeed"].IsRewardToggled());
         Assert.Contains("ToggledRewardsCountText: 17/5", ShowScreen());
@@ -193,7 +210,7 @@ public class MainMenuTests : GameTest
     [Fact]
     public void TheLabOpensANodeAndShowsItsRewards()
     {
-        BootMenu("press UpgradeTreeManager.ShowTree", "wait 3", "mouse 420 540", "click 0", "wait 2");
+        BootMenu("button LabTreeButton", "wait 3", "mouse 420 540", "click 0", "wait 2");
         Assert.True(Find<Transform>("NodeA").Find("NodeACanvas/OpenContent").gameObject.activeInHierarchy);
         Assert.False(Find<Transform>("NodeBCanvas").gameObject.activeSelf);
         string node = ShowScreen();
@@ -211,9 +228,9 @@ public class MainMenuTests : GameTest
     [Fact]
     public void ResearchingANodeRewardPaysItsPriceAndNamesItInAnalytics()
     {
-        BootMenu("press UpgradeTreeManager.ShowTree", "wait 3", "mouse 420 540", "click 0", "wait 2");
+        BootMenu("button LabTreeButton", "wait 3", "mouse 420 540", "click 0", "wait 2");
         int sentBefore = AnalyticsEvent.Sent.Count;
-        Play("press NodeA/UpgradeTreeNode.ButtonPressed");
+        Play("button NodeAUnlockButton");
         Assert.True(SaveSystem.IsRewardUnlocked("Reward_DuplicateCores"));
         Assert.Equal(25, SaveSystem.GetMetaPoints());
         Assert.Contains("LabMetaPointsText: 25", ShowScreen());
@@ -235,7 +252,7 @@ public class MainMenuTests : GameTest
     [Fact]
     public void LabRewardsUnlockInTreeOrderAndOnlyWithThePoints()
     {
-        BootMenu("press UpgradeTreeManager.ShowTree", "wait 3", "mouse 420 540", "click 0", "wait 2");
+        BootMenu("button LabTreeButton", "wait 3", "mouse 420 540", "click 0", "wait 2");
         ClickAt(Find<Transform>("NodeA").Find("NodeACanvas/OpenContent/RewardSlot1").position);
         string node = ShowScreen();
         Assert.Contains("NodeAPrice: 55", node);
@@ -250,10 +267,12 @@ public class MainMenuTests : GameTest
         Assert.Contains("NodeDUnlockText: Full game only", ShowScreen());
         Assert.False(NodeButton("NodeD").interactable);
 
-        Play("key Escape", "wait 2", "press MetaEconomySystem.ModifyMetaPoints -30", "mouse 420 540", "click 0", "wait 2");
+        Play("key Escape", "wait 2");
+        MetaPoints(-30);
+        Play("mouse 420 540", "click 0", "wait 2");
         Assert.Contains("NodeAUnlockText: Unlock\n", ShowScreen());
         Assert.False(NodeButton("NodeA").interactable);
-        Play("press MetaEconomySystem.ModifyMetaPoints 5");
+        MetaPoints(5);
         Assert.True(NodeButton("NodeA").interactable);
         Assert.Empty(Host.Exceptions);
     }
@@ -264,7 +283,7 @@ public class MainMenuTests : GameTest
         BootMenu();
         Assert.Contains("VersionText: Space Fleet v0.9", ShowScreen());
 
-        Play("press ChangeLogUIController.ShowChangeLog", "wait 3");
+        Play("button ChangeLogButton", "wait 3");
         Assert.True(Camera.main.transform.position.y > 29);
         string screen = ShowScreen();
         Assert.Contains("ChangeLogText: v0.9 | - Lab upgrade tree | - Reward toggles | - Leaderboards", screen);
@@ -287,7 +306,7 @@ public class MainMenuTests : GameTest
         Console.SetOut(opened);
         try
         {
-            Play("press MainMenuManager.OpenWishListButton", "press MainMenuManager.OpenDiscordButton", "press MainMenuManager.OpenNewsletter");
+            Play("button WishlistButton", "button DiscordButton", "button NewsletterButton");
         }
         finally
         {
@@ -304,7 +323,7 @@ public class MainMenuTests : GameTest
     [Fact]
     public void QuitSavesAndEndsTheGame()
     {
-        BootMenu("press OptionMenuManager.ActivateSkipBoss", "press MainMenuManager.ExitApplication");
+        BootMenu("button SkipBossOffButton", "button QuitButton");
         Assert.True(Host.QuitRequested);
 
         BootMenu();
@@ -333,7 +352,7 @@ public class MainMenuTests : GameTest
         Play(FormattableString.Invariant($"mouse {screen.x} {screen.y}"), "click 0");
     }
 
-    private static Button NodeButton(string node) => Find<Transform>(node).Find(node + "Canvas/OpenContent/UnlockButton").GetComponent<Button>();
+    private static Button NodeButton(string node) => Find<Transform>(node).Find(node + "Canvas/OpenContent/" + node + "UnlockButton").GetComponent<Button>();
 
     private static Image MissionImage() => (Image)SceneKit.Get(UnityEngine.Object.FindObjectOfType<PlayUIManager>(), "missionObjectiveImage");
 

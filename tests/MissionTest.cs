@@ -8,9 +8,20 @@ using UnityEngine;
 public abstract class MissionTest : GameTest
 {
     // From the intro to a started Survival mission (the demo's first).
-    protected static readonly string[] Start = { "wait 8", "press PlayUIManager.ShowPlayMenu", "wait 2", "press PlayUIManager.PlayButton", "wait 1.5", "key Space", "wait 0.5" };
-    // One level-up, so one queued pack, then the build key.
-    protected static readonly string[] OpenPack = { "press InGameEconomySystem.AddScraps 100", "key E", "wait 1" };
+    protected static readonly string[] Start = { "wait 8", "button PlayMenuButton", "wait 2", "button PlayButton", "wait 1.5", "key Space", "wait 0.5" };
+
+    /// <summary>Scraps collected, as the scraper drones hand them on: the game's own call.</summary>
+    protected static void Scraps(params int[] amounts)
+    {
+        foreach (int amount in amounts) SceneSingleton<InGameEconomySystem>.Instance.AddScraps(amount);
+    }
+
+    /// <summary>One level-up, so one queued pack, then the build key.</summary>
+    protected void OpenPack()
+    {
+        Scraps(100);
+        Play("key E", "wait 1");
+    }
 
     protected static Vector3 Player => SceneSingleton<PlayerManager>.Instance.transform.position;
     protected static PlayerCoresManager Cores => SceneSingleton<PlayerCoresManager>.Instance;

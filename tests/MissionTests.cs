@@ -16,7 +16,7 @@ public class MissionTests : MissionTest
     [Fact]
     public void LoadingShowsTipsUntilAnyKeyOtherThanNextTipStartsClocksSpawnersAndTheMode()
     {
-        Boot("wait 8", "press PlayUIManager.ShowPlayMenu", "wait 2", "press PlayUIManager.PlayButton", "wait 1.5");
+        Boot("wait 8", "button PlayMenuButton", "wait 2", "button PlayButton", "wait 1.5");
         string loading = ShowScreen();
         Assert.Contains("LoadingText: Press any key", loading);
         Assert.Contains("NextTipText: Press <b> D </b>for the next tip", loading);
@@ -79,7 +79,7 @@ public class MissionTests : MissionTest
         Assert.InRange(noFuel, cruise - 0.1f, cruise + 0.1f);
 
         // A fuel core: its tank fills (25/s), boosting empties it (50/s) and the boost stops.
-        Play(OpenPack);
+        OpenPack();
         Take("Reward_Block_Fuel");
         Play(Cell(2, 0), "click 0", "wait 4.5");
         Assert.Equal(1, Cores.GetCoresCount());
@@ -182,7 +182,7 @@ public class MissionTests : MissionTest
     }
 
     [Fact]
-    public void EscAndThePauseButtonPauseTheRunAndItsClockUntilResumed()
+    public void EscAndThePauseButtonPauseTheRunAndItsClockUntilResumedAndItsPanelSetsTheVolume()
     {
         Boot(Start);
         string Clock() => ShowScreen().Split('\n').First(line => line.StartsWith("Timer: "));
@@ -194,6 +194,10 @@ public class MissionTests : MissionTest
         Play("wait 3", "hold D 1");
         Assert.Equal(paused, Clock());
         Assert.Equal(Vector3.zero, Player);
+        // The panel's volume sliders set the volume and show their percent.
+        Play("slider MusicSlider 0.4");
+        Assert.Contains("MusicPercent: 40%", ShowScreen());
+        Assert.Equal(0.4f, AudioSlidersController.GetMusicSlider());
 
         Play("key Escape", "wait 1");
         Assert.DoesNotContain("PauseTitle", ShowScreen());
@@ -202,10 +206,10 @@ public class MissionTests : MissionTest
         Assert.True(Player.x > 0.5f);
 
         // The pause button and the panel's resume button.
-        Play("press GameManager.PauseGame", "wait 0.5");
+        Play("button PauseButton", "wait 0.5");
         Assert.Contains("PauseTitle: Paused", ShowScreen());
         Assert.Equal(0f, Time.timeScale);
-        Play("press GameManager.unPauseGame", "wait 1");
+        Play("button ResumeButton", "wait 1");
         Assert.DoesNotContain("PauseTitle", ShowScreen());
         Assert.Equal(1f, Time.timeScale);
         Assert.Empty(Host.Exceptions);
@@ -215,17 +219,17 @@ public class MissionTests : MissionTest
     public void ThePauseMenuRestartsTheRunOrLeavesForTheLabOrTheMainMenu()
     {
         Boot(Start);
-        Play("key Escape", "press GameManager.RestartGame true", "wait 2.5");
+        Play("key Escape", "button RestartButton", "wait 2.5");
         Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
         Assert.Contains("LoadingText: Press any key", ShowScreen());
         Assert.Contains(UnityEngine.Analytics.AnalyticsEvent.Sent, sent => sent.Item1 == "Run Restarted");
 
-        Play("key Space", "wait 2.5", "key Escape", "press GameManager.GoToLab", "wait 4");
+        Play("key Space", "wait 2.5", "key Escape", "button LabButton", "wait 4");
         Assert.Equal("MainMenuScene", SceneManager.GetActiveScene().name);
         Assert.True(Camera.main.transform.position.y < -39); // the lab's upgrade tree
 
-        Play("press PlayUIManager.ShowPlayMenu", "wait 2", "press PlayUIManager.PlayButton", "wait 1.5", "key Space", "wait 2.5",
-            "key Escape", "press GameManager.GoToMainMenu", "wait 4");
+        Play("button PlayMenuButton", "wait 2", "button PlayButton", "wait 1.5", "key Space", "wait 2.5",
+            "key Escape", "button MainMenuButton", "wait 4");
         Assert.Equal("MainMenuScene", SceneManager.GetActiveScene().name);
         Assert.True(Camera.main.transform.position.magnitude < 11); // the main screen
         Assert.Contains("PlayButtonText: Play", ShowScreen());
@@ -257,7 +261,9 @@ public class MissionTests : MissionTest
     public void TheModeEndingTheRunAsAWinAddsTheMissionRatingsToTheScore()
     {
         BootFullGame(Start);
-        Play("wait 3", "press SurvivalModeManager.EndBossDestroyed", "wait 4");
+        Play("wait 3");
+        Object.FindObjectOfType<SurvivalModeManager>().EndBossDestroyed();
+        Play("wait 4");
         string over = ShowScreen();
         Assert.Contains("GameOverTitle: Mission complete", over);
         Assert.Contains("Score1Title: Mission completed", over);

@@ -13,7 +13,14 @@ using Xunit;
 /// </summary>
 public class ModeTests : GameTest
 {
-    private static readonly string[] FromMenu = { "wait 8", "press PlayUIManager.ShowPlayMenu", "wait 2", "press PlayUIManager.PlayButton", "wait 1.5", "key Space", "wait 0.5" };
+    private static readonly string[] FromMenu = { "wait 8", "button PlayMenuButton", "wait 2", "button PlayButton", "wait 1.5", "key Space", "wait 0.5" };
+    private readonly List<Action> restore = new List<Action>();
+
+    public override void Dispose()
+    {
+        restore.ForEach(x => x());
+        base.Dispose();
+    }
 
     private static T[] All<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>();
     private static Transform Player => SceneSingleton<PlayerManager>.Instance.GetPlayerTransform();
@@ -35,7 +42,7 @@ public class ModeTests : GameTest
             eachFrame?.Invoke();
             if (SceneSingleton<GameManager>.Instance?.IsBuildingMode() == true && SceneSingleton<RewardSystemManager>.Instance.IsRewardShown())
             {
-                Play("press RewardSystemManager.RecyclePack");
+                Play("button RecycleButton");
             }
             else
             {
@@ -45,31 +52,42 @@ public class ModeTests : GameTest
         Assert.True(done(), "not reached in " + seconds + " s");
     }
 
-    /// <summary>A copy of a mission whose objectives last the given minutes.</summary>
-    private static Mission Short(Mission mission, float minutes)
+    private static Mission Mission(string name) => GameScenes.Data.Missions.Single(x => x.name == "Mission_" + name);
+
+    /// <summary>
+    /// The game's mission, for this test only, with objectives of the given minutes and its AI configuration
+    /// (changed) on a copy.
+    /// </summary>
+    private Mission Short(string name, float minutes, Action<MissionAIConfiguration> change = null)
     {
-        Mission copy = UnityEngine.Object.Instantiate(mission);
-        foreach (MissionObjective objective in copy.MissionsObjectiveList) objective.objectiveTime = minutes;
-        return copy;
+        Mission mission = Mission(name);
+        List<MissionObjective> objectives = mission.MissionsObjectiveList;
+        restore.Insert(0, () => mission.MissionsObjectiveList = objectives);
+        mission.MissionsObjectiveList = UnityEngine.Object.Instantiate(mission).MissionsObjectiveList;
+        MissionAIConfiguration config = UnityEngine.Object.Instantiate(objectives[0].objectiveAIConfiguration);
+        change?.Invoke(config);
+        foreach (MissionObjective objective in mission.MissionsObjectiveList)
+        {
+            objective.objectiveTime = minutes;
+            objective.objectiveAIConfiguration = config;
+        }
+        return mission;
     }
 
-    /// <summary>A copy of the mission (objectives of the given minutes) whose AI configuration is a changed copy.</summary>
-    private static Mission WithConfig(Mission mission, float minutes, Action<MissionAIConfiguration> change)
-    {
-        Mission copy = Short(mission, minutes);
-        MissionAIConfiguration config = UnityEngine.Object.Instantiate(mission.MissionsObjectiveList[0].objectiveAIConfiguration);
-        change(config);
-        foreach (MissionObjective objective in copy.MissionsObjectiveList) objective.objectiveAIConfiguration = config;
-        return copy;
-    }
-
-    /// <summary>Boots to the main menu, picks the mission with MissionDataStore's testing call, loads the game and starts it.</summary>
-    private void Start(Func<GameData, Mission> mission, bool fullGame, params string[] menuLines)
+    /// <summary>
+    /// Boots to the main menu and plays the mission on Easy as a player does: the picker browsed to it and the mission
+    /// researched with the meta points it costs (given as a run's end gives them); seeded before Play when asked.
+    /// </summary>
+    private void Start(Mission mission, bool fullGame, string[] menuLines = null, int seed = 0)
     {
         if (fullGame) BootFullGame("wait 8"); else Boot("wait 8");
-        Play(menuLines);
-        Singleton<MissionDataStore>.Instance.SetTestingMission(mission(GameScenes.Data), DifficultyTypes.Easy);
-        Play("press ScenesManager.GoToGameScene", "wait 1.5", "key Space", "wait 0.5");
+        Play(menuLines ?? new string[0]);
+        MetaPoints(mission.MissionCost);
+        Play("button PlayMenuButton", "wait 2", "slider DifficultySlider 0");
+        while (Singleton<MissionDataStore>.Instance.GetCurrentMission() != mission) Play("button NextMissionButton");
+        Play("button ResearchButton");
+        if (seed != 0) Host.Seed(seed);
+        Play("button PlayButton", "wait 1.5", "key Space", "wait 0.5");
         Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
     }
 
@@ -139,7 +157,7 @@ public class ModeTests : GameTest
     {
         int mark = AnalyticsEvent.Sent.Count;
         // 30 s: the mini fleet past 0.3 (9 s), the end boss at 15 s, the mid fleet past 0.6 (18 s).
-        Start(d => Short(d.Missions[0], 0.5f), false, "press OptionMenuManager.ShowOptionMenu", "wait 2", "press OptionMenuManager.ActivateSkipBoss");
+        Start(Short("Survival", 0.5f), false, new[] { "button OptionsButton", "wait 2", "button SkipBossOffButton" });
         Assert.True(SaveSystem.GetSkipBossSetting());
         Until(() => Boss(AIThreatLevel.MiniBoss) != null, 11);
         Assert.Null(Boss(AIThreatLevel.MidBoss));
@@ -151,7 +169,7 @@ public class ModeTests : GameTest
 
         // The full game goes on after the mid boss; the countdown then ends the run as a loss.
         mark = AnalyticsEvent.Sent.Count;
-        Start(d => Short(d.Missions[0], 0.5f), true);
+        Start(Short("Survival", 0.5f), true);
         Until(() => Boss(AIThreatLevel.MidBoss) != null, 40);
         Kill(Boss(AIThreatLevel.MidBoss));
         Play("wait 0.5");
@@ -166,7 +184,7 @@ public class ModeTests : GameTest
     public void BountyTradersFleeDropPacksCallBossFleetsAndTheRunIsWonWhenAllAreDestroyed()
     {
         int mark = AnalyticsEvent.Sent.Count;
-        Start(d => d.Missions[2], true);
+        Start(Mission("Bounty"), true);
         TraderFleetManager fleet = All<TraderFleetManager>().Single();
         TraderUnit[] traders = fleet.GetComponentsInChildren<TraderUnit>();
         Assert.Equal(3, traders.Length);
@@ -197,7 +215,7 @@ public class ModeTests : GameTest
 
         // Losing the HQ loses the run, and the convoy warps away.
         mark = AnalyticsEvent.Sent.Count;
-        Start(d => d.Missions[2], true);
+        Start(Mission("Bounty"), true);
         AfterPan();
         fleet = All<TraderFleetManager>().Single();
         Kill(All<CoreController>().Single(c => c.GetCurrentCore() is MainCore));
@@ -211,7 +229,7 @@ public class ModeTests : GameTest
     public void GuardianConvoyAdvancesOnlyNearThePlayerAndReachesItsGoalOrIsLost()
     {
         int mark = AnalyticsEvent.Sent.Count;
-        Start(d => d.OtherMissions[1], true, "press MissionDataStore.SetMissionDifficulty 0");
+        Start(Mission("Guardian"), true);
         TraderFleetManager fleet = All<TraderFleetManager>().Single();
         Transform holder = Field<Transform>(fleet, "fleetMovementHolder");
         AfterPan();
@@ -233,7 +251,7 @@ public class ModeTests : GameTest
         Assert.Empty(Host.Exceptions);
 
         mark = AnalyticsEvent.Sent.Count;
-        Start(d => d.OtherMissions[1], true);
+        Start(Mission("Guardian"), true);
         TraderUnit[] traders = All<TraderFleetManager>().Single().GetComponentsInChildren<TraderUnit>();
         Kill(traders[0]);
         Kill(traders[1]);
@@ -249,8 +267,8 @@ public class ModeTests : GameTest
     public void StationDestroyFromTheDemoMenuIsWonWhenEveryStationIsDestroyed()
     {
         int mark = AnalyticsEvent.Sent.Count;
-        Boot("wait 8", "press PlayUIManager.ShowPlayMenu", "wait 2", "press PlayUIManager.NextMission", "press PlayUIManager.ResearchMission",
-            "press PlayUIManager.PlayButton", "wait 1.5", "key Space", "wait 0.5");
+        Boot("wait 8", "button PlayMenuButton", "wait 2", "button NextMissionButton", "button ResearchButton",
+            "button PlayButton", "wait 1.5", "key Space", "wait 0.5");
         Assert.NotNull(All<SDestroyModeManager>().SingleOrDefault());
         StationMissionManager manager = All<StationMissionManager>().Single();
         AIMissionStation[] stations = manager.GetComponentsInChildren<AIMissionStation>();
@@ -297,7 +315,7 @@ public class ModeTests : GameTest
 
         // The countdown ends a run with the stations standing as a loss; boss fleets come on the heat before it.
         mark = AnalyticsEvent.Sent.Count;
-        Start(d => Short(d.Missions[1], 0.25f), false);
+        Start(Short("StationDestroy", 0.25f), false);
         Until(() => Boss(AIThreatLevel.MiniBoss) != null, 15);
         Until(() => Boss(AIThreatLevel.MidBoss) != null, 15);
         Until(() => RunWon(mark) != null, 15);
@@ -309,7 +327,7 @@ public class ModeTests : GameTest
     public void StationProtectIsLostWithItsFriendlyStationsAndWonByTheMissionTimer()
     {
         int mark = AnalyticsEvent.Sent.Count;
-        Start(d => d.OtherMissions[0], true);
+        Start(Mission("StationProtect"), true);
         StationMissionManager manager = All<StationMissionManager>().Single();
         AIMissionStation[] stations = manager.GetComponentsInChildren<AIMissionStation>();
         foreach (AIStationPartController part in manager.GetComponentsInChildren<AIStationPartController>())
@@ -327,7 +345,7 @@ public class ModeTests : GameTest
         Assert.Empty(Host.Exceptions);
 
         mark = AnalyticsEvent.Sent.Count;
-        Start(d => Short(d.OtherMissions[0], 0.25f), true);
+        Start(Short("StationProtect", 0.25f), true);
         manager = All<StationMissionManager>().Single();
         Until(() => RunWon(mark) != null, 40);
         Assert.True(RunWon(mark));
@@ -340,8 +358,7 @@ public class ModeTests : GameTest
     {
         int mark = AnalyticsEvent.Sent.Count;
         // Rounds of one minute (the heat passes 1 after 60 s) on Easy; bosses and ships that come near are shot down.
-        Start(d => Short(d.OtherMissions[2], 1f), true, "press OptionMenuManager.ShowOptionMenu", "wait 2", "press OptionMenuManager.ActivateSkipBoss",
-            "press MissionDataStore.SetMissionDifficulty 0");
+        Start(Short("Endless", 1f), true, new[] { "button OptionsButton", "wait 2", "button SkipBossOffButton" });
         EndlessModeManager mode = All<EndlessModeManager>().Single();
         AIDataStore ai = Singleton<AIDataStore>.Instance;
         List<AIThreatLevel> bosses = new List<AIThreatLevel>();
@@ -376,7 +393,7 @@ public class ModeTests : GameTest
     public void BossWavesTakeTheBossFactionAndANeverActivatedBossLeavesTheBossCountAlone()
     {
         // SLIPS 1: the boss spawner's units take AIBossWaveFaction (Blue here), not the swarm faction (Red).
-        Start(d => WithConfig(d.Missions[2], 5, c => c.AIBossWaveFaction = AIFaction.Blue), true);
+        Start(Short("Bounty", 5, c => c.AIBossWaveFaction = AIFaction.Blue), true);
         AfterPan();
         AIBossSpawner spawner = SceneSingleton<AIBossSpawner>.Instance;
         AISwarmingSpawner swarm = SceneSingleton<AISwarmingSpawner>.Instance;
@@ -470,7 +487,7 @@ public class ModeTests : GameTest
 
         // SLIPS 8 (check): with emptyFirstLayerMapNodes set, the four cells nearest the origin hold no event (with the
         // easy cells checked first, this seed dealt four asteroid fields there).
-        Start(d => { Host.Seed(3); return WithConfig(d.Missions[0], 5, c => c.emptyFirstLayerMapNodes = true); }, false);
+        Start(Short("Survival", 5, c => c.emptyFirstLayerMapNodes = true), false, seed: 3);
         Play("wait 0.2");
         map = SceneSingleton<MapNodesManager>.Instance;
         types = Field<Dictionary<Vector3, PrefabTypes>>(map, "mapNodeType");

@@ -13,29 +13,29 @@ public class OptionsTests : GameTest
     [Fact]
     public void ResolutionAndScreenModeApplyOnApplyAndSkipBossIsKept()
     {
-        BootOptions("press OptionMenuManager.LeftResolution");
+        BootOptions("button ResolutionLeftButton");
         Assert.Contains("ResolutionText: 1280 X 720", ShowScreen());
         Assert.False(Find<Button>("OptionsApplyButton").interactable);
 
-        Play("press OptionMenuManager.RightResolution", "press OptionMenuManager.RightResolution", "press OptionMenuManager.RightResolution",
-            "press OptionMenuManager.RightResolution", "press OptionMenuManager.LefScreenMode");
+        Play("button ResolutionRightButton", "button ResolutionRightButton", "button ResolutionRightButton",
+            "button ResolutionRightButton", "button ScreenModeLeftButton");
         string screen = ShowScreen();
         Assert.Contains("ResolutionText: 2560 X 1440", screen);
         Assert.Contains("ScreenModeText: Windowed", screen);
         Assert.True(Find<Button>("OptionsApplyButton").interactable);
         Assert.Equal(0, SaveSystem.GetResulationSetting());
 
-        Play("press OptionMenuManager.ApplySettingsButton", "wait 0.1");
+        Play("button OptionsApplyButton", "wait 0.1");
         Assert.Equal(3, SaveSystem.GetResulationSetting());
         Assert.Equal(2, SaveSystem.GetScreenModeSetting());
         Assert.Equal(2560, UnityEngine.Screen.width);
         Assert.Equal(FullScreenMode.Windowed, UnityEngine.Screen.fullScreenMode);
         Assert.False(Find<Button>("OptionsApplyButton").interactable);
 
-        Play("press OptionMenuManager.ActivateSkipBoss");
+        Play("button SkipBossOffButton");
         Assert.True(SaveSystem.GetSkipBossSetting());
         Assert.Contains("SkipBossOnButtonText: Skip boss camera: On", ShowScreen());
-        Play("press OptionMenuManager.LeftResolution", "press OptionMenuManager.BackButton");
+        Play("button ResolutionLeftButton", "button OptionsBackButton");
         Assert.Equal(3, SaveSystem.GetResulationSetting());
 
         BootOptions();
@@ -43,7 +43,7 @@ public class OptionsTests : GameTest
         Assert.Contains("ResolutionText: 2560 X 1440", screen);
         Assert.Contains("ScreenModeText: Windowed", screen);
         Assert.Contains("SkipBossOnButtonText", screen);
-        Play("press OptionMenuManager.DeActivateSkipBoss");
+        Play("button SkipBossOnButton");
         Assert.False(SaveSystem.GetSkipBossSetting());
         Assert.Empty(Host.Exceptions);
     }
@@ -51,11 +51,11 @@ public class OptionsTests : GameTest
     [Fact]
     public void ChangingTheLanguageSwapsTextsAndFontsAndApplySavesIt()
     {
-        BootOptions("press OptionMenuManager.RightLanguage");
+        BootOptions("button LanguageRightButton");
         Assert.Contains("LanguageText: 简体中文", ShowScreen());
         Assert.Contains("PlayButtonText: Play", ShowScreen());
 
-        Play("press OptionMenuManager.ApplySettingsButton", "wait 0.1");
+        Play("button OptionsApplyButton", "wait 0.1");
         Assert.Equal(1, SaveSystem.GetLanguageSetting());
         string screen = ShowScreen();
         Assert.Contains("PlayButtonText: 开始", screen);
@@ -65,7 +65,7 @@ public class OptionsTests : GameTest
         Assert.Equal("ChineseSimplifiedFont", Find<TextMeshProUGUI>("NewsletterText").font.name);
 
         // The menu's language buttons switch at once but do not save.
-        Play("press Language_Russian/LanguageChangerButton.ChangeLangauge");
+        Play("button Language_Russian");
         Assert.Contains("PlayButtonText: Играть", ShowScreen());
         Assert.Equal("RussianFont", Find<TextMeshProUGUI>("NewsletterText").font.name);
         Assert.Equal(1, SaveSystem.GetLanguageSetting());
@@ -79,14 +79,14 @@ public class OptionsTests : GameTest
     [Fact]
     public void VolumeSlidersSetTheirLabelsTheMusicVolumeAndAreSaved()
     {
-        BootOptions("press MasterVolumeSlider/UnityEngine.UI.Slider.set_value 0.8", "press MusicVolumeSlider/UnityEngine.UI.Slider.set_value 0.5");
+        BootOptions("slider MasterVolumeSlider 0.8", "slider MusicVolumeSlider 0.5");
         string screen = ShowScreen();
         Assert.Contains("MasterVolumePercent: 80%", screen);
         Assert.Contains("MusicVolumePercent: 50%", screen);
         Assert.Equal(0.5f, AudioSlidersController.GetMusicSlider());
         Assert.Equal(0.4f, GameObject.Find("BackgroundAudioManager").GetComponent<AudioSource>().volume, 3);
 
-        Play("press OptionMenuManager.BackButton");
+        Play("button OptionsBackButton");
         BootOptions();
         Assert.Contains("MusicVolumePercent: 50%", ShowScreen());
         Assert.Equal(0.8f, Find<Slider>("MasterVolumeSlider").value);
@@ -101,13 +101,13 @@ public class OptionsTests : GameTest
         GameObject options = GameObject.Find("OptionsCanvas");
         options.SetActive(false);
         options.SetActive(true);
-        Play("press SFXVolumeSlider/UnityEngine.UI.Slider.set_value 0.3");
+        Play("slider SFXVolumeSlider 0.3");
         Assert.Contains("SFXVolumePercent: 30%", ShowScreen());
 
         // SLIPS 15: meta-point texts on a screen that was hidden while points were spent show the new amount.
         GameObject toggles = GameObject.Find("ToggleCanvas");
         toggles.SetActive(false);
-        Play("press PlayUIManager.ShowPlayMenu", "press PlayUIManager.NextMission", "press PlayUIManager.ResearchMission");
+        Play("button PlayMenuButton", "button NextMissionButton", "button ResearchButton");
         toggles.SetActive(true);
         Assert.Contains("ToggleMetaPointsText: 5\n", ShowScreen());
         Assert.Empty(Host.Exceptions);
@@ -116,24 +116,24 @@ public class OptionsTests : GameTest
     [Fact]
     public void RebindingAKeyRefusesABoundKeyAndOnlyApplySavesIt()
     {
-        BootMenu("press ControlUIManager.ShowControlsMenu", "wait 2", "press ControlUIContainer.ChangeKey");
+        BootMenu("button ControlsButton", "wait 2", "button ControlKey_MoveUp");
         Assert.Contains("ControlKey: Press a key", ShowScreen());
         Play("key S");
         Assert.DoesNotContain("Press a key", ShowScreen());
         Assert.Equal(KeyCode.W, Singleton<InputDataStore>.Instance.GetKeyCode(InputTypes.MoveUp));
         Assert.False(Find<Button>("ControlsApplyButton").interactable);
 
-        Play("press ControlUIContainer.ChangeKey", "key UpArrow");
+        Play("button ControlKey_MoveUp", "key UpArrow");
         Assert.Equal(KeyCode.UpArrow, Singleton<InputDataStore>.Instance.GetKeyCode(InputTypes.MoveUp));
         Assert.Contains("ControlKey: UpArrow", ShowScreen());
         Assert.Equal(KeyCode.W, SaveSystem.GetKey((int)InputTypes.MoveUp, KeyCode.None));
-        Play("press ControlUIManager.ApplyControlsValues", "wait 0.1");
+        Play("button ControlsApplyButton", "wait 0.1");
         Assert.Equal(KeyCode.UpArrow, SaveSystem.GetKey((int)InputTypes.MoveUp, KeyCode.None));
 
-        Play("press ControlUIContainer.ChangeKey", "key I", "press ControlUIManager.BackButton");
+        Play("button ControlKey_MoveUp", "key I", "button ControlsBackButton");
         Assert.Equal(KeyCode.UpArrow, Singleton<InputDataStore>.Instance.GetKeyCode(InputTypes.MoveUp));
 
-        Play("press ControlUIManager.ShowControlsMenu", "wait 2", "press ControlUIManager.ResetButton");
+        Play("button ControlsButton", "wait 2", "button ControlsResetButton");
         Assert.Equal(KeyCode.W, SaveSystem.GetKey((int)InputTypes.MoveUp, KeyCode.None));
         Assert.Contains("ControlKey: W", ShowScreen());
         Assert.Empty(Host.Exceptions);
@@ -142,13 +142,13 @@ public class OptionsTests : GameTest
     [Fact]
     public void ResetProgressKeepsTheSettingsWipesTheProgressAndGoesBackToTheIntro()
     {
-        BootOptions("press OptionMenuManager.RightLanguage", "press OptionMenuManager.RightResolution", "press OptionMenuManager.ApplySettingsButton",
-            "press OptionMenuManager.ActivateSkipBoss", "press MusicVolumeSlider/UnityEngine.UI.Slider.set_value 0.5",
-            "press PlayUIManager.ShowPlayMenu", "press PlayUIManager.NextMission", "press PlayUIManager.ResearchMission");
+        BootOptions("button LanguageRightButton", "button ResolutionRightButton", "button OptionsApplyButton",
+            "button SkipBossOffButton", "slider MusicVolumeSlider 0.5",
+            "button PlayMenuButton", "button NextMissionButton", "button ResearchButton");
         Assert.True(SaveSystem.IsSystemUnlocked("Mission_StationDestroy"));
 
         int sentBefore = AnalyticsEvent.Sent.Count;
-        Play("press OptionMenuManager.ShowOptionMenu", "press OptionMenuManager.ResettButton", "wait 1", "press OptionMenuManager.ApplyResettButton", "wait 1");
+        Play("button OptionsButton", "button ResetProgressButton", "wait 1", "button ConfirmResetButton", "wait 1");
         Assert.Equal("IntroScene", SceneManager.GetActiveScene().name);
         Assert.Contains(AnalyticsEvent.Sent.Skip(sentBefore), x => x.Name == "Reset Game Button Pressed");
         Assert.Equal(55, SaveSystem.GetMetaPoints());
@@ -174,7 +174,7 @@ public class OptionsTests : GameTest
 
     private void BootOptions(params string[] lines)
     {
-        BootMenu("press OptionMenuManager.ShowOptionMenu", "wait 2");
+        BootMenu("button OptionsButton", "wait 2");
         Play(lines);
     }
 

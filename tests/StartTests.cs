@@ -13,7 +13,7 @@ public class StartTests : GameTest
         Play("wait 8");
         Assert.Equal("MainMenuScene", SceneManager.GetActiveScene().name);
 
-        Play("press PlayUIManager.ShowPlayMenu", "wait 2");
+        Play("button PlayMenuButton", "wait 2");
         Assert.Contains("MissionNameText: Survival", ShowScreen());
         Assert.Empty(Host.Exceptions);
     }

@@ -29,15 +29,27 @@ public class SteamTests : GameTest
         return value;
     }
 
-    // From the main menu: the mission picker's current mission (or a testing mission) at a difficulty, past the loading panel.
-    private void StartRun(int difficulty, Mission testingMission = null)
+    // From the main menu: the mission picker's current mission (or the one browsed to, researched) at a difficulty, past the loading panel.
+    private void StartRun(int difficulty, string mission = null)
     {
-        Play("press PlayUIManager.ShowPlayMenu", "wait 1", "press MissionDataStore.SetMissionDifficulty " + difficulty);
-        if (testingMission != null) Singleton<MissionDataStore>.Instance.SetTestingMission(testingMission, (DifficultyTypes)difficulty);
-        Play("press PlayUIManager.PlayButton", "wait 2", "key Space", "wait 2.5");   // past the tutorial's start (2 s)
+        Play("button PlayMenuButton", "wait 1", "slider DifficultySlider " + difficulty);
+        while (mission != null && Singleton<MissionDataStore>.Instance.GetCurrentMission().name != mission) Play("button NextMissionButton");
+        if (mission != null) Play("button ResearchButton");
+        Play("button PlayButton", "wait 2", "key Space", "wait 2.5");   // past the tutorial's start (2 s)
     }
 
-    private void Restart(float seconds = 2.5f) => Play("press GameManager.RestartGame False", "wait 2", "key Space", "wait " + seconds);
+    // The game over's restart.
+    private void Restart(float seconds = 2.5f) => Play("button GameOverRestartButton", "wait 2", "key Space", "wait " + seconds);
+
+    // The run's end as its mode or the HQ's loss calls it.
+    private void EndRun(bool won)
+    {
+        SceneSingleton<GameManager>.Instance.EndGame(won);
+        Play("wait 2");
+    }
+
+    // The lab tree's node opened by the pointer (the nodes sit 6 apart round the tree's centre, 60 pixels a unit).
+    private void OpenNode(string node) => Play("mouse " + (420 + 360 * (node[4] - 'A')) + " 540", "click 0", "wait 1");
 
     [Fact]
     public void AchievementsUnlockThroughSteamAndTheRunsStatsAreAddedAtItsEnd()
@@ -86,14 +98,15 @@ public class SteamTests : GameTest
         Assert.All(modes, id => Assert.True(Unlocked(id), id));
 
         // Shoot, then win on Hard: the objective's achievement; the run's bullets are added to the stored stat.
-        Play("mouse 960 1000", "hold Mouse0 2", "press GameManager.EndGame True", "wait 2");
+        Play("mouse 960 1000", "hold Mouse0 2");
+        EndRun(true);
         Assert.True(Unlocked("ACH_MISSION_SURVIVAL"));
         int bullets = Stat("stat_BulletsFired");
         Assert.True(bullets > 1000, "stat_BulletsFired " + bullets);
 
         // The next run starts its counters afresh: no shots, nothing added.
         Restart();
-        Play("press GameManager.EndGame True", "wait 2");
+        EndRun(true);
         Assert.Equal(bullets, Stat("stat_BulletsFired"));
         Assert.True(File.Exists(Path.Combine(DataPath, UserId.ToString(), "SaveData.txt")));
         Assert.Empty(Host.Exceptions);
@@ -104,14 +117,16 @@ public class SteamTests : GameTest
     public void LabAchievementsUnlockAsTheTreeFills()
     {
         SteamAPI.TurnOnForTest();
-        BootFullGame("wait 8", "press MetaEconomySystem.ModifyMetaPoints 1000", "press UpgradeTreeManager.ShowTree", "wait 2");
+        BootFullGame("wait 8");
+        MetaPoints(1000);
+        Play("button LabTreeButton", "wait 2");
         string[] lab = { "ACH_LAB_HALF", "ACH_LAB_FULL", "ACH_LAB_COMMON", "ACH_LAB_RARE", "ACH_LAB_EPIC", "ACH_LAB_LEGENDARY" };
         string UnlockedLab() => string.Join(" ", lab.Where(Unlocked));
         void Unlock(string node, int rewards)
         {
-            Play($"press {node}/UpgradeTreeNode.ActivateNode", "wait 1");
-            for (int i = 0; i < rewards; i++) Play($"press {node}/UpgradeTreeNode.ButtonPressed");
-            Play("key Escape", "wait 1");
+            OpenNode(node);
+            for (int i = 0; i < rewards; i++) Play($"button {node}UnlockButton");
+            Play("key Escape", "wait 2");
         }
 
         // The tree holds 10 rewards (A 2, B 3, C 3, D 2) and no common one, so every node has its commons from the start.
@@ -138,20 +153,21 @@ public class SteamTests : GameTest
 
         // A slow win scores below the rival, a quick one above (the mode bonus pays for the time left), a slower one again below.
         StartRun(2);
-        Play("wait 5", "press GameManager.EndGame True", "wait 2");
+        Play("wait 5");
+        EndRun(true);
         int first = SceneSingleton<RatingSystemManager>.Instance.GetTotalScore();
         Assert.Contains("RankText: #2", ShowScreen());
         Assert.Equal(new[] { ("Rival", 35400), ("Me", first) }, SteamAPI.LeaderboardForTest(Survival).Select(x => (x.Persona, x.Score)));
 
         Restart();
-        Play("press GameManager.EndGame True", "wait 2");
+        EndRun(true);
         int best = SceneSingleton<RatingSystemManager>.Instance.GetTotalScore();
         Assert.True(best > 35400 && 35400 > first, $"{first} < 35400 < {best}");
         Assert.Contains("RankText: #1", ShowScreen());
 
         // KeepBest: a lower score leaves the board alone and shows no new rank.
         Restart(7.5f);
-        Play("press GameManager.EndGame True", "wait 2");
+        EndRun(true);
         Assert.True(SceneSingleton<RatingSystemManager>.Instance.GetTotalScore() < best);
         Assert.DoesNotContain("RankText", ShowScreen());
         Assert.Equal(new[] { ("Me", best), ("Rival", 35400) }, SteamAPI.LeaderboardForTest(Survival).Select(x => (x.Persona, x.Score)));
@@ -165,15 +181,16 @@ public class SteamTests : GameTest
         SteamAPI.TurnOnForTest("Me");
         BootFullGame("wait 8");
         StartRun(1);
-        Play("press GameManager.EndGame True", "wait 2");
+        EndRun(true);
         Restart();
-        Play("press GameManager.EndGame False", "wait 2");
+        EndRun(false);
         Assert.Empty(SteamAPI.LeaderboardForTest(Survival));
 
-        Play("press GameManager.GoToMainMenu", "wait 2");
-        Mission endless = GameScenes.Data.OtherMissions.Single(x => x.isEndless);
-        StartRun(2, endless);
-        Play("press GameManager.EndGame False", "wait 2");
+        Play("button GameOverMainMenuButton", "wait 2");
+        Mission endless = GameScenes.Data.Missions.Single(x => x.isEndless);
+        MetaPoints(1000);
+        StartRun(2, endless.name);
+        EndRun(false);
         Assert.Equal("Me", Assert.Single(SteamAPI.LeaderboardForTest(endless.MissionLeaderBoardName)).Persona);
         Assert.Empty(SteamAPI.LeaderboardForTest(Survival));
         Assert.Empty(Host.Exceptions);
@@ -190,11 +207,11 @@ public class SteamTests : GameTest
 
         // The user has no score yet: the top 8, no own row.
         StartRun(2);
-        Play("press GameManager.EndGame True", "wait 2");
+        EndRun(true);
         int score = SceneSingleton<RatingSystemManager>.Instance.GetTotalScore();
 
         // Back at the main menu the boards are downloaded again: the top 8 and the user's own row (rank 10, the user's score).
-        Play("press GameManager.GoToMainMenu", "wait 3", "press PlayUIManager.ShowPlayMenu", "wait 1");
+        Play("button GameOverMainMenuButton", "wait 3", "button PlayMenuButton", "wait 1");
         string screen = ShowScreen();
         for (int i = 1; i <= 8; i++)
         {
@@ -209,7 +226,7 @@ public class SteamTests : GameTest
         Assert.DoesNotContain("LeaderboardEmptyText", screen);
 
         // A mission nobody has played: the "empty" text and no rows.
-        Play("press PlayUIManager.NextMission", "wait 1");
+        Play("button NextMissionButton", "wait 1");
         screen = ShowScreen();
         Assert.Contains("LeaderboardEmptyText: ", screen);
         Assert.DoesNotContain("LeaderboardRow1Rank", screen);
@@ -220,11 +237,12 @@ public class SteamTests : GameTest
     [Fact]
     public void WithSteamOffAHardWinEndsCleanlySavesInTheSharedFolderAndTheMainMenuReturns()
     {
-        Boot("wait 8", "press PlayUIManager.ShowPlayMenu", "wait 1");
+        Boot("wait 8", "button PlayMenuButton", "wait 1");
         Assert.Contains("LeaderboardFailedText: ", ShowScreen());
 
         StartRun(2);
-        Play("press GameManager.EndGame True", "wait 2", "press GameManager.GoToMainMenu", "wait 3");
+        EndRun(true);
+        Play("button GameOverMainMenuButton", "wait 3");
         Assert.Equal("MainMenuScene", SceneManager.GetActiveScene().name);
         Assert.True(File.Exists(Path.Combine(DataPath, "SaveData.txt")));
         Assert.Empty(Directory.GetDirectories(DataPath));
@@ -240,11 +258,14 @@ public class SteamTests : GameTest
         int from = AnalyticsEvent.Sent.Count;
         Boot("wait 8");
         StartRun(1);
-        Play("key Escape", "press GameManager.RestartGame True", "wait 2", "key Space", "wait 2.5", "press GameManager.EndGame True", "wait 2");
+        Play("key Escape", "button RestartButton", "wait 2", "key Space", "wait 2.5");
+        EndRun(true);
         int score = SceneSingleton<RatingSystemManager>.Instance.GetTotalScore(), meta = SaveSystem.GetMetaPoints() - 55;
-        Play("press GameManager.GoToMainMenu", "wait 3", "press MainMenuManager.OpenWishListButton", "press MainMenuManager.OpenDiscordButton",
-            "press MainMenuManager.OpenNewsletter", "press UpgradeTreeManager.ShowTree", "wait 2", "press NodeA/UpgradeTreeNode.ActivateNode", "wait 1",
-            "press NodeA/UpgradeTreeNode.ButtonPressed", "press OptionMenuManager.ApplyResettButton", "wait 3");
+        Play("button GameOverMainMenuButton", "wait 3", "button WishlistButton", "button DiscordButton",
+            "button NewsletterButton", "button LabTreeButton", "wait 2");
+        OpenNode("NodeA");
+        Play("button NodeAUnlockButton", "key Escape", "wait 2", "key Escape", "wait 2", "button OptionsButton", "wait 2",
+            "button ResetProgressButton", "wait 1", "button ConfirmResetButton", "wait 3");
 
         // The reset goes back to the intro, whose build manager does not register the build again.
         var sent = AnalyticsEvent.Sent.Skip(from).ToList();

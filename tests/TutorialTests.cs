@@ -38,22 +38,29 @@ public class TutorialTests : GameTest
 
     private static int Count(string hint) => FBPP.GetInt(hint, 0);
 
+    // As the game calls it when a fuel tank is added (no part is built here).
+    private static void Boost() => SceneSingleton<TutorialMenuController>.Instance.ShowBoostTutorial();
+
     [Fact]
     public void EachHintShowsAtMostTwiceAndNoneOnceTheTutorialIsDisabled()
     {
-        Boot("wait 8", "press PlayUIManager.ShowPlayMenu", "wait 1", "press PlayUIManager.PlayButton", "wait 2", "key Space");
+        Boot("wait 8", "button PlayMenuButton", "wait 1", "button PlayButton", "wait 2", "key Space");
 
         // Move and shoot 2 s after the start; the end boss pan (run), a pack the drones bring (build), radar 20 s of game time after
         // the first hints (the pan pauses the game); boost as when a fuel tank is added (no part is built here).
         Watch(3);
         Assert.Contains("MoveTutorialText: ", ShowScreen());
-        Watch(25.5f, "press TutorialMenuController.ShowBoostTutorial");
+        Boost();
+        Watch(25.5f);
         Assert.All(Hints, x => Assert.True(shows[x] >= 1, x));
 
         // Two more runs: move and shoot show once more, then no more (the third try is still counted).
-        Watch(3.5f, "key Escape", "press GameManager.RestartGame True", "wait 2", "key Space");
-        Watch(3.5f, "key Escape", "press GameManager.RestartGame True", "wait 2", "key Space", "press TutorialMenuController.ShowBoostTutorial");
-        Watch(3.5f, "press TutorialMenuController.ShowBoostTutorial");
+        Watch(3.5f, "key Escape", "button RestartButton", "wait 2", "key Space");
+        Play("key Escape", "button RestartButton", "wait 2", "key Space");
+        Boost();
+        Watch(3.5f);
+        Boost();
+        Watch(3.5f);
         Assert.Equal(2, shows["MoveTutorial"]);
         Assert.Equal(2, shows["ShootTutorial"]);
         Assert.Equal(2, shows["BoostTutorial"]);
@@ -63,11 +70,12 @@ public class TutorialTests : GameTest
         // Saving the controls turns the tutorial off: a fresh run shows nothing and counts nothing.
         var counts = Hints.ToDictionary(x => x, Count);
         var showsBefore = new Dictionary<string, int>(shows);
-        Play("key Escape", "press GameManager.GoToMainMenu", "wait 3", "press ControlUIManager.ShowControlsMenu", "wait 1",
-            "press ControlUIManager.ApplyControlsValues", "wait 1");
+        Play("key Escape", "button MainMenuButton", "wait 3", "button OptionsButton", "wait 2", "button ControlsButton", "wait 1",
+            "button ControlKey_Radar", "key R", "button ControlsApplyButton", "wait 1");
         Assert.Equal(1, PlayerPrefs.GetInt("DisableTutorial", 0));
-        Play("press PlayUIManager.ShowPlayMenu", "wait 1", "press PlayUIManager.PlayButton", "wait 2", "key Space");
-        Watch(3.5f, "press TutorialMenuController.ShowRadarTutorial");
+        Play("button PlayMenuButton", "wait 1", "button PlayButton", "wait 2", "key Space");
+        SceneSingleton<TutorialMenuController>.Instance.ShowRadarTutorial();
+        Watch(3.5f);
         Assert.Equal(showsBefore, shows);
         Assert.Equal(counts, Hints.ToDictionary(x => x, Count));
         Assert.Empty(Host.Exceptions);

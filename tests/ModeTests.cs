@@ -486,7 +486,7 @@ public class ModeTests : GameTest
         Assert.Empty(Host.Exceptions);
 
         // SLIPS 8 (check): with emptyFirstLayerMapNodes set, the four cells nearest the origin hold no event (with the
-        // easy cells checked first, this seed dealt four asteroid fields there).
+        // easy cells checked first, this seed deals asteroid fields there).
         Start(Short("Survival", 5, c => c.emptyFirstLayerMapNodes = true), false, seed: 3);
         Play("wait 0.2");
         map = SceneSingleton<MapNodesManager>.Instance;

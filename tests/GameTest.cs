@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -42,6 +44,16 @@ public abstract class GameTest : IDisposable
         Play(lines);
     }
 
+    /// <summary>
+    /// The demo build booted to its main menu, then the lines.
+    /// </summary>
+    protected void BootMenu(params string[] lines)
+    {
+        Boot("wait 5");
+        Assert.Equal("MainMenuScene", SceneManager.GetActiveScene().name);
+        Play(lines);
+    }
+
     protected void Play(params string[] lines)
     {
         foreach (string line in lines)
@@ -67,6 +79,10 @@ public abstract class GameTest : IDisposable
 
     /// <summary>Meta points, which a run's end gives: the game's own call, as no button makes it.</summary>
     protected static void MetaPoints(int points) => Singleton<MetaEconomySystem>.Instance.ModifyMetaPoints(points);
+
+    /// <summary>The component on the object of that name, active or not.</summary>
+    protected static T Find<T>(string name) where T : Component =>
+        UnityEngine.Object.FindObjectsOfType<T>(true).First(x => x.gameObject.name == name);
 
     protected static void Run(float seconds)
     {

@@ -332,13 +332,6 @@ public class MainMenuTests : GameTest
     }
 
     // ---- helpers ----
-    private void BootMenu(params string[] lines)
-    {
-        Boot("wait 5");
-        Assert.Equal("MainMenuScene", SceneManager.GetActiveScene().name);
-        Play(lines);
-    }
-
     private void BootFullMenu(params string[] lines)
     {
         BootFullGame("wait 5");
@@ -355,7 +348,4 @@ public class MainMenuTests : GameTest
     private static Button NodeButton(string node) => Find<Transform>(node).Find(node + "Canvas/OpenContent/" + node + "UnlockButton").GetComponent<Button>();
 
     private static Image MissionImage() => (Image)SceneKit.Get(UnityEngine.Object.FindObjectOfType<PlayUIManager>(), "missionObjectiveImage");
-
-    private static T Find<T>(string name) where T : Component =>
-        UnityEngine.Object.FindObjectsOfType<T>(true).First(x => x.gameObject.name == name);
 }

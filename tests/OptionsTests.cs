@@ -165,19 +165,9 @@ public class OptionsTests : GameTest
     }
 
     // ---- helpers ----
-    private void BootMenu(params string[] lines)
-    {
-        Boot("wait 5");
-        Assert.Equal("MainMenuScene", SceneManager.GetActiveScene().name);
-        Play(lines);
-    }
-
     private void BootOptions(params string[] lines)
     {
         BootMenu("button OptionsButton", "wait 2");
         Play(lines);
     }
-
-    private static T Find<T>(string name) where T : Component =>
-        UnityEngine.Object.FindObjectsOfType<T>(true).First(x => x.gameObject.name == name);
 }

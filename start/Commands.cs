@@ -98,7 +98,7 @@ public class Commands
     private T Clickable<T>(string name) where T : Selectable
     {
         T[] named = UnityEngine.Object.FindObjectsOfType<T>().Where(x => x.gameObject.name == name && x.isActiveAndEnabled).ToArray();
-        T selectable = named.FirstOrDefault(x => x.interactable
+        T selectable = named.FirstOrDefault(x => x.interactable && x.transform.lossyScale.x != 0 && x.transform.lossyScale.y != 0
             && x.GetComponentsInParent<CanvasGroup>().All(group => !group.enabled || group.interactable));
         if (selectable == null)
         {

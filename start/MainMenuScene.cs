@@ -385,7 +385,7 @@ public static class MainMenuScene
         List<GameObject> Picks(params string[] cores) => cores.Select(name =>
         {
             GameObject pick = ButtonObj("Pick_Core_" + name, picks.transform);
-            Add<PickButton>(pick, "button", pick, "lockImage", Obj("Lock", pick.transform));
+            Add<PickButton>(pick, "button", pick, "lockImage", Hidden(Obj("Lock", pick.transform)));
             On(pick, () => builder.SpawnShipPiece(data.Cores[name]));
             return pick;
         }).ToList();

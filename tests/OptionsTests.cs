@@ -140,15 +140,19 @@ public class OptionsTests : GameTest
     }
 
     [Fact]
-    public void ResetProgressKeepsTheSettingsWipesTheProgressAndGoesBackToTheIntro()
+    public void ResetProgressNeedsItsFirstStepKeepsTheSettingsWipesTheProgressAndGoesBackToTheIntro()
     {
         BootOptions("button LanguageRightButton", "button ResolutionRightButton", "button OptionsApplyButton",
             "button SkipBossOffButton", "slider MusicVolumeSlider 0.5",
             "button PlayMenuButton", "button NextMissionButton", "button ResearchButton");
         Assert.True(SaveSystem.IsSystemUnlocked("Mission_StationDestroy"));
 
+        Play("button OptionsButton", "button ConfirmResetButton", "wait 1");
+        Assert.Contains("Can't click button: ConfirmResetButton", Screen.ToString());
+        Assert.True(SaveSystem.IsSystemUnlocked("Mission_StationDestroy"));
+
         int sentBefore = AnalyticsEvent.Sent.Count;
-        Play("button OptionsButton", "button ResetProgressButton", "wait 1", "button ConfirmResetButton", "wait 1");
+        Play("button ResetProgressButton", "wait 1", "button ConfirmResetButton", "wait 1");
         Assert.Equal("IntroScene", SceneManager.GetActiveScene().name);
         Assert.Contains(AnalyticsEvent.Sent.Skip(sentBefore), x => x.Name == "Reset Game Button Pressed");
         Assert.Equal(55, SaveSystem.GetMetaPoints());

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
@@ -72,7 +73,7 @@ public class Commands
 
     /// <summary>
     /// Clicks the button on the object of that name, only when Unity's Selectable would take the click: active,
-    /// interactable and under no CanvasGroup that is not interactable.
+    /// interactable, under no CanvasGroup that is not interactable, not scaled to 0 and, in the main menu, in the camera's view.
     /// </summary>
     private void Button(string name)
     {
@@ -99,12 +100,24 @@ public class Commands
     {
         T[] named = UnityEngine.Object.FindObjectsOfType<T>().Where(x => x.gameObject.name == name && x.isActiveAndEnabled).ToArray();
         T selectable = named.FirstOrDefault(x => x.interactable && x.transform.lossyScale.x != 0 && x.transform.lossyScale.y != 0
-            && x.GetComponentsInParent<CanvasGroup>().All(group => !group.enabled || group.interactable));
+            && x.GetComponentsInParent<CanvasGroup>().All(group => !group.enabled || group.interactable) && InView(x.transform.position));
         if (selectable == null)
         {
             output.WriteLine((named.Length == 0 ? "No such " : "Can't click ") + typeof(T).Name.ToLowerInvariant() + ": " + name);
         }
         return selectable;
+    }
+
+    // The main menu's screens are canvases in one world, each shown by moving the camera; the other scenes' UI overlays the screen.
+    private static bool InView(Vector3 position)
+    {
+        if (SceneManager.GetActiveScene().name != "MainMenuScene")
+        {
+            return true;
+        }
+        Camera camera = Camera.main;
+        Vector3 point = camera.WorldToScreenPoint(position);
+        return point.x >= 0 && point.x <= camera.pixelWidth && point.y >= 0 && point.y <= camera.pixelHeight;
     }
 
     // An exception is logged and the frames go on, as in the player.

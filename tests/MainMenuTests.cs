@@ -41,7 +41,7 @@ public class MainMenuTests : GameTest
     [Fact]
     public void TheMissionPickerBrowsesMissionsAndKeepsTheIndexAcrossARestart()
     {
-        BootMenu("button PlayMenuButton", "button NextMissionButton");
+        BootMenu("button PlayMenuButton", "wait 2", "button NextMissionButton");
         Assert.Contains("MissionNameText: Station Strike", ShowScreen());
         Assert.Equal(1, PlayerPrefs.GetInt("CurrentMissionPlayCanvas"));
         Play("button PreviousMissionButton");
@@ -60,7 +60,7 @@ public class MainMenuTests : GameTest
     [Fact]
     public void TheDifficultySliderSetsTheDifficultyAndTheObjective()
     {
-        BootMenu("button PlayMenuButton");
+        BootMenu("button PlayMenuButton", "wait 2");
         Assert.Contains("MissionDifficultyText: (Normal)", ShowScreen());
 
         Play("slider DifficultySlider 2");
@@ -81,7 +81,7 @@ public class MainMenuTests : GameTest
     [Fact]
     public void ResearchingAMissionSpendsMetaPointsAndShowsPlay()
     {
-        BootMenu("button PlayMenuButton", "button NextMissionButton");
+        BootMenu("button PlayMenuButton", "wait 2", "button NextMissionButton");
         Assert.True(Find<Button>("ResearchButton").interactable);
         Assert.DoesNotContain("PlayButtonText", ShowScreen());
 
@@ -100,7 +100,7 @@ public class MainMenuTests : GameTest
     {
         BootMenu();
         MetaPoints(-10);
-        Play("button PlayMenuButton", "button NextMissionButton");
+        Play("button PlayMenuButton", "wait 2", "button NextMissionButton");
         Assert.Contains("ResearchButtonText: Research", ShowScreen());
         Assert.False(Find<Button>("ResearchButton").interactable);
         Screen.GetStringBuilder().Clear();
@@ -127,7 +127,7 @@ public class MainMenuTests : GameTest
     [Fact]
     public void PlayStartsTheChosenMissionInTheGameScene()
     {
-        BootMenu("button PlayMenuButton", "slider DifficultySlider 0", "button PlayButton", "wait 2");
+        BootMenu("button PlayMenuButton", "wait 2", "slider DifficultySlider 0", "button PlayButton", "wait 2");
         Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
         GameMissionManager mission = UnityEngine.Object.FindObjectOfType<GameMissionManager>();
         Assert.Equal("Mission_Survival", mission.currentMission.name);
@@ -140,7 +140,7 @@ public class MainMenuTests : GameTest
     {
         BootFullMenu();
         MetaPoints(195);
-        Play("button RewardTogglesButton", "wait 2");
+        Play("button PlayMenuButton", "wait 2", "button RewardTogglesButton", "wait 2");
         Assert.False(Find<Transform>("ToggleButtonsPanel").gameObject.activeSelf);
         Assert.Contains("ToggleResearchText", ShowScreen());
 
@@ -165,7 +165,7 @@ public class MainMenuTests : GameTest
     [Fact]
     public void TogglesNeedTheResearchPointsAndFiveRewardsToApplyAndAreHiddenInTheDemo()
     {
-        BootFullMenu("button RewardTogglesButton");
+        BootFullMenu("button PlayMenuButton", "wait 2", "button RewardTogglesButton", "wait 2");
         Assert.False(Find<Button>("ToggleResearchButton").interactable);
         Play("button Toggle_" + GameScenes.Data.Rewards[0].name);
         Assert.Contains("ToggledRewardsCountText: 17/5", ShowScreen());
@@ -182,7 +182,7 @@ public class MainMenuTests : GameTest
         Play("button Toggle_Reward_Nothing");
         Assert.True(Find<Button>("ToggleApplyButton").interactable);
 
-        BootMenu("button RewardTogglesButton");
+        BootMenu("button PlayMenuButton", "wait 2", "button RewardTogglesButton", "wait 2");
         Assert.True(Find<Transform>("ToggleDemoButton").gameObject.activeSelf);
         Assert.False(Find<Transform>("ToggleButtonsPanel").gameObject.activeSelf);
         Assert.False(Find<Transform>("ToggleResearchPanel").gameObject.activeSelf);
@@ -194,7 +194,7 @@ public class MainMenuTests : GameTest
     {
         BootFullMenu();
         MetaPoints(145);
-        Play("button RewardTogglesButton",
+        Play("button PlayMenuButton", "wait 2", "button RewardTogglesButton", "wait 2",
             "button ToggleResearchButton", "button Toggle_Reward_Nothing",
             "button Toggle_Reward_ShipSpeed", "button ToggleApplyButton", "wait 2");
         Assert.False(GameScenes.Data.RewardsByName["Reward_Nothing"].CanSelectReward());
@@ -323,7 +323,7 @@ public class MainMenuTests : GameTest
     [Fact]
     public void QuitSavesAndEndsTheGame()
     {
-        BootMenu("button SkipBossOffButton", "button QuitButton");
+        BootMenu("button OptionsButton", "wait 2", "button SkipBossOffButton", "key Escape", "wait 2", "button QuitButton");
         Assert.True(Host.QuitRequested);
 
         BootMenu();

@@ -157,7 +157,7 @@ public class ModeTests : GameTest
     {
         int mark = AnalyticsEvent.Sent.Count;
         // 30 s: the mini fleet past 0.3 (9 s), the end boss at 15 s, the mid fleet past 0.6 (18 s).
-        Start(Short("Survival", 0.5f), false, new[] { "button OptionsButton", "wait 2", "button SkipBossOffButton" });
+        Start(Short("Survival", 0.5f), false, new[] { "button OptionsButton", "wait 2", "button SkipBossOffButton", "key Escape", "wait 2" });
         Assert.True(SaveSystem.GetSkipBossSetting());
         Until(() => Boss(AIThreatLevel.MiniBoss) != null, 11);
         Assert.Null(Boss(AIThreatLevel.MidBoss));
@@ -358,7 +358,7 @@ public class ModeTests : GameTest
     {
         int mark = AnalyticsEvent.Sent.Count;
         // Rounds of one minute (the heat passes 1 after 60 s) on Easy; bosses and ships that come near are shot down.
-        Start(Short("Endless", 1f), true, new[] { "button OptionsButton", "wait 2", "button SkipBossOffButton" });
+        Start(Short("Endless", 1f), true, new[] { "button OptionsButton", "wait 2", "button SkipBossOffButton", "key Escape", "wait 2" });
         EndlessModeManager mode = All<EndlessModeManager>().Single();
         AIDataStore ai = Singleton<AIDataStore>.Instance;
         List<AIThreatLevel> bosses = new List<AIThreatLevel>();

@@ -65,7 +65,7 @@ public class OptionsTests : GameTest
         Assert.Equal("ChineseSimplifiedFont", Find<TextMeshProUGUI>("NewsletterText").font.name);
 
         // The menu's language buttons switch at once but do not save.
-        Play("button Language_Russian");
+        Play("key Escape", "wait 2", "button Language_Russian");
         Assert.Contains("PlayButtonText: Играть", ShowScreen());
         Assert.Equal("RussianFont", Find<TextMeshProUGUI>("NewsletterText").font.name);
         Assert.Equal(1, SaveSystem.GetLanguageSetting());
@@ -107,7 +107,7 @@ public class OptionsTests : GameTest
         // SLIPS 15: meta-point texts on a screen that was hidden while points were spent show the new amount.
         GameObject toggles = GameObject.Find("ToggleCanvas");
         toggles.SetActive(false);
-        Play("button PlayMenuButton", "button NextMissionButton", "button ResearchButton");
+        Play("key Escape", "wait 2", "button PlayMenuButton", "wait 2", "button NextMissionButton", "button ResearchButton");
         toggles.SetActive(true);
         Assert.Contains("ToggleMetaPointsText: 5\n", ShowScreen());
         Assert.Empty(Host.Exceptions);
@@ -116,7 +116,10 @@ public class OptionsTests : GameTest
     [Fact]
     public void RebindingAKeyRefusesABoundKeyAndOnlyApplySavesIt()
     {
-        BootMenu("button ControlsButton", "wait 2", "button ControlKey_MoveUp");
+        // Out of view, and not yet made ready by its screen's opening.
+        BootMenu("button ControlsResetButton");
+        Assert.Contains("Can't click button: ControlsResetButton", Screen.ToString());
+        Play("button OptionsButton", "wait 2", "button ControlsButton", "wait 2", "button ControlKey_MoveUp");
         Assert.Contains("ControlKey: Press a key", ShowScreen());
         Play("key S");
         Assert.DoesNotContain("Press a key", ShowScreen());
@@ -130,7 +133,7 @@ public class OptionsTests : GameTest
         Play("button ControlsApplyButton", "wait 0.1");
         Assert.Equal(KeyCode.UpArrow, SaveSystem.GetKey((int)InputTypes.MoveUp, KeyCode.None));
 
-        Play("button ControlKey_MoveUp", "key I", "button ControlsBackButton");
+        Play("button ControlKey_MoveUp", "key I", "button ControlsBackButton", "wait 2");
         Assert.Equal(KeyCode.UpArrow, Singleton<InputDataStore>.Instance.GetKeyCode(InputTypes.MoveUp));
 
         Play("button ControlsButton", "wait 2", "button ControlsResetButton");
@@ -144,10 +147,10 @@ public class OptionsTests : GameTest
     {
         BootOptions("button LanguageRightButton", "button ResolutionRightButton", "button OptionsApplyButton",
             "button SkipBossOffButton", "slider MusicVolumeSlider 0.5",
-            "button PlayMenuButton", "button NextMissionButton", "button ResearchButton");
+            "key Escape", "wait 2", "button PlayMenuButton", "wait 2", "button NextMissionButton", "button ResearchButton");
         Assert.True(SaveSystem.IsSystemUnlocked("Mission_StationDestroy"));
 
-        Play("button OptionsButton", "button ConfirmResetButton", "wait 1");
+        Play("key Escape", "wait 2", "button OptionsButton", "wait 2", "button ConfirmResetButton", "wait 1");
         Assert.Contains("Can't click button: ConfirmResetButton", Screen.ToString());
         Assert.True(SaveSystem.IsSystemUnlocked("Mission_StationDestroy"));
 

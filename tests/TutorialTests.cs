@@ -73,7 +73,7 @@ public class TutorialTests : GameTest
         Play("key Escape", "button MainMenuButton", "wait 3", "button OptionsButton", "wait 2", "button ControlsButton", "wait 1",
             "button ControlKey_Radar", "key R", "button ControlsApplyButton", "wait 1");
         Assert.Equal(1, PlayerPrefs.GetInt("DisableTutorial", 0));
-        Play("button PlayMenuButton", "wait 1", "button PlayButton", "wait 2", "key Space");
+        Play("key Escape", "wait 2", "key Escape", "wait 2", "button PlayMenuButton", "wait 1", "button PlayButton", "wait 2", "key Space");
         SceneSingleton<TutorialMenuController>.Instance.ShowRadarTutorial();
         Watch(3.5f);
         Assert.Equal(showsBefore, shows);

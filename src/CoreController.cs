@@ -136,7 +136,7 @@ public class CoreController : MonoBehaviour, IStunnable
 
 	public bool IsStunned()
     {
-		return isCoreDisabled;
+		return isCoreStunned;
     }
 
 	/// <summary>

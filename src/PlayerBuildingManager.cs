@@ -274,7 +274,8 @@ public class PlayerBuildingManager : SceneSingleton<PlayerBuildingManager>, IBui
             {
                 CoreController cc = GetCoreControllerUnderMouse();
                 if (cc == currentCores[0].coreController) { return; }
-                if (cc == null) { return; }
+                // A core that is not part of this ship has no placement to swap.
+                if (cc == null || GetCorePlacement(cc) == null) { return; }
 
                 firstCorePlacement = GetCorePlacement(cc);
                 firstCorePlacement.coreController.HighLightCore();
@@ -813,8 +814,9 @@ public class PlayerBuildingManager : SceneSingleton<PlayerBuildingManager>, IBui
     {
         CorePlacement thisOne = GetCorePlacement(cc);
 
-        // If cc is not in currentCores, thisOne is null; Remove does nothing and Add then appends
-        // a null entry, so callers only pass cores that belong to the ship.
+        // A core that is not in currentCores (not part of this ship) counts as one that would
+        // disconnect, so it is never highlighted or picked up.
+        if (thisOne == null) { return true; }
         currentCores.Remove(thisOne);
 
         visitedCores = new List<CorePlacement>();

@@ -42,13 +42,12 @@ public class PlayerDecorationManager : Singleton<PlayerDecorationManager>
         foreach (DecorationData decoration in Decorations)
         {
             // A decoration on a cell now taken by a core, or one with no adjacent core left, is
-            // retired; a position can be added twice here.
+            // retired; each position is queued once.
             if (coresPoss.Contains(decoration.pos))
             {
                 decsToRemove.Add(decoration.pos);
             }
-
-            if (!HasNeighboringCore(decoration.pos, coresPoss))
+            else if (!HasNeighboringCore(decoration.pos, coresPoss))
             {
                 decsToRemove.Add(decoration.pos);
             }
@@ -65,8 +64,6 @@ public class PlayerDecorationManager : Singleton<PlayerDecorationManager>
             }
 
             decoration.obj.SetActive(false);
-            // Removing the same position a second time finds null from GetDecorationAt when the
-            // piece has already gone.
             Decorations.Remove(decoration);
         }
 
@@ -228,10 +225,11 @@ public class PlayerDecorationManager : Singleton<PlayerDecorationManager>
 
             decoration.neighborCores = new List<Vector3>(neighbors);
             decoration.obj.transform.rotation = GetRot2Sides(decoration.neighborCores);
+            decoration.obj.SetActive(true);
         }
 
         // Cores on opposite sides (straight through) have no corner shape, so the piece is hidden
-        // but still tracked.
+        // but still tracked; it shows again once it turns a corner.
         if (decoration.neighborCores.Contains(Vector3.down) && decoration.neighborCores.Contains(Vector3.up) || decoration.neighborCores.Contains(Vector3.right) && decoration.neighborCores.Contains(Vector3.left))
         {
             decoration.obj.SetActive(false);
@@ -284,8 +282,14 @@ public class PlayerDecorationManager : Singleton<PlayerDecorationManager>
                 }
                 decoration.obj.SetActive(false);
                 decoration.obj = MasterPool.GetPos(decoration.type, decorationParent, pos);
-                // Set on any conversion; the engine check below limits registration to newly made
-                // engines, so existing ones aren't added twice.
+                // Set on any conversion; the engine check below registers newly made engines.
+                wasEngineDisable = true;
+            }
+            else if (decoration.type == PrefabTypes.Decoration_Engine)
+            {
+                // An existing engine may turn to another side: it is unregistered under its old
+                // direction here and registered under its new one below.
+                PlayerMovement.Instance.RemoveEngine(decoration.obj, GetEngineDirection(decoration.obj));
                 wasEngineDisable = true;
             }
 
@@ -396,21 +400,22 @@ public class PlayerDecorationManager : Singleton<PlayerDecorationManager>
     /// </summary>
     Vector3 GetEngineDirection(GameObject engineObj)
     {
-        // Exact float comparison; any rotation other than the four set angles falls through to
-        // Vector3.zero.
-        if (engineObj.transform.eulerAngles.z == 0)
+        // The angle reads back with float noise (e.g. 269.99998 for -90), so it is rounded to a
+        // whole degree; any rotation other than the four set angles falls through to Vector3.zero.
+        int rotZ = Mathf.RoundToInt(engineObj.transform.eulerAngles.z) % 360;
+        if (rotZ == 0)
         {
             return Vector3.down;
         }
-        else if (engineObj.transform.eulerAngles.z == 90)
+        else if (rotZ == 90)
         {
             return Vector3.right;
         }
-        else if (engineObj.transform.eulerAngles.z == 270)
+        else if (rotZ == 270)
         {
             return Vector3.left;
         }
-        else if (engineObj.transform.eulerAngles.z == 180)
+        else if (rotZ == 180)
         {
             return Vector3.up;
         }

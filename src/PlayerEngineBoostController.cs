@@ -210,8 +210,12 @@ public class PlayerEngineBoostController : SceneSingleton<PlayerEngineBoostContr
 
 
         canRecharge = false;
+        // A repeated start while boosting adds the boost power only once.
+        if (!CanConsume)
+        {
+            playerMovement.ActivateEngineBoost(boostEnginePower);
+        }
         CanConsume = true;
-        playerMovement.ActivateEngineBoost(boostEnginePower);
     }
     public void StopUsingEngine()
     {

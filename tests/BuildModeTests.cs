@@ -257,4 +257,53 @@ public class BuildModeTests : MissionTest
         Assert.Contains("TotalDrones: 4/30", drones);
         Assert.Empty(Host.Exceptions);
     }
+
+    [Fact]
+    public void AnEngineBesideACoreThatMovesToItsOtherSideFiresForItsNewSide()
+    {
+        Boot(Start);
+        Scraps(100, 100);
+        Play("key E", "wait 1");
+        Take("Reward_Block_Gatling");
+        Building.SpawnShipPiece(GameScenes.Data.Cores["Gatling"]);
+        // Seeded, so the cell (2, 2) gets an engine rather than an antenna: with one core beside it,
+        // below, it fires when moving down.
+        Play(Cell(2, 1));
+        Random.InitState(3);
+        Play("click 0", Cell(-1, 0), "click 0", "wait 1");
+        Engine engine = Object.FindObjectsOfType<Engine>().Single(e => e.transform.localPosition == new Vector3(2, 2, 0));
+        ParticleSystem flame = Field<ParticleSystem>(engine, "engineParticle");
+
+        // The Gatling moves to (1, 2), left of the cell: the engine turns and fires when moving left.
+        Take("Reward_MoveCores");
+        Play(Cell(2, 1), "click 0", Cell(1, 2), "click 0", Cell(-1, 0), "click 0", Cell(-1, 1), "click 0", "wait 1");
+        Assert.Equal("Core_Gatling", NameAt(1, 2));
+        Play("down A", "wait 0.2");
+        Assert.True(flame.isPlaying);
+        Play("up A", "down S", "wait 0.2");
+        Assert.False(flame.isPlaying);
+        Play("up S");
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void ACoreThatIsNotPartOfTheShipIsNeitherMovedNorSwitched()
+    {
+        Boot(Start);
+        Scraps(100, 100, 100);
+        Play("key E", "wait 1");
+        Take("Reward_Block_Gatling");
+        Play(Cell(2, 0), "click 0", "wait 1");
+        // A core on the ship's layer that the ship does not hold, under cell (4, 3).
+        CoreController other = MasterPool.CreateNew(PrefabTypes.Object_ShipPart, null).GetComponent<CoreController>();
+        other.transform.position = Player + new Vector3(3.5f, 2.5f, 0);
+
+        Take("Reward_MoveCores");
+        Play(Cell(4, 3), "wait 0.2", "click 0", Cell(2, 0), "click 0", Cell(-1, 0), "click 0", "wait 1");
+        Assert.Equal("Core_Gatling", NameAt(-1, 0));
+        Take("Reward_SwitchCores");
+        Play(Cell(4, 3), "click 0", "wait 0.2");
+        Assert.True(Building.HasSwitches());
+        Assert.Empty(Host.Exceptions);
+    }
 }

@@ -274,4 +274,24 @@ public class MissionTests : MissionTest
         Assert.Equal(0f, Time.timeScale);
         Assert.Empty(Host.Exceptions);
     }
+
+    [Fact]
+    public void ABoostStartedAgainWhileOnAddsItsPowerOnce()
+    {
+        Boot(Start);
+        OpenPack();
+        Take("Reward_Block_Fuel");
+        Play(Cell(2, 0), "click 0", "wait 4.5");
+        PlayerMovement movement = SceneSingleton<PlayerMovement>.Instance;
+        float cruise = Field<float>(movement, "targetEnginePower");
+        Play("down LeftShift", "wait 0.1");
+        float boosted = Field<float>(movement, "targetEnginePower");
+        // A second start while boosting, as the boost's reuse of its looping sound allows.
+        SceneSingleton<PlayerEngineBoostController>.Instance.StartUsingEngine();
+        Assert.True(boosted > cruise);
+        Assert.Equal(boosted, Field<float>(movement, "targetEnginePower"));
+        Play("up LeftShift", "wait 0.1");
+        Assert.Equal(cruise, Field<float>(movement, "targetEnginePower"));
+        Assert.Empty(Host.Exceptions);
+    }
 }

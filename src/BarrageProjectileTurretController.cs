@@ -82,9 +82,10 @@ public class BarrageProjectileTurretController : ProjectileTurretController
 
     public void FireAllProjectiles()
     {
+        // One fire sound for the whole barrage.
+        audioManager.PlaySFX(fireAudioClipType, turretTransform.position);
         while (projectilesFired < barrageProjectileCount)
         {
-            audioManager.PlaySFX(fireAudioClipType, turretTransform.position);
             base.FireProjectile();
             projectilesFired++;
         }

@@ -18,11 +18,15 @@ public class BasicPositionProjectileController : BasicProjectileController {
     /// targetPos.
     /// </summary>
     public void SetTargetPosition(Transform target, Vector2 offset = new Vector2(), float projectileSensitivity = 0.5f) {
+        SetTargetPosition(target.position, offset, projectileSensitivity);
         projectileTargetTransform = target;
-        SetTargetPosition(projectileTargetTransform.position, offset, projectileSensitivity);
     }
 
+    /// <summary>
+    /// A point alone: a target transform from an earlier use of this pooled projectile is dropped.
+    /// </summary>
     public void SetTargetPosition(Vector2 targetPos, Vector2 offset = new Vector2(), float projectileSensitivity = 0.5f) {
+        projectileTargetTransform = null;
         this.projectileSensitivity = projectileSensitivity;
         if (offset == new Vector2()) {
             offset = Vector2.zero;

@@ -109,9 +109,8 @@ public class BlackHoleController : MonoBehaviour
             IDamageable damagable = tempList[i].GetComponent<IDamageable>();
             if (damagable == null)
             {
-                // Returns instead of skipping, so one target without IDamageable stops damage to
-                // every target after it in this step.
-                return;
+                // Skipped, so the targets after it still take damage in this step.
+                continue;
             }
 
             // Uses tick damage, which is scaled per physics step rather than per hit.

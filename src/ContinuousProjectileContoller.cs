@@ -117,9 +117,8 @@ public class ContinuousProjectileContoller : ProjectileController
             IDamageable damagable = tempList[i].GetComponent<IDamageable>();
             if (damagable == null)
             {
-                // Returns instead of skipping, so one target without IDamageable ends damage for
-                // the rest of this step.
-                return;
+                // Skipped, so the targets after it still take damage in this step.
+                continue;
             }
 
             // Full per-hit damage is applied every physics step, not tick damage as the black hole

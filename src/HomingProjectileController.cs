@@ -12,8 +12,7 @@ public class HomingProjectileController : ProjectileController
     private float maxMovingSpeed;
     private float acceleration;
     /// <summary>
-    /// Not reset in SetProjectile, so a pooled missile starts with the speed it had on its last
-    /// use.
+    /// Reset in SetProjectile, so a pooled missile accelerates from rest on each use.
     /// </summary>
     [SerializeField] private float currentMovingSpeed;
 
@@ -41,6 +40,8 @@ public class HomingProjectileController : ProjectileController
 
         maxRotSpeed = p.maxRotSpeed;
         rotAcceleration = p.rotAcceleration;
+        currentMovingSpeed = 0;
+        currentRotSpeed = 0;
 
         // The radar is chosen by the target detection type so the missile only locks onto what
         // this turret can target.

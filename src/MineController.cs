@@ -29,10 +29,12 @@ public class MineController : MonoBehaviour
         this.mineTargetDetectionType = mineTargetDetectionType;
         this.currentMine = currentMine;
 
-        // The callback is only replaced when one is passed, so a pooled mine keeps the previous
-        // one otherwise.
+        // The callback is replaced on each set, so a pooled mine never calls the owner of its
+        // previous use.
         if (OnMineDestroyed != null)
             this.OnMineDestroyed = new System.Action<MineController>(OnMineDestroyed);
+        else
+            this.OnMineDestroyed = null;
 
         this.chipsContainer = chipsContainer;
         mineChipsContainer = currentMine.activatableChips;
@@ -47,6 +49,11 @@ public class MineController : MonoBehaviour
 
         // Each set mine adds one to the mine count achievement; DisableMine takes it away again.
         GameAchievementsManager.Instance?.Add_AchievementTypes(AchievementTypes.minesCount, 1);
+    }
+
+    public PrefabTypes GetMinePrefab()
+    {
+        return currentMine.minePrefab;
     }
 
     public void UpdateMineChipsContainer(ChipsContainer chipsContainer)
@@ -96,8 +103,8 @@ public class MineController : MonoBehaviour
 
         SceneSingleton<MinesManager>.Instance?.RemoveMine(this);
 
-        // Goes back to the Object_Mine pool whatever prefab currentMine.minePrefab is.
-        MasterPool.ReturnToPoolTransform(gameObject, PrefabTypes.Object_Mine);
+        // Goes back to the pool of the prefab it was taken from.
+        MasterPool.ReturnToPoolTransform(gameObject, GetMinePrefab());
     }
 
     public bool IsChipActive(ChipTypes chipType)

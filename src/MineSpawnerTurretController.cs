@@ -81,9 +81,9 @@ public class MineSpawnerTurretController : TurretController
     {
         bool breakTime = false;
 
-        // Uses the last minesCountPerSpawn spawn points. The start index goes negative, and
-        // throws, if the count is more than the spawn points.
-        int spawnPointsIteration = minesSpawnPoints.Count - (int)minesCountPerSpawn;
+        // Uses the last minesCountPerSpawn spawn points, or all of them when the count is more
+        // than the spawn points.
+        int spawnPointsIteration = Mathf.Max(0, minesSpawnPoints.Count - (int)minesCountPerSpawn);
 
         List<MineController> spawnedMinesList = new List<MineController>();
 

@@ -85,7 +85,7 @@ public class MinesManager : SceneSingleton<MinesManager>
             {
                 foreach (MineController mc in minesList[removeKey])
                 {
-                    MasterPool.ReturnToPoolTransform(mc.gameObject, PrefabTypes.Object_Mine, false);
+                    MasterPool.ReturnToPoolTransform(mc.gameObject, mc.GetMinePrefab(), false);
                 }
                 minesList.Remove(removeKey);
             }

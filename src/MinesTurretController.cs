@@ -226,6 +226,7 @@ public class MinesTurretController : TurretController
         if (spawningMinesSectionList.Count == 0)
         {
             spawningMinesSectionList = new List<MinesSectionManager>(spawnedMinesSectionList);
+            spawnedMinesSectionList.Clear();
         }
 
         var tempMinesSection = spawningMinesSectionList[Random.Range(0, spawningMinesSectionList.Count)];

@@ -51,8 +51,12 @@ public abstract class ProjectileTurretController : TurretController
             SceneSingleton<PlayerTurretManager>.Instance.RemoveTurret(this);
         }
 
-        // A shared radar from OverrideTurretRadar belongs to someone else and is not returned to
-        // the pool here.
+        // This turret's callback leaves the radar it holds. A shared radar from OverrideTurretRadar
+        // belongs to someone else and is not returned to the pool here.
+        if (radarSystem != null)
+        {
+            radarSystem.RemoveTurretActions(SetTarget);
+        }
         if (radarSystem != null && !IsRadarOverriden)
         {
             MasterPool.ReturnToPoolTransform(radarSystem.gameObject, PrefabTypes.ShipSystem_Radar, false);
@@ -77,6 +81,13 @@ public abstract class ProjectileTurretController : TurretController
 
     public override void SetTurret(Core core)
     {
+        // A shared radar from OverrideTurretRadar is let go, so ActivateRadar below sets up the
+        // turret's own radar for this core.
+        if (IsRadarOverriden && radarSystem != null)
+        {
+            radarSystem.RemoveTurretActions(SetTarget);
+            radarSystem = null;
+        }
         IsRadarOverriden = false;
         audioManager = Singleton<AudioManager>.Instance;
         // Set Core Data
@@ -98,7 +109,10 @@ public abstract class ProjectileTurretController : TurretController
 
         turretTargetDetectionType = coreController.GetCoreTargetDetectionType();
 
-        // Player-controlled turrets skip radar setup and keep their firing and recoil state.
+        // Player-controlled turrets get their radar too, for when control goes back to the AI.
+        ActivateRadar(turretCore.GetTurretRange(0), turretTargetDetectionType, turretCore.radarConfiguration);
+
+        // Player-controlled turrets keep their firing and recoil state.
         if (IsPlayerControlled)
         {
             return;
@@ -107,8 +121,6 @@ public abstract class ProjectileTurretController : TurretController
         isTurretActive = true;
 
         isRecoiling = false;
-
-        ActivateRadar(turretCore.GetTurretRange(0), turretTargetDetectionType, turretCore.radarConfiguration);
     }
 
     public override void SetIsPlayerControlled(bool IsPlayerControlled = true)
@@ -370,7 +382,12 @@ public abstract class ProjectileTurretController : TurretController
 
     public void OverrideTurretRadar(RadarSystem overrideRadarSystem)
     {
-        // Returns this turret's own radar to the pool before adopting the shared one.
+        // Takes this turret's callback off the radar it held, and returns its own radar to the
+        // pool, before adopting the shared one.
+        if (radarSystem != null)
+        {
+            radarSystem.RemoveTurretActions(SetTarget);
+        }
         if (!IsRadarOverriden && radarSystem != null)
         {
             MasterPool.ReturnToPoolTransform(radarSystem.gameObject, PrefabTypes.ShipSystem_Radar, false);

@@ -62,6 +62,11 @@ public class RadarSystem : MonoBehaviour
         this.SetTargetAction += SetTargetAction;
     }
 
+    public void RemoveTurretActions(System.Action<Transform> SetTargetAction)
+    {
+        this.SetTargetAction -= SetTargetAction;
+    }
+
     public void RescaleRadar(float radarRange)
     {
         radarCollider.radius = radarRange;

@@ -6,8 +6,8 @@ menuName = "ScriptableObjects/Radar Configuration/New Random Radar Configuration
 public class RandomRadarConfiguration : RadarConfiguration
 {
     /// <summary>
-    /// Skips FilterTargetList entirely, so null, inactive or out-of-range entries can be returned,
-    /// and the shield preference and range argument have no effect.
+    /// Picks at random among the targets that FilterTargetList keeps: live shields first when
+    /// preferred, within range.
     /// </summary>
     public override Transform GetTarget(List<Transform> targetsList,
                                         Vector2 radarPos = default(Vector2),
@@ -17,6 +17,8 @@ public class RandomRadarConfiguration : RadarConfiguration
         {
             return null;
         }
+
+        targetsList = FilterTargetList(targetsList, radarPos, range);
 
         if (targetsList.Count == 0)
         {

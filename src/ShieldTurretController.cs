@@ -82,7 +82,8 @@ public class ShieldTurretController : TurretController
 
         if (showPreview)
         {
-            // Each preview replays the grow tween from zero.
+            // Each preview shows the range again and replays the grow tween from zero.
+            turretRange.SetActive(true);
             TweenController.Scale(turretRange.transform, 0, shieldCore.ShieldRange, TweenDuration.Short);
             return;
         }

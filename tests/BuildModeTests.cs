@@ -257,4 +257,43 @@ public class BuildModeTests : MissionTest
         Assert.Contains("TotalDrones: 4/30", drones);
         Assert.Empty(Host.Exceptions);
     }
+
+    [Fact]
+    public void AShieldShowsItsRangeAgainWhenPickedAfterItIsBuilt()
+    {
+        Boot(Start);
+        OpenPack();
+        Take("Reward_Block_Shield");
+        Play(Cell(2, 0), "click 0", "wait 1");
+        GameObject range = Field<GameObject>(CoreAt(2, 0).GetCoreObject().GetComponent<ShieldTurretController>(), "turretRange");
+        Assert.False(range.activeSelf);
+
+        // A count reward: the pointer on the shield selects it and shows its range.
+        OpenPack();
+        Take("Reward_DuplicateCores");
+        Play(Cell(2, 0), "wait 0.2");
+        Assert.True(range.activeSelf);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void AMineFieldGivesEachSectionAMineInTurnAndTakesEachSectionsMinesOnceWhenShotDown()
+    {
+        // Seven mine level-ups: 27 mines at most, one each physics step, over the 24 sections of the ring.
+        Boot(Start);
+        for (int i = 0; i < 7; i++) GameScenes.Data.RewardsByName["Reward_LevelUp_Mines"].ActivateReward();
+        OpenPack();
+        Take("Reward_Block_Mines");
+        Play(Cell(-1, 0), "click 0", "wait 1");
+        MinesSectionManager[] sections = CoreAt(-1, 0).GetComponentsInChildren<MinesSectionManager>();
+        Assert.Equal(24, sections.Length);
+        Assert.Equal(27, sections.Sum(x => x.GetMinesCount()));
+        Assert.All(sections, x => Assert.InRange(x.GetMinesCount(), 1, 2));
+
+        // Each section's mines go once: the mines alive count of the achievements is back at zero.
+        CoreAt(-1, 0).GetComponent<DestructibleObject>().TakeFullDamage();
+        Play("wait 0.5");
+        Assert.Equal(0, Field<System.Collections.Generic.Dictionary<AchievementTypes, int>>(GameAchievementsManager.Instance, "AchievementTypesDictionary")[AchievementTypes.minesCount]);
+        Assert.Empty(Host.Exceptions);
+    }
 }

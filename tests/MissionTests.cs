@@ -274,4 +274,23 @@ public class MissionTests : MissionTest
         Assert.Equal(0f, Time.timeScale);
         Assert.Empty(Host.Exceptions);
     }
+
+    [Fact]
+    public void AShotDownGuardsTurretsLeaveTheRadarItSharedWithTheOtherGuards()
+    {
+        Boot(Start);
+        Play("wait 0.2");
+        AIGuardUnitController guard = Object.FindObjectsOfType<AIGuardUnitController>().First();
+        RadarSystem radar = guard.GetUnitRadarSystem();
+        ProjectileTurretController[] turrets = guard.GetComponentsInChildren<ProjectileTurretController>();
+        object[] Listeners() => (Field<System.Action<Transform>>(radar, "SetTargetAction")?.GetInvocationList() ?? new System.Delegate[0]).Select(d => d.Target).ToArray();
+        Assert.NotEmpty(turrets);
+        Assert.All(turrets, turret => Assert.Contains(turret, Listeners()));
+
+        guard.GetComponent<DestructibleObject>().TakeFullDamage();
+        Play("wait 0.2");
+        Assert.False(guard.gameObject.activeSelf);
+        Assert.All(turrets, turret => Assert.DoesNotContain(turret, Listeners()));
+        Assert.Empty(Host.Exceptions);
+    }
 }

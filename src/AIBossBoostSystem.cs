@@ -57,6 +57,15 @@ public class AIBossBoostSystem : MonoBehaviour
         this.boostActionRadious = boostActionRadious;
     }
 
+    private void OnDisable()
+    {
+        // A boost still on when the boss goes (its last part destroyed) stops its looped sound.
+        if (isBoostOn)
+        {
+            DectivateBoost();
+        }
+    }
+
     private void FixedUpdate()
     {
         // Without an IBossBoost component on the same object this system never boosts.

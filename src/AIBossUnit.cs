@@ -209,6 +209,7 @@ public class AIBossUnit : AISwarmingUnit
         SceneSingleton<RatingSystemManager>.Instance.AddRating(RatingTypes.Boss, bossRating);
 
         DeActivateUnit();
+        SceneSingleton<GameHeatManager>.Instance.OnHeatTimerChange -= ChangeSpeed;
 
         onBossDestroy?.Invoke();
 

@@ -45,13 +45,13 @@ public class AIGuardUnitController : AIUnitController
 
     private void SetCores()
     {
-        // A mismatch is only logged; extra cores in the data would index past the controller list.
+        // A mismatch is only logged; extra cores in the data are left out.
         if ( aIGuardUnit.coresList.Count != aICoreControllersList.Count )
         {
             Debug.LogError("AI Spawn Point Cores Count does not match the Guard Level");
         }
 
-        for( int i = 0; i < aIGuardUnit.coresList.Count; i++ )
+        for( int i = 0; i < aIGuardUnit.coresList.Count && i < aICoreControllersList.Count; i++ )
         {
             aICoreControllersList[i].BuildCore( aIGuardUnit.coresList[i] );
         }

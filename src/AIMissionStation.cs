@@ -24,7 +24,7 @@ public class AIMissionStation : MonoBehaviour
     private List<GameObject> stationDisabledPartsList;
     private SpriteRenderer spriteRenderer;
 
-    private int currentAngle;
+    private float currentAngle;
 
     private StationMissionManager stationMissionManager;
 
@@ -67,13 +67,13 @@ public class AIMissionStation : MonoBehaviour
         foreach (AIStationPart aIStationPart in aIStationPartsList)
         {
             GameObject stationPartGO = SpawnPart(aIStationPart);
-            // Integer division: with 7 parts the step is 51 degrees, so the ring leaves a 3 degree
-            // gap before closing.
-            this.currentAngle += 360 / this.aIStationPartsList.Count;
+            // Float division, so with 7 parts the step is about 51.4 degrees and the ring closes
+            // evenly.
+            this.currentAngle += 360f / this.aIStationPartsList.Count;
             count++;
             // Every stationPartsPerRadar parts start a new radar, so with the default of 10, parts
-            // 0-9 share one radar and parts 10-19 share the next.
-            if (count >= stationPartsPerRadar)
+            // 0-9 share one radar and parts 10-19 share the next; none after the last part.
+            if (count >= stationPartsPerRadar && this.stationPartsList.Count < this.aIStationPartsList.Count)
             {
                 count = 0;
                 CreateNewRadar();

@@ -127,9 +127,8 @@ public class AISpawner : MonoBehaviour
 
         float disToTarget = Vector3.Distance(this.transform.position, targetTransform.position);
         if(disToSpawn < disToTarget) { return; }
-        // Uses equality, so if maxSpawnes drops below activeSpawnes after a heat change, the cap
-        // does not stop spawning.
-        if(activeSpawnes == maxSpawnes) { return; }
+        // At or over the cap, also when a heat change drops maxSpawnes below activeSpawnes.
+        if(activeSpawnes >= maxSpawnes) { return; }
         if(timer < Time.time)
         {
             timer = Time.time + timeBetweenSpawnes;

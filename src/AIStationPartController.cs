@@ -64,14 +64,14 @@ public class AIStationPartController : AIUnitController
     {
         aICoreControllersList = GetComponentsInChildren<AICoreController>(true).ToList();
 
-        // Only logs on a mismatch. With fewer controllers than entries the loop below goes out of
-        // range; extra controllers keep whatever core they had.
+        // Only logs on a mismatch. With fewer controllers than entries the extra entries are left
+        // out; extra controllers keep whatever core they had.
         if (aIStationPart.coresList.Count != aICoreControllersList.Count)
         {
             Debug.LogError("AI Spawn Point Cores Count does not match the Station Level");
         }
 
-        for (int i = 0; i < aIStationPart.coresList.Count; i++)
+        for (int i = 0; i < aIStationPart.coresList.Count && i < aICoreControllersList.Count; i++)
         {
             aICoreControllersList[i].core = aIStationPart.coresList[i];
         }

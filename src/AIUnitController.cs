@@ -185,12 +185,13 @@ public class AIUnitController : MonoBehaviour, IStunnable
     {
         if (radarSystem != null)
         {
-            // An overridden radar belongs to another owner and is not returned to the pool.
+            // An overridden radar belongs to another owner and is not returned to the pool, but
+            // is let go all the same.
             if (IsRadarOverriden == false)
             {
                 MasterPool.ReturnToPoolTransform(radarSystem.gameObject, PrefabTypes.ShipSystem_Radar);
-                radarSystem = null;
             }
+            radarSystem = null;
         }
 
         EndStun();

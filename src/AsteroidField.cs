@@ -22,9 +22,9 @@ public class AsteroidField : FieldMapNode
     {
         asteroids = new List<Asteroid>();
 
-        // Random.Range on ints excludes the max, so fieldPercent is below 1. Example: min 6, max
-        // 12, roll 9 gives 0.75.
-        float fieldPercent = (float)Random.Range(minFieldCount, maxFieldCount) / (float)maxFieldCount;
+        // Random.Range on ints excludes its upper bound, so max + 1 lets fieldPercent reach 1.
+        // Example: min 6, max 12, roll 9 gives 0.75.
+        float fieldPercent = (float)Random.Range(minFieldCount, maxFieldCount + 1) / (float)maxFieldCount;
 
         float probPercent = ((fieldPercent) / (smallAsteroidsProb + bigAsteroidsProb + midAsteroidsProb));
         // Example: 0.75/6 = 0.125; small = 0.125*3*12 = 4, mid 3, big 1 (casts truncate).

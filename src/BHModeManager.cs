@@ -16,7 +16,7 @@ public class BHModeManager : MonoBehaviour, IMissionModeManager
     [Header("Mode Logic")]
     [SerializeField] private TraderFleetManager traderFleetManager;
     [SerializeField] private List<BossesFleet> BossesFleetsList;
-    private BossesFleet currentBossFleet;
+    private Queue<BossesFleet> currentBossFleets = new Queue<BossesFleet>();
 
     public void SetUpMode()
     {
@@ -40,6 +40,7 @@ public class BHModeManager : MonoBehaviour, IMissionModeManager
         {
             WarpFleetEndGame();
         }
+        CancelInvoke(nameof(SpawnBoss));
     }
 
     public Transform GetModeTarget()
@@ -84,12 +85,12 @@ public class BHModeManager : MonoBehaviour, IMissionModeManager
         foreach (BossesFleet bossFleet in BossesFleetsList)
         {
             // Each fleet whose condition is met warps the traders away and schedules one spawn; if
-            // several qualify at once, only the last one stored in currentBossFleet spawns.
+            // several qualify at once, each spawn takes the next fleet queued in currentBossFleets.
             if (bossFleet.CanSpawnFleet(fleetNotDestroyedPercent))
             {
                 WarpFleetAway();
                 bossFleet.isSpawned = true;
-                currentBossFleet = bossFleet;
+                currentBossFleets.Enqueue(bossFleet);
                 // The 4 second delay lets the trader warp happen before the boss appears.
                 Invoke(nameof(SpawnBoss), 4f);
             }
@@ -98,9 +99,9 @@ public class BHModeManager : MonoBehaviour, IMissionModeManager
 
     public void SpawnBoss()
     {
-        if(currentBossFleet != null)
+        if(currentBossFleets.Count > 0)
         {
-            currentBossFleet.SpawnFleetPoint(traderFleetManager.transform.GetChild(0),null);
+            currentBossFleets.Dequeue().SpawnFleetPoint(traderFleetManager.transform.GetChild(0),null);
         }
     }
 

@@ -16,7 +16,7 @@ public class ContainerField : FieldMapNode
     {
         containerObjectsList = new List<ContainerObject>();
 
-        float fieldPercent = (float)Random.Range(minFieldCount, maxFieldCount) / (float)maxFieldCount;
+        float fieldPercent = (float)Random.Range(minFieldCount, maxFieldCount + 1) / (float)maxFieldCount;
 
         // Example: max 10, roll 7 gives 0.7 and 7 containers; the clamp keeps the count at least
         // minFieldCount.

@@ -84,23 +84,23 @@ public class GameTimeManager : SceneSingleton<GameTimeManager>
 
 	public string GetTimerString (){
 		return string.Format ("({0}:{1}.{2})",
-		currentTime.Minutes.ToString ("D2"),
+		((int)currentTime.TotalMinutes).ToString ("D2"),
 		currentTime.Seconds.ToString ("D2"),
 		(currentTime.Milliseconds / 10).ToString ("D2"));
 	}
 
     public float GetTimerSeconds(){
-        // Reads only the Minutes field of the TimeSpan, so whole hours are dropped.
-        return (currentTime.Minutes * 60) + currentTime.Seconds + (currentTime.Milliseconds/1000f);
+        // Whole minutes, hours included, then the seconds and milliseconds fields.
+        return ((int)currentTime.TotalMinutes * 60) + currentTime.Seconds + (currentTime.Milliseconds/1000f);
     }
 
     public int GetGameMinutesSurvived(){
-        return currentTime.Minutes;
+        return (int)currentTime.TotalMinutes;
     }
 
     public string GetTimeSurvived(){
         return string.Format ("({0}:{1})",
-		currentTime.Minutes.ToString ("D2"),
+		((int)currentTime.TotalMinutes).ToString ("D2"),
 		currentTime.Seconds.ToString ("D2"));
     }
 

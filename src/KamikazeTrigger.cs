@@ -34,8 +34,7 @@ public class KamikazeTrigger : MonoBehaviour
                 damageable.TakeDamage(explosionDamage.GetDamage(other.gameObject));
             }
 
-            // DestroyUnit also triggers the explosion, so contact with a target explodes twice.
-            TriggerExplosion();
+            // DestroyUnit triggers the explosion.
             aISwarmingUnit.DestroyUnit();
         }
     }

@@ -38,7 +38,7 @@ public class MapNodesManager : SceneSingleton<MapNodesManager>
     /// </summary>
     private void OnTriggerExit2D(Collider2D other)
     {
-        if (detectionDataStore.IsMapNodeLayer(other.gameObject))
+        if (detectionDataStore != null && detectionDataStore.IsMapNodeLayer(other.gameObject))
         {
             UpdateEvents();
         }

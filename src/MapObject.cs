@@ -34,6 +34,7 @@ public class MapObject : MonoBehaviour
     /// </summary>
     protected void Reset()
     {
+        spawnedScraps = 0;
         destructibleObject.SetObjectHealth(OnDestroyAction, OnHealthChange, null, objectHealth, true);
     }
 

@@ -43,6 +43,7 @@ public class SurvivalModeManager : MonoBehaviour, IMissionModeManager
     public void EndMode(bool isPlayerWon)
     {
         SceneSingleton<GameHeatManager>.Instance.OnHeatTimerChange -= SpawnBoss;
+        CancelInvoke("SpawnEndBoss");
     }
 
     public Transform GetModeTarget()

@@ -274,4 +274,24 @@ public class MissionTests : MissionTest
         Assert.Equal(0f, Time.timeScale);
         Assert.Empty(Host.Exceptions);
     }
+
+    [Fact]
+    public void AKamikazeShipThatReachesTheHQHitsItAndExplodesOnce()
+    {
+        // Its Damage(15, 15): the hit, then one explosion around it (not a second one from its own destroy).
+        Boot(Start);
+        DestructibleObjectHealth hq = Cores.GetMainCoreController().GetComponent<DestructibleObjectHealth>();
+        AISwarmingUnit kamikaze = null;
+        for (int i = 0; i < 20 && kamikaze == null; i++)
+        {
+            Play("wait 0.5");
+            kamikaze = Object.FindObjectsOfType<AISwarmingUnit>().FirstOrDefault(u => u.GetComponent<KamikazeTrigger>() != null);
+        }
+        float health = hq.GetCurrnetHealth();
+        kamikaze.transform.position = Player + new Vector3(1.2f, 0, 0);
+        Play("wait 0.1");
+        Assert.False(kamikaze.gameObject.activeSelf);
+        Assert.Equal(health - 30, hq.GetCurrnetHealth());
+        Assert.Empty(Host.Exceptions);
+    }
 }

@@ -494,4 +494,43 @@ public class ModeTests : GameTest
         Assert.All(Field<List<Vector3>>(map, "emptyEventsPoss"), cell => Assert.Equal(PrefabTypes.MapEvents_Empty, types[cell]));
         Assert.Empty(Host.Exceptions);
     }
+
+    [Fact]
+    public void ASpawnerStationWhoseCapTheHeatLowersReleasesNoShipsOverIt()
+    {
+        // Its cap drops from 3 ships to 1 as the heat passes 0.2 (6 s into a 30 s run), with its 3 ships still flying.
+        SpawnType Cap(int ships, float heat) => new SpawnType { SpawnObjectsList = new List<PrefabTypes> { PrefabTypes.AI_Kamikaze_1 }, maxSpawnCount = ships, timeBetweenSpawns = 0.5f, selectHeatPercent = heat };
+        Start(Short("Survival", 0.5f, c => c.HeatSpawnersList = new List<SpawnType> { Cap(3, 0), Cap(1, 0.2f) }), false);
+        AISpawner spawner = All<AISpawner>().First();
+        Player.position = spawner.transform.position + new Vector3(29, 0, 0);
+        Until(() => Field<int>(spawner, "activeSpawnes") == 3, 5);
+        Until(() => Field<int>(spawner, "maxSpawnes") == 1, 10);
+        Play("wait 2");
+        Assert.InRange(Field<int>(spawner, "activeSpawnes"), 0, 3);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void ABossDestroyedWhileBoostingStopsItsEngineSoundAndTakesNoMoreHeatUpdates()
+    {
+        Start(Short("Bounty", 5), true);
+        AfterPan();
+        SceneSingleton<AIBossSpawner>.Instance.SpawnBossWave(new List<PrefabTypes> { PrefabTypes.AI_MidBoss }, 50);
+        Until(() => Time.timeScale == 1, 10);
+        AIBossUnit boss = Boss(AIThreatLevel.MidBoss);
+        AIBossBoostSystem boost = boss.GetComponent<AIBossBoostSystem>();
+        // Activated near the player, it boosts at the player once farther than 10 ahead of it.
+        Player.position = boss.transform.position + new Vector3(6, 0, 0);
+        Play("wait 0.5");
+        Until(() => Field<bool>(boost, "isBoostOn"), 10, () => Player.position = boss.transform.position + boss.transform.right * 15);
+        AudioSource engines = Field<AudioSource>(boost, "enginesAudioSource");
+        AudioClip sound = engines.clip;
+        Assert.True(engines.isPlaying && engines.loop);
+        Kill(boss);
+        Assert.False(engines.isPlaying && engines.clip == sound); // (the source may go on to the explosion's sound)
+        Play("wait 3");
+        GameHeatManager heat = SceneSingleton<GameHeatManager>.Instance;
+        Assert.DoesNotContain(Field<Action<float>>(heat, "OnHeatTimerChange").GetInvocationList(), d => d.Target == (object)boss);
+        Assert.Empty(Host.Exceptions);
+    }
 }

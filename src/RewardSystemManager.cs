@@ -156,12 +156,14 @@ public class RewardSystemManager : SceneSingleton<RewardSystemManager> , IPickab
     }
 
     /// <summary>
-    /// The controller is queued before its object goes back to the pool, so the queue holds a
-    /// pooled component.
+    /// A copy of the pack and rarity is queued, as the object goes back to the pool and a later
+    /// spawn sets them anew.
     /// </summary>
     public void CollectPickable(Transform pickable)
     {
-        AddRewardPackToUI(pickable.GetComponent<RewardPackController>());
+        RewardPackController rewardPackController = new RewardPackController();
+        rewardPackController.SetRewardPack(pickable.GetComponent<RewardPackController>());
+        AddRewardPackToUI(rewardPackController);
         MasterPool.ReturnToPoolTransform(pickable.gameObject, PrefabTypes.Object_RewardPack, false);
     }
 

@@ -9,12 +9,12 @@ public class SteamLeaderboardManager : Singleton<SteamLeaderboardManager>
 
     /// <summary>
     /// Upload and download share this handle and the two flags below, so only one FindLeaderBoard
-    /// can be used at a time.
+    /// can be used at a time: each request waits for a pending find to complete before its own.
     /// </summary>
     SteamLeaderboard_t currnetLeaderboard;
 
     bool leaderBoardFound;
-    bool findLeaderboardCallCompleted;
+    bool findLeaderboardCallCompleted = true;
 
     /// <summary>
     /// Should not exceed the number of top containers in GameLeaderboardUIManager.
@@ -80,6 +80,10 @@ public class SteamLeaderboardManager : Singleton<SteamLeaderboardManager>
     {
         LeaderboardScoreUploaded_t leaderboardScore;
 
+        while (!findLeaderboardCallCompleted)
+        {
+            yield return null;
+        }
         FindLeaderBoard(leaderboardName);
 
         while (!findLeaderboardCallCompleted)
@@ -143,6 +147,10 @@ public class SteamLeaderboardManager : Singleton<SteamLeaderboardManager>
 
     public IEnumerator LoadLeaderboardDataset(string leaderboardName, int entries = 8)
     {
+        while (!findLeaderboardCallCompleted)
+        {
+            yield return null;
+        }
         FindLeaderBoard(leaderboardName);
 
         while (!findLeaderboardCallCompleted)
@@ -199,7 +207,13 @@ public class SteamLeaderboardManager : Singleton<SteamLeaderboardManager>
         if (failure) { return; }
 
         LeaderboardEntry_t boardEntry;
-        // Only the first returned entry is read.
+        // Only the first returned entry is read. With none (the user has no score yet) the user's
+        // data stays empty, so no row is shown for it.
+        if (pCallback.m_cEntryCount == 0)
+        {
+            Singleton<GameLeaderboardManager>.Instance.SetUserLeaderboard(new LeaderboardData());
+            return;
+        }
         SteamUserStats.GetDownloadedLeaderboardEntry(pCallback.m_hSteamLeaderboardEntries, 0, out boardEntry, null, 0);
 
         LeaderboardData leaderboardData;

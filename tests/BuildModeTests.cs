@@ -257,4 +257,26 @@ public class BuildModeTests : MissionTest
         Assert.Contains("TotalDrones: 4/30", drones);
         Assert.Empty(Host.Exceptions);
     }
+
+    [Fact]
+    public void APickedUpPackOpensAsItselfThoughAnotherPackDropsBeforeItIsOpened()
+    {
+        Boot(Start);
+        RewardSystemManager rewards = SceneSingleton<RewardSystemManager>.Instance;
+        RewardPack weapons = GameScenes.Data.RewardPacks[0], systems = GameScenes.Data.RewardPacks[1];
+
+        // A weapons pack dropped at the ship, as a destroyed station drops it: the scraper drones bring it in.
+        rewards.SpawnRewardPack(Player, weapons, RarityTypes.Common);
+        for (int i = 0; i < 20 && rewards.GetAvilableRewardsCount() == 0; i++) Play("wait 0.5");
+        Assert.Equal(1, rewards.GetAvilableRewardsCount());
+
+        // A systems pack drops far off before the queued one is opened: the cards are still the weapons pack's (the last
+        // may be the pack core, which any pack offers).
+        rewards.SpawnRewardPack(Player + new Vector3(40, 0, 0), systems, RarityTypes.Common);
+        Play("key E", "wait 1");
+        Reward[] cards = Object.FindObjectsOfType<RewardUIPanelController>().Select(card => Field<Reward>(card, "reward")).ToArray();
+        Assert.Contains(cards[0], weapons.packRewardsList);
+        Assert.DoesNotContain(cards, systems.packRewardsList.Contains);
+        Assert.Empty(Host.Exceptions);
+    }
 }

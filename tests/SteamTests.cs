@@ -286,4 +286,22 @@ public class SteamTests : GameTest
         Assert.Empty(Host.Exceptions);
         Assert.Empty(Host.ErrorLog);
     }
+
+    [Fact]
+    public void AScoreUploadedAsTheMainMenuLoadsTheBoardsGoesToItsOwnMissionsBoard()
+    {
+        SteamAPI.TurnOnForTest("Me");
+        BootFullGame("wait 8");
+        Mission endless = GameScenes.Data.Missions.Single(x => x.isEndless);
+        MetaPoints(1000);
+        StartRun(2, endless.name);
+
+        // The main menu is chosen while the upload still waits for its board, and its load of every board starts then: the
+        // game's own call, as Steam here answers on the next frame, before the game over's button shows.
+        SceneSingleton<GameManager>.Instance.EndGame(false);
+        SceneSingleton<GameManager>.Instance.GoToMainMenu();
+        Play("wait 3");
+        Assert.Equal("Me", Assert.Single(SteamAPI.LeaderboardForTest(endless.MissionLeaderBoardName)).Persona);
+        Assert.Empty(SteamAPI.LeaderboardForTest(Survival));
+    }
 }

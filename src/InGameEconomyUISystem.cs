@@ -8,8 +8,16 @@ public class InGameEconomyUISystem : MonoBehaviour
 
     private void OnEnable()
     {
-        // There is no matching unsubscribe in this class.
         SceneSingleton<InGameEconomySystem>.Instance.OnScrapChange += UpdateXP;
+    }
+
+    private void OnDisable()
+    {
+        // The economy may already be gone during scene teardown, so unsubscribing is guarded.
+        if (SceneSingleton<InGameEconomySystem>.Instance != null)
+        {
+            SceneSingleton<InGameEconomySystem>.Instance.OnScrapChange -= UpdateXP;
+        }
     }
 
     public void SetMaxXP(int XP)

@@ -51,8 +51,8 @@ public class MenuBuildingManager : MonoBehaviour, IBuilder
     /// </summary>
     private Vector3 debuggingPos = new Vector3(-100, -100, -100);
     /// <summary>
-    /// The eight neighbour offsets (four sides and four diagonals) that GetSurroundingEmpty checks
-    /// around a placed piece.
+    /// The eight neighbour offsets (four sides and four diagonals) that GetSurroundingCoreControllers
+    /// checks around a placed piece.
     /// </summary>
     private List<Vector3> Surroundings = new List<Vector3>
     {
@@ -70,12 +70,12 @@ public class MenuBuildingManager : MonoBehaviour, IBuilder
             Vector3 mousePos = GetMousePos(GetRaycast2D());
 
             // With no free slot within snappingDistance the piece follows the raw mouse point;
-            // otherwise it is set to the slot in coresHolder's local space.
+            // otherwise it is set to the slot's world position.
             Vector3 closestPos = GetClosestPossibleBuildingSpaces(mousePos);
             if (closestPos.Equals(debuggingPos))
                 holdedPiece.transform.position = mousePos;
             else
-            holdedPiece.transform.localPosition = closestPos;
+            holdedPiece.transform.position = closestPos;
         }
 
         if (Input.GetMouseButtonDown(0)){
@@ -208,7 +208,7 @@ public class MenuBuildingManager : MonoBehaviour, IBuilder
     {
 
         // Every hologram starts as free; a slot is removed only when a placed piece's truncated
-        // local position equals it exactly.
+        // local position, taken to world space, equals it exactly.
         possibleBuildingSpaces.Clear();
         foreach (Transform hologram in hologramTransforms)
         {
@@ -220,8 +220,8 @@ public class MenuBuildingManager : MonoBehaviour, IBuilder
 
         foreach (CorePlacement core in currentCores)
         {
-            if (possibleBuildingSpaces.Contains(core.localPos)){
-                possibleBuildingSpaces.Remove(core.localPos);
+            if (possibleBuildingSpaces.Contains(coresHolder.TransformPoint(core.localPos))){
+                possibleBuildingSpaces.Remove(coresHolder.TransformPoint(core.localPos));
             }
         }
 
@@ -261,7 +261,7 @@ public class MenuBuildingManager : MonoBehaviour, IBuilder
 
         List<Vector3> empty = new List<Vector3>();
 
-        foreach(Vector3 surround in Surroundings)
+        foreach(Vector3 surround in Surrounding)
         {
             Vector3 checkPos = pos + surround;
             if (GetCoreAt(checkPos) == null)
@@ -349,7 +349,7 @@ public class MenuBuildingManager : MonoBehaviour, IBuilder
 
         foreach(CorePlacement corePlacement in savedCores)
         {
-            BuildPiece(corePlacement.core,corePlacement.localPos);
+            BuildPiece(corePlacement.core,coresHolder.TransformPoint(corePlacement.localPos));
         }
 
         // The snapshot is used once; a second reset with no new save rebuilds nothing.

@@ -32,11 +32,11 @@ public class zzTransparencyCapture
         // drawn.
         lCamera.clearFlags = CameraClearFlags.SolidColor;
 
-        lCamera.backgroundColor = Color.black;
+        lCamera.backgroundColor = Color.clear;
         lCamera.Render();
         var lTexBlack = captureView(pRect);
 
-        lCamera.backgroundColor = Color.white;
+        lCamera.backgroundColor = new Color(1, 1, 1, 0);
         lCamera.Render();
 
         // The white-background texture becomes the result; the black one is only used for

@@ -358,7 +358,7 @@ public static class MainMenuScene
         return root;
     }
 
-    // ---- J23: the lab sandbox (build grid round the origin, as MenuBuildingManager mixes world and local slots) ----
+    // ---- J23: the lab sandbox (build grid round the origin) ----
     static GameObject BuildLabSandbox(GameData data, Camera camera)
     {
         GameObject root = Obj("LabSandbox");

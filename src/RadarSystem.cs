@@ -22,8 +22,7 @@ public class RadarSystem : MonoBehaviour
     private Transform radarTransform;
 
     /// <summary>
-    /// Resets the target list. The parameter named SetTargetAction shadows the field, so with a
-    /// null callback the field keeps its earlier value.
+    /// Resets the target list and the callback, so a pooled radar drives no turret of its last use.
     /// </summary>
     public void SetRadarSystem(float radarRange, DetectionType radarDetectionType,
                                System.Action<Transform> SetTargetAction = null,
@@ -47,7 +46,7 @@ public class RadarSystem : MonoBehaviour
         }
         else
         {
-            SetTargetAction = null;
+            this.SetTargetAction = null;
         }
 
         // A trigger collider needs a Rigidbody2D on one side for trigger events; a kinematic body

@@ -144,17 +144,17 @@ public class AIFleetManager : MonoBehaviour
         dicKey.Reverse();
 
         float baseDis = dicKey[0] + 1;
-        float disOffset = 0;
+        float angleOffset = 0;
         foreach(float sizeKey in dicKey)
         {
             // Random.Range returns degrees here, but the value is added to radians, so the ring's
             // start angle is just a random offset.
-            disOffset = UnityEngine.Random.Range(45f, 90f);
+            angleOffset = UnityEngine.Random.Range(45f, 90f);
             for (int i = 0; i < formationSizeDic[sizeKey].Count; i++)
             {
                 // Spaces the group evenly around the ring: 4 units sit a quarter turn apart.
                 float radian = i * Mathf.PI * 2f / formationSizeDic[sizeKey].Count;
-                radian += disOffset;
+                radian += angleOffset;
                 Vector2 newPos = new Vector2(Mathf.Cos(radian) * baseDis, Mathf.Sin(radian) * baseDis);
                 // A small jitter keeps the slots from forming a perfect circle.
                 newPos += (Vector2)ObjectSystem.GetRandomPosInCircle(Vector2.zero, 0.25f);

@@ -84,9 +84,9 @@ public class AIPatrolSpawner : SceneSingleton<AIPatrolSpawner>, ISpawner
         // paired or the top-up drifts.
         activePatrolShips++;
 
-        Transform transform = Instantiate(aIDataStore.GetAIPatrol()).transform;
+        Transform patrolTransform = Instantiate(aIDataStore.GetAIPatrol()).transform;
 
-        ObjectSystem.SetOnRandomEdgePos(transform, targetTransform, spawningRadius);
+        ObjectSystem.SetOnRandomEdgePos(patrolTransform, targetTransform, spawningRadius);
     }
 
     public Vector3 GetRandomInsidePos()

@@ -41,13 +41,13 @@ public class AsteroidField : FieldMapNode
         SpawnAstero(PrefabTypes.Object_Asteroid_Big, bigAsteroidsCount);
     }
 
-    private void SpawnAstero(PrefabTypes type, int num)
+    private void SpawnAstero(PrefabTypes type, int count)
     {
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < count; i++)
         {
-            Asteroid a = MasterPool.GetPos(type, GetAsteroidPos()).GetComponent<Asteroid>();
-            a.SetAsteroid(this);
-            asteroids.Add(a);
+            Asteroid asteroid = MasterPool.GetPos(type, GetAsteroidPos()).GetComponent<Asteroid>();
+            asteroid.SetAsteroid(this);
+            asteroids.Add(asteroid);
         }
     }
 
@@ -57,12 +57,12 @@ public class AsteroidField : FieldMapNode
     /// The early return guards against removals after the list is emptied, so FieldDestroyed fires
     /// once per spawn.
     /// </summary>
-    public void AsteroidDestroyed(Asteroid a)
+    public void AsteroidDestroyed(Asteroid asteroid)
     {
         if (asteroids.Count == 0)
             return;
 
-        asteroids.Remove(a);
+        asteroids.Remove(asteroid);
         if (asteroids.Count == 0)
         {
             FieldDestroyed();
@@ -75,9 +75,9 @@ public class AsteroidField : FieldMapNode
     /// </summary>
     public override void DeactivateNode()
     {
-        foreach (Asteroid a in asteroids)
+        foreach (Asteroid asteroid in asteroids)
         {
-            a.gameObject.SetActive(false);
+            asteroid.gameObject.SetActive(false);
         }
         asteroids.Clear();
 

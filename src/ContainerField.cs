@@ -38,9 +38,9 @@ public class ContainerField : FieldMapNode
     private void SpawnContainer()
     {
         // Picks a random type from the list; an empty list throws.
-        ContainerObject c = MasterPool.GetPos(containersPrefabTypes[Random.Range(0, containersPrefabTypes.Count)], GetContainerPos()).GetComponent<ContainerObject>();
-        c.SetContainer(this);
-        containerObjectsList.Add(c);
+        ContainerObject container = MasterPool.GetPos(containersPrefabTypes[Random.Range(0, containersPrefabTypes.Count)], GetContainerPos()).GetComponent<ContainerObject>();
+        container.SetContainer(this);
+        containerObjectsList.Add(container);
     }
 
     private Vector3 GetContainerPos() => transform.position + ((Vector3)Random.insideUnitCircle * fieldArea);
@@ -49,12 +49,12 @@ public class ContainerField : FieldMapNode
     /// Once the last container is gone, the field reports destroyed; extra calls on an empty list
     /// are ignored.
     /// </summary>
-    public void ContainerDestroyed(ContainerObject a)
+    public void ContainerDestroyed(ContainerObject container)
     {
         if (containerObjectsList.Count <= 0)
             return;
 
-        containerObjectsList.Remove(a);
+        containerObjectsList.Remove(container);
         if (containerObjectsList.Count == 0)
         {
             FieldDestroyed();
@@ -66,9 +66,9 @@ public class ContainerField : FieldMapNode
         // Guards are disabled first; this needs SpawnField to have run, or aIGuardsSpawner is
         // null.
         aIGuardsSpawner.DisableGuards();
-        foreach (ContainerObject aCO in containerObjectsList)
+        foreach (ContainerObject container in containerObjectsList)
         {
-            aCO.gameObject.SetActive(false);
+            container.gameObject.SetActive(false);
         }
         containerObjectsList.Clear();
         base.DeactivateNode();

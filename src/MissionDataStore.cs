@@ -116,11 +116,11 @@ public class MissionDataStore : Singleton<MissionDataStore>
 
     public string GetDifficultyText(DifficultyTypes difficulty)
     {
-        foreach (Difficulty _mission in DifficultiesList)
+        foreach (Difficulty difficultyEntry in DifficultiesList)
         {
-            if (difficulty == _mission.difficultyType)
+            if (difficulty == difficultyEntry.difficultyType)
             {
-                return LocalizationSystem.Instance.GetIDString(_mission.diffecultyTextID);
+                return LocalizationSystem.Instance.GetIDString(difficultyEntry.diffecultyTextID);
             }
         }
 

@@ -53,9 +53,9 @@ public class AIStation : MonoBehaviour
         int count = 0;
         // Points per part: High 3, Mid 2, Low 1. A total of 4 or less is Low, 8 or less is Mid,
         // and anything above is High; for example 2 High and 1 Mid makes 8, which is Mid.
-        foreach (AIStationPartController gc in stationPartsList)
+        foreach (AIStationPartController part in stationPartsList)
         {
-            AIThreatLevel threatLevel = gc.GetPartThreatLevel();
+            AIThreatLevel threatLevel = part.GetPartThreatLevel();
 
             if (threatLevel == AIThreatLevel.High) count += 3;
             else if (threatLevel == AIThreatLevel.Mid) count += 2;

@@ -105,19 +105,19 @@ public class StationMissionManager : MonoBehaviour
 
     void SpawnSpawner(SpawnerRims spawnerRims)
     {
-        GameObject viper = MasterPool.GetPos(PrefabTypes.AI_Station_Spawner, spawnerRims.rimObject.transform);
+        GameObject spawnerObject = MasterPool.GetPos(PrefabTypes.AI_Station_Spawner, spawnerRims.rimObject.transform);
 
         // Set before the parent rotation below is applied.
-        viper.transform.GetChild(0).transform.localPosition = new Vector2(0, spawnerRims.spawnersYPos);
-        viper.transform.GetChild(0).transform.localScale = Vector3.one * 0.75f;
+        spawnerObject.transform.GetChild(0).transform.localPosition = new Vector2(0, spawnerRims.spawnersYPos);
+        spawnerObject.transform.GetChild(0).transform.localScale = Vector3.one * 0.75f;
 
-        viper.transform.eulerAngles = new Vector3(0, 0, currentAngle);
+        spawnerObject.transform.eulerAngles = new Vector3(0, 0, currentAngle);
 
-        viper.transform.localScale = Vector3.one;
-        viper.GetComponentInChildren<AIUnitController>().BuildUnit();
+        spawnerObject.transform.localScale = Vector3.one;
+        spawnerObject.GetComponentInChildren<AIUnitController>().BuildUnit();
 
         // Each destroyed spawner rebuilds the spawn-point list.
-        viper.GetComponentInChildren<AIUnitController>().SetOnDestroyAction(RefreshSpawningPointsList);
+        spawnerObject.GetComponentInChildren<AIUnitController>().SetOnDestroyAction(RefreshSpawningPointsList);
     }
 
     void RefreshSpawningPointsList()

@@ -104,7 +104,7 @@ public class AISwarmingSpawner : SceneSingleton<AISwarmingSpawner>, ISpawner
     {
         GameObject enemyObject = MasterPool.Get(aIDataStore.GetAISwarming());
 
-        AIUnitController nsc = enemyObject.GetComponent<AIUnitController>();
+        AIUnitController unitController = enemyObject.GetComponent<AIUnitController>();
 
         // With no spawning points set, the unit is placed on the edge of the radius around the
         // target.
@@ -117,19 +117,19 @@ public class AISwarmingSpawner : SceneSingleton<AISwarmingSpawner>, ISpawner
             enemyObject.transform.position = spawningPointsList[Random.Range(0, spawningPointsList.Count)].position;
         }
 
-        nsc.SetAIFaction(swarmAIFaction);
-        nsc.BuildUnit();
+        unitController.SetAIFaction(swarmAIFaction);
+        unitController.BuildUnit();
 
         // Following units are not turned toward the target at spawn; every other unit starts
         // facing it.
-        if (!(nsc is AIFollowingUnit))
+        if (!(unitController is AIFollowingUnit))
         {
             ObjectSystem.RotateAt(enemyObject.transform, targetTransform);
         }
 
-        nsc.GetComponent<AISpawner>()?.SetTarget(targetTransform);
+        unitController.GetComponent<AISpawner>()?.SetTarget(targetTransform);
 
-        nsc.SetOnDestroyAction(SwarmingShipDestroyed);
+        unitController.SetOnDestroyAction(SwarmingShipDestroyed);
 
         if (gameMissionManager.IsMissionEndless())
         {

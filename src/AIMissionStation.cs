@@ -31,7 +31,7 @@ public class AIMissionStation : MonoBehaviour
     private Dictionary<RadarSystem, List<AIStationPartController>> radarSystemsCovrageDict;
     private RadarSystem radarSystem;
     [SerializeField] private RadarConfiguration rct;
-    bool centerRadarPos;
+    bool isRadarCentered;
     /// <summary>
     /// Must run before any part can be destroyed, since it creates the lists that PartDestroyed
     /// reads.
@@ -80,10 +80,10 @@ public class AIMissionStation : MonoBehaviour
             }
             // Moves the current radar onto the part at the middle of its group, once per radar;
             // the flag is reset in CreateNewRadar.
-            if(count >= stationPartsPerRadar/2 && !centerRadarPos)
+            if(count >= stationPartsPerRadar/2 && !isRadarCentered)
             {
                 radarSystem.transform.position = stationPartGO.transform.position;
-                centerRadarPos = true;
+                isRadarCentered = true;
             }
         }
     }
@@ -169,7 +169,7 @@ public class AIMissionStation : MonoBehaviour
 
     public void CreateNewRadar()
     {
-        centerRadarPos = false;
+        isRadarCentered = false;
         radarSystem = MasterPool.Get(PrefabTypes.ShipSystem_Radar, transform).GetComponent<RadarSystem>();
         radarSystem.SetRadarSystem(this.radarRange, this.targetDetectionType, null, rct, false);
         this.radarSystemsCovrageDict.Add(radarSystem, new List<AIStationPartController>());

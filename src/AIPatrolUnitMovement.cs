@@ -61,8 +61,8 @@ public class AIPatrolUnitMovement : AIUnitMovement
         // forward axis is local right.
         Quaternion lookRot = Quaternion.AngleAxis(Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg + 180, Vector3.forward);
 
-        Vector3 cp = Vector3.Cross(transform.rotation * Vector3.up, lookRot * Vector3.up);
-        turningClockwise = cp.z < 0;
+        Vector3 crossProduct = Vector3.Cross(transform.rotation * Vector3.up, lookRot * Vector3.up);
+        turningClockwise = crossProduct.z < 0;
 
         float angle = Quaternion.Angle(transform.rotation, lookRot);
         // Above 60 degrees off, the ship turns at full rate and brakes. Below that, thrust grows
@@ -76,11 +76,11 @@ public class AIPatrolUnitMovement : AIUnitMovement
         }
         else
         {
-            float rs = ((angle / accelerationAngleLimit)) * maxRotSpeed;
-            currentRotSpeed = Mathf.Lerp(currentRotSpeed, rs, rotDeceleration * Time.fixedDeltaTime);
+            float targetRotSpeed = ((angle / accelerationAngleLimit)) * maxRotSpeed;
+            currentRotSpeed = Mathf.Lerp(currentRotSpeed, targetRotSpeed, rotDeceleration * Time.fixedDeltaTime);
 
-            float ms = (1 - (angle / accelerationAngleLimit)) * enginePower;
-            currentMovingSpeed = Mathf.Lerp(currentMovingSpeed, ms, movingAcceleration * Time.fixedDeltaTime);
+            float targetMovingSpeed = (1 - (angle / accelerationAngleLimit)) * enginePower;
+            currentMovingSpeed = Mathf.Lerp(currentMovingSpeed, targetMovingSpeed, movingAcceleration * Time.fixedDeltaTime);
         }
 
         // Moves along local right, which is the facing set by lookRot.
@@ -89,9 +89,9 @@ public class AIPatrolUnitMovement : AIUnitMovement
         transform.rotation = Quaternion.RotateTowards(transform.rotation, lookRot, currentRotSpeed * Time.fixedDeltaTime);
     }
 
-    public void SetEnemySquad(AIPatrolMovement t)
+    public void SetEnemySquad(AIPatrolMovement squad)
     {
-        aIPatrolMovement = t;
+        aIPatrolMovement = squad;
         if (aIPatrolMovement != null)
         {
             aIPatrolMovement.AddShip(this);

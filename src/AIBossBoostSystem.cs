@@ -32,9 +32,9 @@ public class AIBossBoostSystem : MonoBehaviour
     [SerializeField]
     float distanceToTarget;
 
-    public void SetTargetTransfrom(Transform t)
+    public void SetTargetTransfrom(Transform target)
     {
-        targetTransfrom = t; boostToPlayer = false;
+        targetTransfrom = target; boostToPlayer = false;
     }
     private void Awake()
     {

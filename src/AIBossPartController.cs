@@ -33,10 +33,10 @@ public class AIBossPartController : AIUnitController
     /// Turning off both the collider and the physics body keeps the part from being hit while the
     /// boss warps.
     /// </summary>
-    public void TunrCollider(bool x)
+    public void TunrCollider(bool isOn)
     {
-        partCollider.enabled = x;
-        rb.simulated = x;
+        partCollider.enabled = isOn;
+        rb.simulated = isOn;
     }
 
     /// <summary>

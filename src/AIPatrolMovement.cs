@@ -164,9 +164,9 @@ public class AIPatrolMovement : MonoBehaviour
         return isChasingPlayer;
     }
 
-    public void SetIsChasingPlayer(bool x)
+    public void SetIsChasingPlayer(bool isChasing)
     {
-        isChasingPlayer = x;
+        isChasingPlayer = isChasing;
     }
 
     /// <summary>

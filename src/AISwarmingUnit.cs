@@ -35,9 +35,9 @@ public class AISwarmingUnit : AIUnitController
     RadarSystem TargetingRadarSystem;
 
 
-    public void SetBossFleetTransform(Transform t)
+    public void SetBossFleetTransform(Transform bossFleetTransform)
     {
-        BossFleetTransform = t;
+        BossFleetTransform = bossFleetTransform;
         // Snapping to the fleet position first keeps the ship from starting far away and lunging
         // toward it.
         transform.position = BossFleetTransform.position; // needed to avoid bug with the moving ship high initial velocity

@@ -48,10 +48,10 @@ public class AIUnitController : MonoBehaviour, IStunnable
     [SerializeField] protected bool AddCenterialzedRadar = false;
     bool IsRadarOverriden = false;
 
-    public void SetOnDestroyAction(System.Action a)
+    public void SetOnDestroyAction(System.Action action)
     {
         // Wraps the callback and replaces any earlier one.
-        OnDestroyAction = new System.Action(a);
+        OnDestroyAction = new System.Action(action);
     }
 
     public AIThreatLevel GetAIThreatLevel()

@@ -16,9 +16,9 @@ public class AIWarpManager : MonoBehaviour
     [SerializeField] bool isWarping;
     private Transform warpCenter;
 
-    public void SetActivateWarping(bool x)
+    public void SetActivateWarping(bool activate)
     {
-        activateWarping = x;
+        activateWarping = activate;
     }
 
     public void CheckWarp(int currentParts, Transform warpCenter, Action warpStartAction, Action warpEndAction)
@@ -37,11 +37,11 @@ public class AIWarpManager : MonoBehaviour
         }
 
 
-        foreach (int i in PartsCountWarp)
+        foreach (int partsCount in PartsCountWarp)
         {
             // Duplicate counts in the list would start the scale tween more than once in the same
             // call.
-            if (i == currentParts)
+            if (partsCount == currentParts)
             {
                 isWarping = true;
                 warpStartAction.Invoke();

@@ -275,15 +275,15 @@ public class TraderFleetManager : MonoBehaviour
         isWarping = false;
     }
 
-    private void ActiveUnits(bool x)
+    private void ActiveUnits(bool isActive)
     {
         foreach (Rigidbody2D unitRB in unitsRB)
         {
-            unitRB.simulated = x;
+            unitRB.simulated = isActive;
         }
         foreach (Collider2D unitCol in unitsColl)
         {
-            unitCol.enabled = x;
+            unitCol.enabled = isActive;
         }
     }
 

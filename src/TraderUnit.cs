@@ -47,10 +47,10 @@ public class TraderUnit : AIUnitController
             new Vector2(HealthBarSprite.transform.localPosition.x, (1-multi) * HealthBarZeroY);
     }
 
-    public void SetOnUnitDestroy(Action a)
+    public void SetOnUnitDestroy(Action action)
     {
         // Replaces any earlier callback rather than adding to it.
-        onUnitDestroyed = new Action(a);
+        onUnitDestroyed = new Action(action);
     }
 
     public SpriteRenderer GetMapIcon()

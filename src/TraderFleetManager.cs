@@ -136,7 +136,7 @@ public class TraderFleetManager : MonoBehaviour
             }
             if (bHModeManager != null)
             {
-                unit.GetComponent<TraderUnit>().isSpawnRewardPack = true;
+                unit.isSpawnRewardPack = true;
             }
         }
     }

@@ -96,7 +96,7 @@ public class MissionObjective
     public string objectiveACHID;
 
     /// <summary>
-    /// Time in seconds; the default is 10 minutes.
+    /// Time in minutes; GameMissionManager.GetGameTimeSec turns it into seconds.
     /// </summary>
     public float objectiveTime = 600f;
 }

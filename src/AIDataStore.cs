@@ -426,11 +426,10 @@ public class AIDataStore : Singleton<AIDataStore>
 
     private void UpdatePatrolNumbers(float newHeat)
     {
-        float heatPercentage = newHeat;
         // Heat is not capped here, so the count is clamped to the min and max. Extra added units
         // are applied after the clamp and can push it past the max. For example, heat 0.5 with max
         // 8 and 2 added gives 6.
-        PatrolUnitsNumber = Mathf.RoundToInt(heatPercentage * MAIConfig.MaxPatrolUnits);
+        PatrolUnitsNumber = Mathf.RoundToInt(newHeat * MAIConfig.MaxPatrolUnits);
         PatrolUnitsNumber = Mathf.Clamp(PatrolUnitsNumber, MAIConfig.MinPatrolUnits, MAIConfig.MaxPatrolUnits);
         PatrolUnitsNumber += AddedPatrolNumber;
 

@@ -155,12 +155,12 @@ public class MapNodesManager : SceneSingleton<MapNodesManager>
             return;
 
         // Activated before SetEvent, so ActivateNode runs without the manager or position set.
-        IMapNode aME = MasterPool.GetPos(GetMapNodeType(pos), GetRandPos(pos)).GetComponent<IMapNode>();
-        aME.ActivateNode();
+        IMapNode mapNode = MasterPool.GetPos(GetMapNodeType(pos), GetRandPos(pos)).GetComponent<IMapNode>();
+        mapNode.ActivateNode();
         // The grid key is stored, not the jittered world position, so destruction reports match
         // the dictionary keys.
-        aME.SetEvent(this, pos);
-        mapNodes.Add(pos, aME);
+        mapNode.SetEvent(this, pos);
+        mapNodes.Add(pos, mapNode);
     }
 
     private Vector3 GetPlayerGridedPos()

@@ -21,7 +21,7 @@ public class HomingProjectileController : ProjectileController
     private float rotAcceleration;
     [SerializeField] private float currentRotSpeed;
 
-    private HomingProjectile p;
+    private HomingProjectile homingProjectile;
     private bool activateProjectile;
     private RadarSystem radarSystem;
 
@@ -34,12 +34,12 @@ public class HomingProjectileController : ProjectileController
             trailRenderer.Clear();
         }
 
-        p = (HomingProjectile)projectile;
-        maxMovingSpeed = p.maxMovingSpeed;
-        acceleration = p.acceleration;
+        homingProjectile = (HomingProjectile)projectile;
+        maxMovingSpeed = homingProjectile.maxMovingSpeed;
+        acceleration = homingProjectile.acceleration;
 
-        maxRotSpeed = p.maxRotSpeed;
-        rotAcceleration = p.rotAcceleration;
+        maxRotSpeed = homingProjectile.maxRotSpeed;
+        rotAcceleration = homingProjectile.rotAcceleration;
         currentMovingSpeed = 0;
         currentRotSpeed = 0;
 
@@ -49,7 +49,7 @@ public class HomingProjectileController : ProjectileController
 
         activateProjectile = false;
         // Until the delay ends, the missile only moves forward and the lifetime check runs.
-        Invoke("ActivateProjectile", p.projectileTargetDelay);
+        Invoke("ActivateProjectile", homingProjectile.projectileTargetDelay);
     }
 
     private void ActivateProjectile()
@@ -91,7 +91,7 @@ public class HomingProjectileController : ProjectileController
 
     private void GetNewTarget()
     {
-        targetTransform = radarSystem.GetTarget(projectileTransform.position, p.radarConfiguration);
+        targetTransform = radarSystem.GetTarget(projectileTransform.position, homingProjectile.radarConfiguration);
     }
 
     private void MoveProjectile()

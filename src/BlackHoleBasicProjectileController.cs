@@ -5,13 +5,13 @@ using UnityEngine;
 /// </summary>
 public class BlackHoleBasicProjectileController : BasicPositionProjectileController
 {
-    private BlackHoleProjectile basicProjectile;
+    private BlackHoleProjectile blackHoleProjectile;
 
     public override void SetProjectile(Projectile projectile, DetectionType turretTargetDetectionType, ChipsContainer chipsContainer = null, Transform projectileTarget = null)
     {
         base.SetProjectile(projectile, turretTargetDetectionType, chipsContainer, projectileTarget);
 
-        basicProjectile = (BlackHoleProjectile)projectile;
+        blackHoleProjectile = (BlackHoleProjectile)projectile;
     }
 
     /// <summary>
@@ -25,9 +25,9 @@ public class BlackHoleBasicProjectileController : BasicPositionProjectileControl
 
     private void SpawnBlackHole(Vector2 position)
     {
-        GameObject exposion = MasterPool.GetPos(PrefabTypes.Object_BlackHole, position, new Quaternion());
+        GameObject blackHole = MasterPool.GetPos(PrefabTypes.Object_BlackHole, position, new Quaternion());
         // The black hole receives this projectile's detection type and chips, so Mammoth upgrades
         // also enlarge its area.
-        exposion.GetComponent<BlackHoleController>().ActivateBlackHole(basicProjectile, projectileTargetDetectionType, chipsContainer);
+        blackHole.GetComponent<BlackHoleController>().ActivateBlackHole(blackHoleProjectile, projectileTargetDetectionType, chipsContainer);
     }
 }

@@ -13,12 +13,12 @@ public class FlakProjectileTurretController : BasicProjectileTurretController
     {
         GameObject projectileObj = base.FireProjectile();
 
-        Vector2 targetPosition = ObjectSystem.GetRandomPosInCircle(Vector2.zero, 1);
+        Vector2 offset = ObjectSystem.GetRandomPosInCircle(Vector2.zero, 1);
 
         if (IsPlayerControlled)
-            projectileObj.GetComponent<BasicPositionProjectileController>().SetTargetPosition(base.targetPosition,targetPosition, projectileSensitivity);
+            projectileObj.GetComponent<BasicPositionProjectileController>().SetTargetPosition(targetPosition, offset, projectileSensitivity);
         else
-            projectileObj.GetComponent<BasicPositionProjectileController>().SetTargetPosition(targetTransform, targetPosition, projectileSensitivity);
+            projectileObj.GetComponent<BasicPositionProjectileController>().SetTargetPosition(targetTransform, offset, projectileSensitivity);
 
         return null;
     }

@@ -89,8 +89,8 @@ public class ChipsDataStore : Singleton<ChipsDataStore>
 
 		// The new chain projectile spawns at the struck object's position and turns toward the new
 		// target.
-		var newGun = MasterPool.GetPos(projectile.projectilePrefab, ignoreTarget.transform.position, default);
-		var projectileController = newGun.GetComponent<ProjectileController>();
+		var projectileObject = MasterPool.GetPos(projectile.projectilePrefab, ignoreTarget.transform.position, default);
+		var projectileController = projectileObject.GetComponent<ProjectileController>();
 
 		projectileController.RotateToTarget(target.transform.position);
 		projectileController.SetProjectile(projectile, targetDT, chipsContainer, target.transform);
@@ -124,8 +124,8 @@ public class ChipsDataStore : Singleton<ChipsDataStore>
 			
 		for (int i = 0; i < projectileCount; i++)
         {
-			var newGun = MasterPool.GetPos(shrapnelProjectile.projectilePrefab, ignoreTarget.transform.position, default);
-			var projectileController = newGun.GetComponent<ProjectileController>();
+			var projectileObject = MasterPool.GetPos(shrapnelProjectile.projectilePrefab, ignoreTarget.transform.position, default);
+			var projectileController = projectileObject.GetComponent<ProjectileController>();
 
 			// Fragments get no chip container and no fixed target. They only fly along their
 			// rotation.

@@ -273,7 +273,7 @@ public class PlayerCoresManager : SceneSingleton<PlayerCoresManager>
         // The main core's health bonus combines the global main-core percent with the level-up
         // percent of the current turret core.
         float HealthPercent = Singleton<PlayerDataStore>.Instance.GetMainCoreHealthPercent(PlayerTurretManager.Instance.GetTurretCore());
-        float currentHealthPercent = UnityEngineSystem.CalcPercent(mainCore.GetCurrentCore().CoreHealth, HealthPercent);
-        this.mainCore.UpdateCoreHealth(currentHealthPercent);
+        float newHealth = UnityEngineSystem.CalcPercent(mainCore.GetCurrentCore().CoreHealth, HealthPercent);
+        this.mainCore.UpdateCoreHealth(newHealth);
     }
 }

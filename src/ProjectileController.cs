@@ -248,9 +248,7 @@ public abstract class ProjectileController : MonoBehaviour
         }
 
         // projectileChipsContainer comes from the asset and is assumed non-null here.
-        bool isChipActive = chipsContainer.IsChipActivated(chipType) && projectileChipsContainer.IsChipActivated(chipType);
-
-        return isChipActive;
+        return chipsContainer.IsChipActivated(chipType) && projectileChipsContainer.IsChipActivated(chipType);
     }
 
     public void deactivateProjectilesChips()

@@ -131,7 +131,7 @@ public class DestructibleObjectHealth : MonoBehaviour
     /// </summary>
     public float GetDamagePercent()
     {
-        return (float)currentHealth / (float)currentMaxHealth;
+        return currentHealth / currentMaxHealth;
     }
 
     #region  Repair Essentials

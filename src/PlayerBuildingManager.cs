@@ -969,13 +969,11 @@ public class PlayerBuildingManager : SceneSingleton<PlayerBuildingManager>, IBui
         shipsCoresPositions.Add(new Vector3(0, 1, 0));
         shipsCoresPositions.Add(new Vector3(1, 1, 0));
 
-        List<Vector3> mainShipcorePos = shipsCoresPositions;
-
         foreach (CorePlacement cp in currentCores)
         {
             if (!includeMainCore )
             {
-                if (!mainShipcorePos.Contains(cp.localPos))
+                if (!shipsCoresPositions.Contains(cp.localPos))
                 {
                     positions.Add(cp.localPos);
                 }

@@ -30,9 +30,9 @@ public class DetectionDataStore : Singleton<DetectionDataStore>
         return GetLayerNumber(mask) == GetLayerNumber(MapNodeLayer.value);
     }
 
-    public bool IsMapNodeLayer(int obj)
+    public bool IsMapNodeLayer(int layer)
     {
-        return obj == GetLayerNumber(MapNodeLayer.value);
+        return layer == GetLayerNumber(MapNodeLayer.value);
     }
 
     public bool IsMapNodeLayer(GameObject obj)
@@ -55,9 +55,9 @@ public class DetectionDataStore : Singleton<DetectionDataStore>
         return GetLayerNumber(mask) == GetLayerNumber(playerLayer.value);
     }
 
-    public bool IsPlayerLayer(int obj)
+    public bool IsPlayerLayer(int layer)
     {
-        return obj == GetLayerNumber(playerLayer.value);
+        return layer == GetLayerNumber(playerLayer.value);
     }
 
     public bool IsPlayerLayer(GameObject obj)
@@ -85,9 +85,9 @@ public class DetectionDataStore : Singleton<DetectionDataStore>
         return GetLayerNumber(mask) == GetLayerNumber(enemyLayer.value);
     }
 
-    public bool IsEnemyLayer(int obj)
+    public bool IsEnemyLayer(int layer)
     {
-        return obj == GetLayerNumber(enemyLayer.value);
+        return layer == GetLayerNumber(enemyLayer.value);
     }
 
     public bool IsEnemyLayer(GameObject obj)

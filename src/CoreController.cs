@@ -391,14 +391,14 @@ public class CoreController : MonoBehaviour, IStunnable
 		highlightCount = 0;
 	}
 
-	public void SetCoreRangeSprite(bool flag)
+	public void SetCoreRangeSprite(bool showPreview)
     {
-		currentCore.PreviewCore(this, flag);
+		currentCore.PreviewCore(this, showPreview);
     }
 
-	public void SetCoreSortingLayer(bool flag)
+	public void SetCoreSortingLayer(bool isHighlighted)
 	{
-		if (flag)
+		if (isHighlighted)
 		{
 			// A highlighted core draws 10 orders above its base.
 			GetComponent<UnityEngine.Rendering.SortingGroup>().sortingOrder = currentCore.coreSortingOrder + 10;

@@ -347,9 +347,9 @@ public abstract class DroneController : MonoBehaviour
         droneTransform.rotation = Quaternion.RotateTowards(droneTransform.rotation, neededRotationQuaternion, currentRotSpeed * Time.fixedDeltaTime);
     }
 
-    public void SetDroneMovement(bool flag)
+    public void SetDroneMovement(bool isMoving)
     {
-        isMoving = flag;
+        this.isMoving = isMoving;
     }
     public virtual void DestroyDrone()
     {

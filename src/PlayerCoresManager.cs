@@ -24,9 +24,9 @@ public class PlayerCoresManager : SceneSingleton<PlayerCoresManager>
         SetUIState(false);
     }
 
-    public void SetUIState(bool flag)
+    public void SetUIState(bool isShown)
     {
-        if (flag)
+        if (isShown)
         {
             RefreshUI();
             TweenController.ScaleV3(coresUI.transform, 0, 1, TweenDuration.Very_Short);

@@ -99,9 +99,9 @@ public class PlayerDronesManager : SceneSingleton<PlayerDronesManager>
     /// The HQ drone panel is shown by scaling 0 to 1 and hidden by scaling back to 0; text is
     /// refreshed only when showing.
     /// </summary>
-    public void SetUIState(bool flag)
+    public void SetUIState(bool isShown)
     {
-        if(flag)
+        if(isShown)
         {
             RefreshUI();
             TweenController.ScaleV3(dronesHQUI.transform, 0, 1, TweenDuration.Very_Short);

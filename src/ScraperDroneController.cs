@@ -24,9 +24,9 @@ public class ScraperDroneController : DroneController
     #endregion
 
     #region Sets
-    public void SetCollectingState(bool flag)
+    public void SetCollectingState(bool isCollecting)
     {
-        if (!flag)
+        if (!isCollecting)
         {
             DisableDrone();
         }

@@ -34,9 +34,9 @@ public class ScrapsManager : SceneSingleton<ScrapsManager>, IPickable
         StopAllCoroutines();
     }
 
-    public void SetCollectingState(bool flag)
+    public void SetCollectingState(bool isCollecting)
     {
-        isCollecting = flag;
+        this.isCollecting = isCollecting;
     }
 
     public Transform GetPickable(Vector2 pos, float range)

@@ -191,9 +191,9 @@ public class ShieldController : MonoBehaviour
         return isShieldDestroyed;
     }
 
-    public void SetTurretStunState(bool flag)
+    public void SetTurretStunState(bool isTurretActive)
     {
-        isTurretActive = flag;
+        this.isTurretActive = isTurretActive;
     }
 
     private void FixedUpdate()

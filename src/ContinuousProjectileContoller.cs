@@ -74,16 +74,16 @@ public class ContinuousProjectileContoller : ProjectileController
 
     public void UpdateRange(float newRange)
     {
-        Vector2 p = gameObject.transform.localPosition;
+        Vector2 position = gameObject.transform.localPosition;
         // Position is range divided by the starting local Y; for example, with a start Y of 1.2
         // and a range of 6 the beam sits at local Y 5.
-        p.y = newRange / startingY;
-        gameObject.transform.localPosition = p;
+        position.y = newRange / startingY;
+        gameObject.transform.localPosition = position;
 
-        Vector2 s = gameObject.transform.localScale;
+        Vector2 scale = gameObject.transform.localScale;
         // Y scale equals the range, so the collider and sprite stretch to match it.
-        s.y = newRange;
-        gameObject.transform.localScale = s;
+        scale.y = newRange;
+        gameObject.transform.localScale = scale;
     }
 
     public override void FixedUpdate()

@@ -153,10 +153,10 @@ public abstract class ProjectileController : MonoBehaviour
         transform.rotation = rot;
     }
 
-    public void RotateAngle(float a)
+    public void RotateAngle(float angle)
     {
         Vector3 rotation = Vector3.zero;
-        rotation.z = a;
+        rotation.z = angle;
         transform.eulerAngles = rotation;
     }
 

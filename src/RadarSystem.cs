@@ -181,8 +181,8 @@ public class RadarSystem : MonoBehaviour
         {
             if (rigidbody2D == null)
             {
-                Rigidbody2D rg2 = gameObject.AddComponent<Rigidbody2D>();
-                rg2.bodyType = RigidbodyType2D.Kinematic;
+                Rigidbody2D addedRigidbody2D = gameObject.AddComponent<Rigidbody2D>();
+                addedRigidbody2D.bodyType = RigidbodyType2D.Kinematic;
             }
         }
         else

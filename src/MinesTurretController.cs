@@ -192,10 +192,10 @@ public class MinesTurretController : TurretController
     /// <summary>
     /// Spawning true if current minesCount is less the the maximum minesCount
     /// </summary>
-    private void UpdateMines(bool isSpawned = true)
+    private void UpdateMines(bool canSpawn = true)
     {
         // Passing false always stops spawning, whatever the count.
-        isSpawning = minesCount < maxMinesCount && isSpawned;
+        isSpawning = minesCount < maxMinesCount && canSpawn;
     }
 
     private void FixedUpdate()

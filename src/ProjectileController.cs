@@ -153,10 +153,10 @@ public abstract class ProjectileController : MonoBehaviour
         transform.rotation = rot;
     }
 
-    public void RotateAngle(float a)
+    public void RotateAngle(float angle)
     {
         Vector3 rotation = Vector3.zero;
-        rotation.z = a;
+        rotation.z = angle;
         transform.eulerAngles = rotation;
     }
 
@@ -248,9 +248,7 @@ public abstract class ProjectileController : MonoBehaviour
         }
 
         // projectileChipsContainer comes from the asset and is assumed non-null here.
-        bool isChipActive = chipsContainer.IsChipActivated(chipType) && projectileChipsContainer.IsChipActivated(chipType);
-
-        return isChipActive;
+        return chipsContainer.IsChipActivated(chipType) && projectileChipsContainer.IsChipActivated(chipType);
     }
 
     public void deactivateProjectilesChips()

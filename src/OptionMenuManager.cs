@@ -308,7 +308,7 @@ public class OptionMenuManager : MonoBehaviour
         ResetButton.GetComponent<Button>().interactable = false;
         // First press of the two-step reset: the reset button shrinks, then the confirm button
         // grows.
-        TweenController.ScaleV3(ResetButton.transform, 1, 0, board: true, callback: () => TweenController.ScaleV3(ApplyResetButton.transform, 0, 1, board: true));
+        TweenController.ScaleV3(ResetButton.transform, 1, 0, ignoreTimeScale: true, callback: () => TweenController.ScaleV3(ApplyResetButton.transform, 0, 1, ignoreTimeScale: true));
 
     }
 

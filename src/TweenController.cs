@@ -51,9 +51,9 @@ public static class TweenController
     /// <summary>
     /// The same scale, with defaults for the UI: half a second, and running while paused.
     /// </summary>
-    public static void ScaleV3(Transform t, float from, float to, TweenDuration duration = TweenDuration.Very_Short, bool board = true, TweenCallback callback = null)
+    public static void ScaleV3(Transform t, float from, float to, TweenDuration duration = TweenDuration.Very_Short, bool ignoreTimeScale = true, TweenCallback callback = null)
     {
-        Scale(t, from, to, duration, board, callback);
+        Scale(t, from, to, duration, ignoreTimeScale, callback);
     }
 
     /// <summary>

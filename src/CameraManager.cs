@@ -81,10 +81,10 @@ public class CameraManager : SceneSingleton<CameraManager>
         TweenController.DOFloat(cam.orthographicSize, targetRadarHight,
             buildModeZoomTweenDuration, ChangeSize);
     }
-    public void SetRadarMode(bool x)
+    public void SetRadarMode(bool isRadarOn)
     {
         if(isFollowingTarget) return;
-        if (x)
+        if (isRadarOn)
         {
             targetRadarHight = radarOnHight;
         }

@@ -42,9 +42,9 @@ public class GameBuildManager : Singleton<GameBuildManager>
             SaveSystem.SaveMetaPoints(10000);
         }
         // Steam objects are active exactly when enableSteam is set.
-        foreach(GameObject x in steamObjects)
+        foreach(GameObject steamObject in steamObjects)
         {
-            x.SetActive(enableSteam);
+            steamObject.SetActive(enableSteam);
         }
     }
     public void FirstRunGame()

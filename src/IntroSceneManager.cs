@@ -17,9 +17,9 @@ public class IntroSceneManager : MonoBehaviour
     private IEnumerator PlayIntroAnimation()
     {
         // Set all to alpha0
-        foreach(SpriteRenderer x in logosList)
+        foreach(SpriteRenderer logo in logosList)
         {
-            x.color = alpha0Color;
+            logo.color = alpha0Color;
         }
 
         // Each logo gets two animation durations, fading in then out; with 0.5 s durations, each

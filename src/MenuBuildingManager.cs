@@ -324,10 +324,10 @@ public class MenuBuildingManager : MonoBehaviour, IBuilder
         holdedCore = null;
     }
 
-    public void SetDeleteMode(bool x)
+    public void SetDeleteMode(bool isDeleteMode)
     {
         DeselectCore();
-        deleteMode = x;
+        deleteMode = isDeleteMode;
     }
 
     public void SaveCores()

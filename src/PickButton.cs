@@ -12,10 +12,10 @@ public class PickButton : MonoBehaviour
     /// <summary>
     /// The argument means unlocked: true makes the button usable and hides the lock image.
     /// </summary>
-    public void SetLocked(bool x)
+    public void SetLocked(bool isUnlocked)
     {
-        button.interactable = x;
-        lockImage.SetActive(!x);
+        button.interactable = isUnlocked;
+        lockImage.SetActive(!isUnlocked);
 
     }
 

@@ -8,8 +8,8 @@ public class SteamUtilsManager : MonoBehaviour
     /// </summary>
     public static Texture2D GetSteamAvatar(CSteamID id)
     {
-        int x = SteamFriends.GetLargeFriendAvatar(id);
-        return GetSteamImageAsTexture2D(x);
+        int avatarImage = SteamFriends.GetLargeFriendAvatar(id);
+        return GetSteamImageAsTexture2D(avatarImage);
     }
 
     static Texture2D GetSteamImageAsTexture2D(int iImage)

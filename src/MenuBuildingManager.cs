@@ -128,27 +128,27 @@ public class MenuBuildingManager : MonoBehaviour, IBuilder
     {
 
         CorePlacement corePlacement = new CorePlacement();
-        CoreController val = MasterPool.CreateNew(PrefabTypes.Object_ShipPart, coresHolder).GetComponent<CoreController>();
+        CoreController coreController = MasterPool.CreateNew(PrefabTypes.Object_ShipPart, coresHolder).GetComponent<CoreController>();
 
-        val.PreviewCore(core);
+        coreController.PreviewCore(core);
 
-        val.transform.position = corePos;
+        coreController.transform.position = corePos;
 
 
         // Truncation toward zero turns the local position into whole grid units, e.g. 2.9 becomes
         // 2 and -0.5 becomes 0; these values are what GetCoreAt and UpdatePossibleBuildingSpaces
         // compare against.
-        Vector3 localPos = new Vector3((int)val.transform.localPosition.x,
-           (int)val.transform.localPosition.y, 0);
+        Vector3 localPos = new Vector3((int)coreController.transform.localPosition.x,
+           (int)coreController.transform.localPosition.y, 0);
 
-        corePlacement.coreObj = val.gameObject;
+        corePlacement.coreObj = coreController.gameObject;
         corePlacement.localPos = localPos;
-        corePlacement.coreController = val;
+        corePlacement.coreController = coreController;
         corePlacement.core = core;
 
 
         currentCores.Add(corePlacement);
-        val.BuildCore(this);
+        coreController.BuildCore(this);
 
 
         UpdatePossibleBuildingSpaces();

@@ -43,7 +43,7 @@ public class UpgradeTreeDataStore : Singleton<UpgradeTreeDataStore>
     /// <summary>
     /// Rounds away from zero to a multiple of 5: 12 becomes 15, -12 becomes -15, and 15 stays 15.
     /// </summary>
-    public int RoundTo5(float num) { return (int)(Mathf.Sign(num) * Mathf.Ceil(Mathf.Abs(num) / 5) * 5); }
+    public int RoundTo5(float value) { return (int)(Mathf.Sign(value) * Mathf.Ceil(Mathf.Abs(value) / 5) * 5); }
 }
 
 /// <summary>

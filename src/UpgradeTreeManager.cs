@@ -27,7 +27,7 @@ public class UpgradeTreeManager : SceneSingleton<UpgradeTreeManager>
     private List<UpgradeTreeNode> upgradeTreeNodesList;
     private UpgradeTreeNode currentUpgradeTreeNode;
     private MainMenuCameraManager mainMenuCameraManager;
-    private UpgradeTreeDataStore UTDS;
+    private UpgradeTreeDataStore upgradeTreeDataStore;
 
     private bool isNodeActivated;
     private bool isTreeActivated;
@@ -40,7 +40,7 @@ public class UpgradeTreeManager : SceneSingleton<UpgradeTreeManager>
         // Nodes are gathered once here. Nodes created later are not in the list.
         upgradeTreeNodesList = FindObjectsOfType<UpgradeTreeNode>().ToList();
         mainMenuCameraManager = SceneSingleton<MainMenuCameraManager>.Instance;
-        UTDS = Singleton<UpgradeTreeDataStore>.Instance;
+        upgradeTreeDataStore = Singleton<UpgradeTreeDataStore>.Instance;
 
         CountTreeNodes();
     }
@@ -225,9 +225,9 @@ public class UpgradeTreeManager : SceneSingleton<UpgradeTreeManager>
         foreach (var node in upgradeTreeNodesList)
         {
             // The list is copied so reversing it leaves the node's own list untouched.
-            var nodes = new List<Reward>(node.GetNodeRewardsList());
-            nodes.Reverse();
-            list.AddRange(nodes);
+            var nodeRewards = new List<Reward>(node.GetNodeRewardsList());
+            nodeRewards.Reverse();
+            list.AddRange(nodeRewards);
         }
 
         return list;

@@ -465,22 +465,22 @@ public class UpgradeTreeNode : MonoBehaviour
     /// </summary>
     public bool IsNodeFullyUnlocked()
     {
-        bool flag = true;
+        bool allUnlocked = true;
 
         foreach (Reward reward in nodeRewardsList)
-            flag &= reward.IsRewardUnlocked();
+            allUnlocked &= reward.IsRewardUnlocked();
 
-        return flag;
+        return allUnlocked;
     }
 
     public bool IsNodeFullyLocked()
     {
-        bool flag = true;
+        bool allLocked = true;
 
         foreach (Reward reward in nodeRewardsList)
-            flag &= !reward.IsRewardUnlocked();
+            allLocked &= !reward.IsRewardUnlocked();
 
-        return flag;
+        return allLocked;
     }
 
     public void HideNode()

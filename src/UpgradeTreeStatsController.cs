@@ -98,8 +98,8 @@ public class UpgradeTreeStatsController : MonoBehaviour
 
         foreach (UpgradeTreeStat upgradeTreeStat in upgradeTreeStatsList)
         {
-            int id = rewardStats.GetStatTypes(upgradeTreeStat.GetStatType());
-            upgradeTreeStat.SetStat(id);
+            int statValue = rewardStats.GetStatTypes(upgradeTreeStat.GetStatType());
+            upgradeTreeStat.SetStat(statValue);
         }
         // The panel scales in from 0 when it is hidden or partway through hiding. Clearing
         // isDisabling lets a later empty call hide it again.

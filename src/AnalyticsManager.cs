@@ -5,10 +5,8 @@ using UnityEngine.Analytics;
 public class AnalyticsManager : Singleton<AnalyticsManager>
 {
     public void SendRunCompletedAnalytics(bool playerWon){
-        List<ScoreRatingContainer> ratings = SceneSingleton<RatingSystemManager>.Instance.GetScoreRatingContainers();
-
-        ScoreRatingContainer ScoreRating = SceneSingleton<RatingSystemManager>.Instance.GetScoreContainer();
-        LetterRating LetterRating = SceneSingleton<RatingSystemManager>.Instance.GetScoreRating();
+        ScoreRatingContainer scoreContainer = SceneSingleton<RatingSystemManager>.Instance.GetScoreContainer();
+        LetterRating letterRating = SceneSingleton<RatingSystemManager>.Instance.GetScoreRating();
 
 
         // runIndex counts finished and restarted runs, is kept in FileBasedPrefs, and is attached
@@ -22,8 +20,8 @@ public class AnalyticsManager : Singleton<AnalyticsManager>
                 {"Index", runIndex},
                 {"isWon",playerWon},
                 {"Time",SceneSingleton<GameHeatManager>.Instance.GetSecondsSurvived()},
-                {"Score",ScoreRating.value},
-                {"Meta", Singleton<RatingDataStore>.Instance.GetLetterMetaPoints(LetterRating)},
+                {"Score",scoreContainer.value},
+                {"Meta", Singleton<RatingDataStore>.Instance.GetLetterMetaPoints(letterRating)},
                 {"Bosses",SceneSingleton<RatingSystemManager>.Instance.GetRating(RatingTypes.Boss)/Singleton<RatingDataStore>.Instance.GetRatingTypeValue(RatingTypes.Boss)},
                 {"Parts",SceneSingleton<RatingSystemManager>.Instance.GetRating(RatingTypes.PartsBuilt)},
                 {"Packs",SceneSingleton<RatingSystemManager>.Instance.GetRating(RatingTypes.PacksOpened)/Singleton<RatingDataStore>.Instance.GetRatingTypeValue(RatingTypes.PacksOpened)}
@@ -37,8 +35,6 @@ public class AnalyticsManager : Singleton<AnalyticsManager>
     }
 
     public void SendRunRestartAnalytics(){
-        List<ScoreRatingContainer> ratings = SceneSingleton<RatingSystemManager>.Instance.GetScoreRatingContainers();
-
         int runIndex = FBPP.GetInt("runIndex", 0);
 
         string eventName = "Run Restarted";

@@ -43,14 +43,14 @@ public class GameOverMenuManager : MonoBehaviour
   /// </summary>
   public void ShowGameOverUI(bool isWon)
   {
-    List<ScoreRatingContainer> Scores = SceneSingleton<RatingSystemManager>.Instance.GetScoreRatingContainers();
+    List<ScoreRatingContainer> scores = SceneSingleton<RatingSystemManager>.Instance.GetScoreRatingContainers();
 
     ScoreRatingContainer scoreContainer = SceneSingleton<RatingSystemManager>.Instance.GetScoreContainer();
-    LetterRating inHeatRating = SceneSingleton<RatingSystemManager>.Instance.GetScoreRating();
+    LetterRating letterRating = SceneSingleton<RatingSystemManager>.Instance.GetScoreRating();
 
     // This is only logged. With more scores than panels, the loop below indexes past the list and
     // throws.
-    if (Scores.Count > socrePanelControllersList.Count)
+    if (scores.Count > socrePanelControllersList.Count)
     {
       Debug.LogError("Score Rating sent is bigger than the number of Score Game Over Panels");
     }
@@ -63,20 +63,20 @@ public class GameOverMenuManager : MonoBehaviour
     }
 
     // reactive score panels that are used
-    for (int i = 0; i < Scores.Count; i++)
+    for (int i = 0; i < scores.Count; i++)
     {
       socrePanelControllersList[i].gameObject.SetActive(true);
-      socrePanelControllersList[i].SetPanel(Scores[i], addPts: true);
+      socrePanelControllersList[i].SetPanel(scores[i], addPts: true);
     }
 
     // set total score and meta score
     socreScorePanelController.SetPanel(scoreContainer, addPts: true);
     // The meta points come from the letter rating. Unlike the other panels, this one is set with
     // addPts false.
-    metaScorePanelController.SetPanel(new ScoreRatingContainer("GameOver_Scraps", Singleton<RatingDataStore>.Instance.GetLetterMetaPoints(inHeatRating)), false);
+    metaScorePanelController.SetPanel(new ScoreRatingContainer("GameOver_Scraps", Singleton<RatingDataStore>.Instance.GetLetterMetaPoints(letterRating)), false);
 
     // set rating letter
-    ratingText.text = inHeatRating.title;
+    ratingText.text = letterRating.title;
 
     // set win/lost text
     if (isWon)

@@ -87,9 +87,9 @@ public class GameLeaderboardManager : Singleton<GameLeaderboardManager>
         isTopListSet = true;
     }
 
-    public void SetUserLeaderboard(LeaderboardData leaderboardDatas)
+    public void SetUserLeaderboard(LeaderboardData leaderboardData)
     {
-        currentMissionLeaderboard.userLeaderboardData = leaderboardDatas;
+        currentMissionLeaderboard.userLeaderboardData = leaderboardData;
         isUserSet = true;
     }
 

@@ -20,24 +20,23 @@ public class GameLeaderboardUIManager : SceneSingleton<GameLeaderboardUIManager>
 
         if (Singleton<GameLeaderboardManager>.Instance == null) { return; }
 
-        MissionLeaderboard MissionLeaderboard;
-        MissionLeaderboard = Singleton<GameLeaderboardManager>.Instance.GetMissionLeaderboard(mission);
+        MissionLeaderboard missionLeaderboard = Singleton<GameLeaderboardManager>.Instance.GetMissionLeaderboard(mission);
 
-        if (MissionLeaderboard != null)
+        if (missionLeaderboard != null)
         {
             // An empty board shows the empty message and skips the user row.
-            if (MissionLeaderboard.topLeaderboardDataList.Count == 0)
+            if (missionLeaderboard.topLeaderboardDataList.Count == 0)
             {
                 leaderboardEmptyText.SetActive(true);
                 return;
             }
 
             // Must run before the check below, because it sets isUserAccountInTop.
-            SetTopLeaderboard(MissionLeaderboard.topLeaderboardDataList);
+            SetTopLeaderboard(missionLeaderboard.topLeaderboardDataList);
 
             if (!isUserAccountInTop)
             {
-                SetUserLeaderboard(MissionLeaderboard.userLeaderboardData);
+                SetUserLeaderboard(missionLeaderboard.userLeaderboardData);
             }
         }
         else

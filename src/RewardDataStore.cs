@@ -175,8 +175,7 @@ public class RewardDataStore : Singleton<RewardDataStore>
                 levelUpRewardPacksIndex = 0;
         } while (!levelUpRewardPacksList[levelUpRewardPacksIndex].CanSelectRewardPack());
 
-        RewardPack rewardPack = levelUpRewardPacksList[levelUpRewardPacksIndex];
-        return rewardPack;
+        return levelUpRewardPacksList[levelUpRewardPacksIndex];
 
     }
 
@@ -192,8 +191,7 @@ public class RewardDataStore : Singleton<RewardDataStore>
                 gameRewardPacksIndex = 0;
         } while (!gameRewardPacksList[gameRewardPacksIndex].CanSelectRewardPack());
 
-        RewardPack rewardPack = gameRewardPacksList[gameRewardPacksIndex];
-        return rewardPack;
+        return gameRewardPacksList[gameRewardPacksIndex];
     }
 
     /// <summary>
@@ -217,7 +215,7 @@ public class RewardDataStore : Singleton<RewardDataStore>
         {
             return rarityFilterdPackList[Random.Range(0, rarityFilterdPackList.Count)];
         }
-        return GetGameRewardPack(); ;
+        return GetGameRewardPack();
     }
 
     /// <summary>
@@ -242,7 +240,7 @@ public class RewardDataStore : Singleton<RewardDataStore>
         {
             return rarityFilterdPackList[Random.Range(0, rarityFilterdPackList.Count)];
         }
-        return tempSelectedRewardPacksList[Random.Range(0, tempSelectedRewardPacksList.Count)]; ;
+        return tempSelectedRewardPacksList[Random.Range(0, tempSelectedRewardPacksList.Count)];
     }
 
     List<RewardPack> GetSelectedRewardPacksList(List<RewardPack> rewardPacksList)

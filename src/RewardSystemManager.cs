@@ -216,8 +216,8 @@ public class RewardSystemManager : SceneSingleton<RewardSystemManager> , IPickab
         float scrapsCount = SceneSingleton<InGameEconomySystem>.Instance.GetCurrentPackCost() * Singleton<RewardDataStore>.Instance.GetScrapsRecyclePercent();
         if (scrapsCount < 1) scrapsCount = 1;
 
-        GameObject pickable = MasterPool.Get(PrefabTypes.Object_ScrapPack).gameObject;
-        RewardScrapPackController rewardScrapsPackController = pickable.GetComponent<RewardScrapPackController>();
+        GameObject scrapPack = MasterPool.Get(PrefabTypes.Object_ScrapPack);
+        RewardScrapPackController rewardScrapsPackController = scrapPack.GetComponent<RewardScrapPackController>();
 
         rewardScrapsPackController.StartRewardPack(Mathf.RoundToInt(scrapsCount));
 

@@ -441,8 +441,8 @@ public class UpgradeTreeNode : MonoBehaviour
         TweenController.KillTweens(upgradeTreeStatsController.transform);
         TweenController.Scale(upgradeTreeStatsController.transform, 0f, 1f, TweenDuration.Very_Short);
 
-        TweenController.KillTweens(nodeDesc.transform.parent.transform);
-        TweenController.Scale(nodeDesc.transform.parent.transform, 0f, 1f, TweenDuration.Very_Short);
+        TweenController.KillTweens(nodeDesc.transform.parent);
+        TweenController.Scale(nodeDesc.transform.parent, 0f, 1f, TweenDuration.Very_Short);
 
         TweenController.KillTweens(unlockButton.transform);
         TweenController.Scale(unlockButton.transform, 0f, 1f, TweenDuration.Very_Short);

@@ -58,15 +58,13 @@ public class zzTransparencyCapture
 
         lTexWhite.Apply();
 
-        var lRetval = lTexWhite;
-
         Object.DestroyImmediate(lTexBlack);
 
         // Restores the camera so that later rendering is unaffected by the capture.
         lCamera.backgroundColor = prevColor;
         lCamera.clearFlags = prevFlags;
 
-        return lRetval;
+        return lTexWhite;
     }
 
     public static Texture2D captureScreenshot()

@@ -75,29 +75,29 @@ public class TutorialMenuController : SceneSingleton<TutorialMenuController>
         AnimateTutoiral(runTutorial, "RunTutorial");
     }
 
-    void AnimateTutoiral(GameObject obj, string text)
+    void AnimateTutoiral(GameObject tutorialObject, string tutorialKey)
     {
         if (IsTutorialDisabled()) { return; }
         // A hint already on screen is not restarted, and is not counted again.
-        if (obj.activeInHierarchy) { return; }
-        if (!CanShowTutorial(text)) { return; }
-        obj.SetActive(true);
-        TweenController.ScaleV3(obj.transform, 0, 1, tutorialTweenDuration, true, () =>
+        if (tutorialObject.activeInHierarchy) { return; }
+        if (!CanShowTutorial(tutorialKey)) { return; }
+        tutorialObject.SetActive(true);
+        TweenController.ScaleV3(tutorialObject.transform, 0, 1, tutorialTweenDuration, true, () =>
         {
             TweenController.DelayedCall(tutorialOnScreenDuration, () =>
             {
-                TweenController.ScaleV3(obj.transform, 1, 0, tutorialTweenDuration, true, () => { obj.SetActive(false); });
+                TweenController.ScaleV3(tutorialObject.transform, 1, 0, tutorialTweenDuration, true, () => { tutorialObject.SetActive(false); });
             }, true);
         });
     }
 
-    bool CanShowTutorial(string text)
+    bool CanShowTutorial(string tutorialKey)
     {
         // The counter increases on every attempt that reaches here, so with a limit of 2 the third
         // call returns false.
-        int count = FBPP.GetInt(text, 0);
+        int count = FBPP.GetInt(tutorialKey, 0);
         count += 1;
-        FBPP.SetInt(text, count);
+        FBPP.SetInt(tutorialKey, count);
         return count <= tutorialShowCount;
     }
 }

@@ -30,18 +30,18 @@ public class MainMenuSceneAnimator : SceneSingleton<MainMenuSceneAnimator>
 
     public void SpawnAnotherObject()
     {
-        GameObject obj = Instantiate(objectsList[UnityEngine.Random.Range(0, objectsList.Count)]);
+        GameObject sceneObject = Instantiate(objectsList[UnityEngine.Random.Range(0, objectsList.Count)]);
 
         Vector3 startPos = new Vector3(UnityEngine.Random.Range(XBorders.x, XBorders.y), lowY, z);
         Vector3 endPos = new Vector3(UnityEngine.Random.Range(XBorders.x, XBorders.y), topY, z);
         // Coin flip picks whether the object travels bottom-to-top or top-to-bottom.
         if (UnityEngine.Random.value > 0.5f)
         {
-            obj.GetComponent<MainMenuSceneObject>().SetObject(startPos, endPos);
+            sceneObject.GetComponent<MainMenuSceneObject>().SetObject(startPos, endPos);
         }
         else
         {
-            obj.GetComponent<MainMenuSceneObject>().SetObject(endPos, startPos);
+            sceneObject.GetComponent<MainMenuSceneObject>().SetObject(endPos, startPos);
         }
     }
 }

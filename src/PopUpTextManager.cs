@@ -23,11 +23,11 @@ public class PopUpTextManager : SceneSingleton<PopUpTextManager> {
     /// Shows two lines joined by a newline and right-aligned. Empty strings are not filtered out
     /// here.
     /// </summary>
-    public void AddPopUpText(string text1, string text2, float percent1 = 0, float percent2 = 0) {
-        string str1 = buildPopUpTextString(text1, percent1);
-        string str2 = buildPopUpTextString(text2, percent2);
+    public void AddPopUpText(string firstText, string secondText, float firstPercent = 0, float secondPercent = 0) {
+        string firstLine = buildPopUpTextString(firstText, firstPercent);
+        string secondLine = buildPopUpTextString(secondText, secondPercent);
         PopUpContent popUpContent = new PopUpContent();
-        popUpContent.text = str1 + "\n" + str2;
+        popUpContent.text = firstLine + "\n" + secondLine;
         popUpContent.alignmentOption = TextAlignmentOptions.MidlineRight;
         QueuePopUpText(popUpContent);
     }

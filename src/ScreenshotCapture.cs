@@ -12,7 +12,7 @@ public class ScreenshotCapture : MonoBehaviour
     private string path;
     [SerializeField]
     private string photoName;
-    private string phoName
+    private string uniquePhotoName
     {
         get { return photoName + RandomID(); }
     }
@@ -46,7 +46,7 @@ public class ScreenshotCapture : MonoBehaviour
         yield return new WaitForEndOfFrame();
         capturedImage = zzTransparencyCapture.capture(lRect);
         var bytes = capturedImage.EncodeToPNG();
-        System.IO.File.WriteAllBytes(path + "/" + phoName + ".png", bytes);
+        System.IO.File.WriteAllBytes(path + "/" + uniquePhotoName + ".png", bytes);
     }
 
     private string RandomID()

@@ -33,7 +33,7 @@ public class GameCameraManager : SceneSingleton<GameCameraManager>
 
     public void GetBackToPlayer()
     {
-        // The last argument true presumably lets the delay run while the game is paused. Without
+        // The last argument true lets the delay run while the game is paused. Without
         // it, the return to the player would never happen during the pause.
         TweenController.DelayedCall(delayOnTarget, () =>
         {

@@ -20,7 +20,7 @@ public class PopUpTextController : MonoBehaviour
         popUpText.text = popUpContent.text;
         popUpText.alignment = popUpContent.alignmentOption;
 
-        // Fade in, then fade out. The final flag appears to chain the second fade after the first.
+        // The first call snaps to full alpha at once; the second fades it out over the duration.
         ImageSystem.Alphalizer(popUpText, 1, tweenDuration, true);
         ImageSystem.Alphalizer(popUpText, 0, tweenDuration, false);
         rectTransform.anchoredPosition = startRectTransform.anchoredPosition;

@@ -31,9 +31,9 @@ public class ImageSystem : MonoBehaviour
     /// </summary>
     public static Color Alphalizer(float alpha)
     {
-        var _color = Color.white;
-        _color.a = alpha;
-        return _color;
+        var color = Color.white;
+        color.a = alpha;
+        return color;
     }
 
     /// <summary>

@@ -239,8 +239,11 @@ public class MissionTests : MissionTest
     [Fact]
     public void LosingTheHQEndsTheRunWithItsRatingsLetterAndMetaPointsSaved()
     {
-        // The gun held on the pointer away from the enemies: fewer kills, so no sixth pack forces build mode.
+        // One ship shot down, so the run has a rating to show, then the gun held on the pointer away from the
+        // enemies: fewer kills, so no sixth pack forces build mode.
         Boot(Start);
+        for (int i = 0; i < 20 && Object.FindObjectOfType<AISwarmingUnit>() == null; i++) Play("wait 0.5");
+        Object.FindObjectOfType<AISwarmingUnit>().DestroyUnit();
         Play("mouse 960 1000", "down Mouse0");
         for (int i = 0; i < 60 && GameObject.Find("GameOverPanel") == null; i++) Play("wait 1");
         Play("wait 4");
@@ -321,10 +324,13 @@ public class MissionTests : MissionTest
         Boot(Start);
         DestructibleObjectHealth hq = Cores.GetMainCoreController().GetComponent<DestructibleObjectHealth>();
         AISwarmingUnit kamikaze = null;
-        for (int i = 0; i < 20 && kamikaze == null; i++)
+        for (int i = 0; i < 40 && kamikaze == null; i++)
         {
             Play("wait 0.5");
-            kamikaze = Object.FindObjectsOfType<AISwarmingUnit>().FirstOrDefault(u => u.GetComponent<KamikazeTrigger>() != null);
+            AISwarmingUnit[] swarm = Object.FindObjectsOfType<AISwarmingUnit>();
+            kamikaze = swarm.FirstOrDefault(u => u.GetComponent<KamikazeTrigger>() != null);
+            // The swarm's ships are drawn at random: a swarm with no kamikaze is shot down, so the spawner sends another.
+            if (kamikaze == null) foreach (AISwarmingUnit unit in swarm) unit.DestroyUnit();
         }
         float health = hq.GetCurrnetHealth();
         kamikaze.transform.position = Player + new Vector3(1.2f, 0, 0);

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -24,10 +25,14 @@ public class StartTests : GameTest
         Boot(System.IO.File.ReadAllLines("example.txt"));
         Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
         Assert.True(Object.FindObjectsOfType<AIUnitController>().Length > 0);
-        // Map events are shuffled by the game's own unseeded random, so the first kill may come later.
+        // Map events are shuffled by the game's own unseeded random, so the first kill may come later and from
+        // another side: the aim follows the nearest enemy.
         for (int i = 0; i < 30 && SceneSingleton<RatingSystemManager>.Instance.GetRating(RatingTypes.Destruction) == 0; i++)
         {
-            Play("hold Mouse0 1");
+            Vector3 player = SceneSingleton<PlayerManager>.Instance.transform.position;
+            Vector3 nearest = Object.FindObjectsOfType<AIUnitController>().Select(u => u.transform.position).OrderBy(p => (p - player).sqrMagnitude).First();
+            Vector3 aim = Camera.main.WorldToScreenPoint(nearest);
+            Play($"mouse {(int)aim.x} {(int)aim.y}", "hold Mouse0 1");
         }
         Assert.True(SceneSingleton<RatingSystemManager>.Instance.GetRating(RatingTypes.Destruction) > 0);
         Assert.Empty(Host.Exceptions);

@@ -49,7 +49,7 @@ public class MenuBuildingManager : MonoBehaviour, IBuilder
     /// Sentinel for "no position": returned when no slot is in snapping range or a controller is
     /// not in currentCores, and compared with Equals or == by callers.
     /// </summary>
-    private Vector3 debuggingPos = new Vector3(-100, -100, -100);
+    private Vector3 noPosition = new Vector3(-100, -100, -100);
     /// <summary>
     /// The eight neighbour offsets (four sides and four diagonals) that GetSurroundingCoreControllers
     /// checks around a placed piece.
@@ -72,7 +72,7 @@ public class MenuBuildingManager : MonoBehaviour, IBuilder
             // With no free slot within snappingDistance the piece follows the raw mouse point;
             // otherwise it is set to the slot's world position.
             Vector3 closestPos = GetClosestPossibleBuildingSpaces(mousePos);
-            if (closestPos.Equals(debuggingPos))
+            if (closestPos.Equals(noPosition))
                 holdedPiece.transform.position = mousePos;
             else
             holdedPiece.transform.position = closestPos;
@@ -90,7 +90,7 @@ public class MenuBuildingManager : MonoBehaviour, IBuilder
                     Vector3 closestPos = GetClosestPossibleBuildingSpaces(mousePos);
                     // A click only builds when a free slot is in range, so a piece that is
                     // following the raw mouse is never placed off the grid.
-                    if (!closestPos.Equals(debuggingPos))
+                    if (!closestPos.Equals(noPosition))
                         BuildPiece(holdedCore, holdedPiece.transform.position);
                 }
             }
@@ -229,7 +229,7 @@ public class MenuBuildingManager : MonoBehaviour, IBuilder
 
     private Vector3 GetClosestPossibleBuildingSpaces(Vector3 mousePos){
 
-        Vector3 closest = debuggingPos;
+        Vector3 closest = noPosition;
 
         // 1000 is only an upper bound for the search; snappingDistance is the limit that actually
         // applies.
@@ -256,7 +256,7 @@ public class MenuBuildingManager : MonoBehaviour, IBuilder
     {
         Vector3 pos = GetCorePos(core);
 
-        if (pos == debuggingPos)
+        if (pos == noPosition)
             return new List<Vector3>();
 
         List<Vector3> empty = new List<Vector3>();
@@ -293,7 +293,7 @@ public class MenuBuildingManager : MonoBehaviour, IBuilder
             if (corePlacement.coreController == core)
                 return corePlacement.localPos;
         }
-        return debuggingPos;
+        return noPosition;
     }
 
     private CoreController GetCoreAt(Vector3 localPos)

@@ -44,7 +44,7 @@ public class PlayerBuildingManager : SceneSingleton<PlayerBuildingManager>, IBui
     /// Sentinel meaning "no cell found": the snapping lookups and GetCorePos return it, and callers
     /// compare against it instead of null, so it must stay outside any reachable grid cell.
     /// </summary>
-    Vector3 debuggingPos = new Vector3(-100, -100, -100);
+    Vector3 noPosition = new Vector3(-100, -100, -100);
     List<CorePlacement> visitedCores;
     List<CorePlacement> unVisitedCores;
     [SerializeField] List<CorePlacement> MainCores;
@@ -90,7 +90,7 @@ public class PlayerBuildingManager : SceneSingleton<PlayerBuildingManager>, IBui
 
             // With no snap cell in range, the held piece follows the mouse in world space;
             // otherwise it sits on the grid in local space.
-            if(pos.Equals(debuggingPos))
+            if(pos.Equals(noPosition))
             {
                 holdedPiece.transform.position = mousePos;
             } else
@@ -108,7 +108,7 @@ public class PlayerBuildingManager : SceneSingleton<PlayerBuildingManager>, IBui
             Vector3 pos = GetClosestCorePos(mousePos);
 
           
-            if(pos.Equals(debuggingPos))
+            if(pos.Equals(noPosition))
             {
                 firstCorePlacement.coreObj.transform.position = mousePos;
                 if (secondCorePlacement != null)
@@ -228,7 +228,7 @@ public class PlayerBuildingManager : SceneSingleton<PlayerBuildingManager>, IBui
             Vector3 pos = GetClosestPossibleBuildingSpaces(mousePos);
 
             // set pos on mouse or on grid
-            if(pos.Equals(debuggingPos))
+            if(pos.Equals(noPosition))
             {
                 holdedPiece.transform.position = mousePos;
             } else
@@ -237,7 +237,7 @@ public class PlayerBuildingManager : SceneSingleton<PlayerBuildingManager>, IBui
             }
             
 
-            if (!pos.Equals(debuggingPos)) // found place animate pos correctly
+            if (!pos.Equals(noPosition)) // found place animate pos correctly
             {
                 // A move counts as spent only once the piece lands on a free cell. The disconnect
                 // check runs before BuildPiece so the moved core, not yet re-added, is not
@@ -299,7 +299,7 @@ public class PlayerBuildingManager : SceneSingleton<PlayerBuildingManager>, IBui
 
                 // The swap is committed only when a target is snapped. The target takes the first
                 // core's old cell and the first core takes the target's cell.
-                if (secondCorePlacement != null && !pos.Equals(debuggingPos))
+                if (secondCorePlacement != null && !pos.Equals(noPosition))
                 {
                     secondCorePlacement.localPos = firstCorePlacement.localPos;
                     secondCorePlacement.coreObj.transform.localPosition = firstCorePlacement.localPos;
@@ -604,7 +604,7 @@ public class PlayerBuildingManager : SceneSingleton<PlayerBuildingManager>, IBui
     /// </summary>
     Vector3 GetClosestPossibleBuildingSpaces(Vector3 mousePos)
     {
-        Vector3 closest = debuggingPos;
+        Vector3 closest = noPosition;
 
         float snapping = 1000;
 
@@ -629,7 +629,7 @@ public class PlayerBuildingManager : SceneSingleton<PlayerBuildingManager>, IBui
 
     Vector3 GetClosestCorePos(Vector3 mousePos)
     {
-        Vector3 closest = debuggingPos;
+        Vector3 closest = noPosition;
 
         float snapping = 1000;
        
@@ -671,7 +671,7 @@ public class PlayerBuildingManager : SceneSingleton<PlayerBuildingManager>, IBui
     {
         // dont get neighbour if core is not in this ship ex base ship
         Vector3 myLocalPos = GetCorePos(core);
-        if(myLocalPos == debuggingPos) { return new List<Vector3>(); }
+        if(myLocalPos == noPosition) { return new List<Vector3>(); }
         
         
         List<Vector3> surroundingEmptyPositions = new List<Vector3>();
@@ -877,7 +877,7 @@ public class PlayerBuildingManager : SceneSingleton<PlayerBuildingManager>, IBui
         // dont get neighbour if core is not in this ship ex base ship
         Vector3 myLocalPos = GetCorePos(core);
         // The sentinel position means the core is not in this ship, so it has no neighbours here.
-        if(myLocalPos == debuggingPos) { return new List<CorePlacement>(); }
+        if(myLocalPos == noPosition) { return new List<CorePlacement>(); }
 
         List<CorePlacement> surroundingCorePlacments = new List<CorePlacement>();
         foreach (Vector3 dirToCheck in Directions)
@@ -943,7 +943,7 @@ public class PlayerBuildingManager : SceneSingleton<PlayerBuildingManager>, IBui
             }
         }
 
-        return debuggingPos;
+        return noPosition;
     }
 
     CoreController GetCoreAt(Vector3 localPos)

@@ -190,7 +190,7 @@ public interface IMovable
 }
 public interface IPickable
 {
-    void SetCollectingState(bool flag);
+    void SetCollectingState(bool isCollecting);
     Transform GetPickable(Vector2 pos, float range);
     void ReturnPickable(Transform pickable);
     void CollectPickable(Transform pickable);

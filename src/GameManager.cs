@@ -334,10 +334,10 @@ public class GameManager : SceneSingleton<GameManager>
         SceneSingleton<InputManager>.Instance.EndBuildMode();
     }
 
-    private void SetPlayerStatsUIState(bool flag){
-        SceneSingleton<PlayerDronesManager>.Instance.SetUIState(flag);
-        SceneSingleton<PlayerCoresManager>.Instance.SetUIState(flag);
-        SceneSingleton<PlayerStatsUIController>.Instance.SetUIState(flag);
+    private void SetPlayerStatsUIState(bool isShown){
+        SceneSingleton<PlayerDronesManager>.Instance.SetUIState(isShown);
+        SceneSingleton<PlayerCoresManager>.Instance.SetUIState(isShown);
+        SceneSingleton<PlayerStatsUIController>.Instance.SetUIState(isShown);
     }
 
     public bool CanOpenBuildMode(){

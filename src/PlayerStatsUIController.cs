@@ -12,8 +12,8 @@ public class PlayerStatsUIController : SceneSingleton<PlayerStatsUIController> {
         SetUIState(false);
     }
 
-    public void SetUIState(bool flag) {
-        if (flag) {
+    public void SetUIState(bool isShown) {
+        if (isShown) {
             // The panel is refreshed before it scales in, so it never shows stale values.
             RefreshUI();
             TweenController.ScaleV3(transform, 0, 1, TweenDuration.Very_Short, true);

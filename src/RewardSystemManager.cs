@@ -125,9 +125,9 @@ public class RewardSystemManager : SceneSingleton<RewardSystemManager> , IPickab
 
     }
 
-    public void SetCollectingState(bool flag)
+    public void SetCollectingState(bool isCollecting)
     {
-        isCollecting = flag;
+        this.isCollecting = isCollecting;
     }
 
     /// <summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-public class StartTests : GameTest
+public class StartTests : MissionTest
 {
     [Fact]
     public void TheIntroReachesTheMainMenuWhichOpensTheMissionPicker()
@@ -29,8 +29,7 @@ public class StartTests : GameTest
         // another side: the aim follows the nearest enemy.
         for (int i = 0; i < 30 && SceneSingleton<RatingSystemManager>.Instance.GetRating(RatingTypes.Destruction) == 0; i++)
         {
-            Vector3 player = SceneSingleton<PlayerManager>.Instance.transform.position;
-            Vector3 nearest = Object.FindObjectsOfType<AIUnitController>().Select(u => u.transform.position).OrderBy(p => (p - player).sqrMagnitude).First();
+            Vector3 nearest = Object.FindObjectsOfType<AIUnitController>().Select(u => u.transform.position).OrderBy(p => (p - Player).sqrMagnitude).First();
             Vector3 aim = Camera.main.WorldToScreenPoint(nearest);
             Play($"mouse {(int)aim.x} {(int)aim.y}", "hold Mouse0 1");
         }
